@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks a unit's body collider so body hits can be told apart from other colliders.
+/// </summary>
+public class BodyColliderCtrl : UnitColliderBase {
+}

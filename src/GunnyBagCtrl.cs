@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// A drop item with no behaviour of its own.
+/// </summary>
+public class GunnyBagCtrl : DropItemCtrl { }

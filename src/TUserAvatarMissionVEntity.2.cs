@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// Save-data entry point for avatar missions; both explicit interface members forward to the load
+/// and save methods inherited from the base entity.
+/// </summary>
+public class TUserAvatarMissionVEntity : BaseVEntity<TUserAvatarMissionVEntity>, VALVINOR.PlayerPrefsManagement.ISaveLoad
+{
+    // Methods
+
+    void VALVINOR.PlayerPrefsManagement.ISaveLoad.load(VALVINOR.PlayerPrefsManagement.SaveData iSaveData)
+    {
+       
+        // Forwards to the inherited load so the save system and the base class share one code
+        // path.
+        this.load(iSaveData);
+    }
+
+    void VALVINOR.PlayerPrefsManagement.ISaveLoad.save(VALVINOR.PlayerPrefsManagement.SaveData iSaveData)
+    {
+       
+       this.save(iSaveData);
+    }
+
+}
