@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using BR.CryptoGraphic;
 using System;
 using VALVINOR;
 using BR.MiniJSON;

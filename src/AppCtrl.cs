@@ -133,7 +133,7 @@ public class AppCtrl : VALVINOR.SingletonMonoBehaviour<AppCtrl> {
     /// removed unless ENV_PRODUCTION is defined.
     /// </summary>
     [System.Diagnostics.Conditional("ENV_PRODUCTION")]
-    public static void sendAnalyticsLog(string iName, string iParameterName, string iParameterValue) {
+    public static void sendAnalyticsLog(string iName, string iParameterName, string iParameterValue = "") {
         // Firebase Analyticsの送信
         Debug.Log("Send Firebase Log");
         Firebase.Analytics.FirebaseAnalytics.LogEvent(iName, iParameterName, iParameterValue);

@@ -13,6 +13,11 @@ public class AppDefine : ScriptableObject
     [SerializeField]
     public Nums _nums;
 
+    /// <summary> 課金結果の種類（Success はサーバーの return_cd 0） </summary>
+    public enum ResaultType { Success, Message, ExcessOf, Failure, Network, InitializationFailure, AccreditedFailed, Confirmation }
+    /// <summary> 課金通信の再送上限 </summary>
+    public enum ApiCounterType { retryCount = 10 }
+
 
     // Properties    ----------------------------------------------------------------
 

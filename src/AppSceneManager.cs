@@ -5,6 +5,7 @@ using VALVINOR;
 
 public class AppSceneManager : SingletonMonoBehaviour<AppSceneManager>
 {
+    public static AppSceneManager Instance { get { return GetInstance(); } }
     public delegate void OnSceneChange( SceneBase scene );
     /// <summary>
     /// Gets the requested scene index and returns the index that will actually be loaded.

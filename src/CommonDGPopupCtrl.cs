@@ -106,7 +106,7 @@ public class CommonDGPopupCtrl : PopupBase {
     /// 開く前にボタン(single)のテキストを編集する
     /// </summary>
     /// <param name="iText">テキスト</param>
-    public void setOKButtonText(string iText, bool ibool) {
+    public void setOKButtonText(string iText, bool ibool = false) {
         if (ibool) {
             // With ibool set, text longer than 6 characters is split after the sixth, e.g.
             // "ABCDEFGH" becomes "ABCDEF\nGH"; null text throws.
@@ -124,7 +124,7 @@ public class CommonDGPopupCtrl : PopupBase {
     /// 開く前にボタン(Double OK)のテキストを編集する
     /// </summary>
     /// <param name="iText">テキスト</param>
-    public void setAcceptButtonText(string iText, bool ibool) {
+    public void setAcceptButtonText(string iText, bool ibool = false) {
         if (ibool) {
             if (iText.Length > 6) {
                 string txt = iText.Substring(0, 6);
@@ -140,7 +140,7 @@ public class CommonDGPopupCtrl : PopupBase {
     /// 開く前にボタン(Double Cancel)のテキストを編集する
     /// </summary>
     /// <param name="iText">テキスト</param>
-    public void setRejectButtonText(string iText, bool ibool) {
+    public void setRejectButtonText(string iText, bool ibool = false) {
         if (ibool) {
             if (iText.Length > 6) {
                 string txt = iText.Substring(0, 6);

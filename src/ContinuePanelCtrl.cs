@@ -9,9 +9,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Network;
 using VALVINOR;
-using Network.API.Response;
 
 public class ContinuePanelCtrl : MonoBehaviour {
 	[SerializeField]

@@ -81,7 +81,7 @@ public class ConvertData
     {
         // The dictionary is turned back into text because JsonUtility only reads JSON strings.
         // Keys with no matching field are ignored, and fields with no key keep their defaults.
-        string l_JsonData = VALVINOR.MiniJSON.Json.Serialize(iJsonDict);
+        string l_JsonData = BR.MiniJSON.Json.Serialize(iJsonDict);
 
 		// ScriptableObjects must be created with CreateInstance, not new.
 		T l_EntityData = ScriptableObject.CreateInstance<T>();

@@ -79,7 +79,7 @@ public class DataCtrl
     /// </summary>
     /// <returns>URL</returns>
     /// <param name="iArgs">Dictionary args</param>
-    public IEnumerator POSTAsync(string iURL, Dictionary<string, object> iArgs)
+    public IEnumerator POSTAsync(string iURL, Dictionary<string, object> iArgs = null)
     {
         string url = string.Empty;
         // Absolute URLs bypass apiURL. Relative ones are joined, e.g. apiURL ending "/api" plus
@@ -244,7 +244,7 @@ public class DataCtrl
     /// </summary>
     /// <returns>The entity async.</returns>
     /// <param name="iURL">I UR.</param>
-    protected IEnumerator POSTEntityAsync<T>(string iURL, Dictionary<string, object> iArgs) where T : BaseVEntity<T>, VALVINOR.PlayerPrefsManagement.ISaveLoad
+    protected IEnumerator POSTEntityAsync<T>(string iURL, Dictionary<string, object> iArgs = null) where T : BaseVEntity<T>, VALVINOR.PlayerPrefsManagement.ISaveLoad
     {
         return POSTEntityAsync<T>(iURL, iArgs, true);
     }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using VALVINOR;
-using BR.LunchboxRush;
 
 /// <summary>
 /// An enemy unit that walks around the dials. On ladders it re-parents itself so it rotates with

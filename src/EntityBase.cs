@@ -85,6 +85,29 @@ public partial class EntityBase<T> : ScriptableObject where T : UnityEngine.Obje
         l_SaveData.unregister(s_SaveKey);
 	}
 
+	/// <summary>
+	/// [読み込み]
+	/// </summary>
+	public static void load() {
+		// The list is rebuilt from the saved rows, so addData registers the type again in play mode.
+		s_DataList = null;
+
+		SaveData l_SaveData = SaveData.GetInstance();
+		if (l_SaveData == null) {
+			Debug.Log(s_SaveKey + ": Instance of 'SaveData' is null.");
+			return;
+		}
+
+		// save() writes no marker, so the count alone says how many rows there are.
+		int l_MAX = l_SaveData.get(string.Empty, s_SaveKey + "_count", 0);
+
+		for (int i = 0; i < l_MAX; ++i) {
+			T l_Data = ScriptableObject.CreateInstance(typeof(T)) as T;
+			JsonUtility.FromJsonOverwrite(l_SaveData.get(i.ToString(), s_SaveKey, string.Empty), l_Data);
+			addData(l_Data);
+		}
+	}
+
     /// <summary>
     /// 読み込み
     /// </summary>

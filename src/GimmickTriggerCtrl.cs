@@ -62,7 +62,7 @@ public class GimmickTriggerCtrl : CollisionableObject
         // Duplicates are not filtered; the same object added twice counts twice.
         m_PressingObjects.Add(iObject);
 
-        if(m_Type == GimmickTriggerType.Hold)
+        if(m_Type == GimmickTriggerType.Switch)
         {
             // For Hold, this is always true here because an object was just added.
             setEnable(m_PressingObjects.Count > 0);
@@ -87,7 +87,7 @@ public class GimmickTriggerCtrl : CollisionableObject
             m_PressingObjects.Remove(iObject);
         }
         // This throws if called before any add, because the list is still null at that point.
-        if (m_Type == GimmickTriggerType.Hold)
+        if (m_Type == GimmickTriggerType.Switch)
         {
             setEnable(m_PressingObjects.Count > 0);
         }

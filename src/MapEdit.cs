@@ -82,7 +82,7 @@ public class MapEdit : MonoBehaviour {
 
 	private void Swipe(){
 
-		var touch = VALVINOR.SingletonMonoBehaviour<VALVINOR.Inputs.TouchManager>.GetInstance();
+		var touch = VALVINOR.SingletonMonoBehaviour<BR.Inputs.TouchManager>.GetInstance();
 		if(touch.EqualPhase(TouchPhase.Moved)){
 
 			Vector2 diff = touch.SwipeDirection() - m_PrevSwipe;

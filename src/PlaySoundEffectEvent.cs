@@ -19,7 +19,7 @@ public class PlaySoundEffectEvent : MonoBehaviour
     /// </summary>
     public void play()
     {
-        SoundManager.Instance.playSE(_seName);
+        SoundManager.GetInstance().playSE(_seName);
     }
 
     public void stop()

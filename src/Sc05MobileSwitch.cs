@@ -421,7 +421,7 @@ public class Sc05MobileSwitch : SceneBase
                 messageText = "引き継ぎが完了しました。\nゲームを再起動します。";
                 btnOKText = "タイトルへ";
                 // 初回フラグをfalseにする
-                PlayerPrefsManagement.SaveData.GetInstance().set(Sc03Title.Instance._prefix, Sc03Title.Instance._keyFL, false);
+                VALVINOR.PlayerPrefsManagement.SaveData.GetInstance().set(Sc03Title.Instance._prefix, Sc03Title.Instance._keyFL, false);
                 PlayerPrefs.Save();
 
                 // logName stays empty for this case, so pressing OK sends no analytics event.

@@ -279,7 +279,7 @@ public class Sc06Home : SceneBase {
 
 	private IEnumerator loadTreasureStatus() {
 		// APIを回し更新状態を知る
-		yield return m_TreasureChestDataCtrl.loadAsync(m_UserId, LANG);
+		yield return m_TreasureChestDataCtrl.loadAsync(m_UserId, LANG, false, null);
 		// The treasure mark shows whether a chest can be taken now. If a chest is still unlocking,
 		// a countdown turns the mark on later.
 		_imageTreasureObtainableMark.enabled = m_TreasureChestDataCtrl.getTreasureReleasable();

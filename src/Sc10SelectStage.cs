@@ -97,6 +97,8 @@ public class Sc10SelectStage : SceneBase {
     private GameObject m_StoreDetail;
     private CommonDGPopupCtrl m_StorePopup;
     private StorePopupCtrl m_StorePopupCtrl;
+    private SceneCtrl sceneCtrl { get { return SceneCtrl.GetInstance(); } }
+    private AppSceneManager sceneApp { get { return AppSceneManager.GetInstance(); } }
 
     // 初期化.
     override protected IEnumerator onInitialize() {
@@ -183,10 +185,10 @@ public class Sc10SelectStage : SceneBase {
     // BGMを再生
     override protected void playBGM() {
         if (!StageInfo._isEventMap) {
-            SoundManager.instance.playBGM(ResourcePath.audio._bgm._selectDefaultStage);
+            SoundManager.GetInstance().playBGM(ResourcePath.audio._bgm._selectDefaultStage);
         }
         else {
-            SoundManager.instance.playBGM(ResourcePath.audio._bgm._selectEventStage);
+            SoundManager.GetInstance().playBGM(ResourcePath.audio._bgm._selectEventStage);
         }
     }
 
@@ -253,7 +255,7 @@ public class Sc10SelectStage : SceneBase {
         this.m_ToNext.gameObject.SetActive(false);
 
         // SE再生
-        SoundManager.instance.playSE(ResourcePath.audio._se._releaseArea);
+        SoundManager.GetInstance().playSE(ResourcePath.audio._se._releaseArea);
 
         // エリア解放アニメーションを再生
         m_UnlockAreaAnimation.Play("UnlockArea");
@@ -998,7 +1000,7 @@ public class Sc10SelectStage : SceneBase {
             });
         }
 
-        SoundManager.instance.playSE(ResourcePath.audio._se._buttonOK);
+        SoundManager.GetInstance().playSE(ResourcePath.audio._se._buttonOK);
         popup.open();
     }
 

@@ -347,7 +347,7 @@ public class Sc12StageResult : SceneBase {
 	}
 
 	private void openWarningOverCapacityPanel() {
-		WarningOverCapacityPanelCtrl iPanel = WarningOverCapacityPanelCtrl.createInstance(m_ResPopup, m_ResWarningOverCapacityPanel);
+		CommonDGPopupCtrl iPanel = WarningOverCapacityPanelCtrl.createInstance(m_ResPopup, m_ResWarningOverCapacityPanel);
 		iPanel.open();
 	}
 
@@ -515,7 +515,7 @@ public class Sc12StageResult : SceneBase {
 	}
 
 	private void openBuyAPPanel() {
-		BuyAPPanelCtrl iPanel = BuyAPPanelCtrl.createInstance(m_ResPopup, m_ResBuyAPPanel, OnStorePopup);
+		CommonDGPopupCtrl iPanel = BuyAPPanelCtrl.createInstance(m_ResPopup, m_ResBuyAPPanel, OnStorePopup);
 		iPanel.open();
 	}
 

@@ -945,8 +945,8 @@ public class Sc30Cocking : SceneBase
                 SceneCtrl.GetInstance()._sharedUI._objectClickWall.SetActive(true);
 
                 StartCoroutine(WebViewDataCtrl.Instance.loadAsyc(m_userID,
-                                                                 WebViewDataCtrl.Instance.getUrl(WebViewDataCtrl.WebViewKindType.serviceStatement),
-                                                                 (int)WebViewDataCtrl.WebViewKindType.serviceStatement,
+                                                                 WebViewDataCtrl.Instance.getUrl((int)WebViewDataCtrl.UrlType.AOSCT),
+                                                                 (int)WebViewDataCtrl.UrlType.AOSCT,
                                                                  false,
                                                                  finishWebViewAPI)
                 );
@@ -962,8 +962,8 @@ public class Sc30Cocking : SceneBase
                 SceneCtrl.GetInstance()._sharedUI._objectClickWall.SetActive(true);
 
                 StartCoroutine(WebViewDataCtrl.Instance.loadAsyc(m_userID,
-                                                                 WebViewDataCtrl.Instance.getUrl(WebViewDataCtrl.WebViewKindType.payment),
-                                                                 (int)WebViewDataCtrl.WebViewKindType.payment,
+                                                                 WebViewDataCtrl.Instance.getUrl((int)WebViewDataCtrl.UrlType.AOS),
+                                                                 (int)WebViewDataCtrl.UrlType.AOS,
                                                                  false,
                                                                  finishWebViewAPI)
                 );

@@ -2,11 +2,9 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using VALVINOR;
-using DG.Tweening;
 using UnityEngine.UI;
 using System;
 using System.IO;
-using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine.Events;
 using AssetBundles;
 

@@ -532,7 +532,7 @@ public class Sc72UserItems : SceneBase
                 // The click wall blocks input while the web page loads; finishWebViewAPI then
                 // hands the result to the store controller.
                 VALVINOR.SingletonMonoBehaviour<SceneCtrl>.GetInstance()._sharedUI._objectClickWall.SetActive(true);
-                StartCoroutine(WebViewDataCtrl.Instance.loadAsyc(new UserDataCtrl().getUser().user_id, WebViewDataCtrl.Instance.getUrl(WebViewDataCtrl.PAGE_TYPE.TOKUSHO), (int)WebViewDataCtrl.PAGE_TYPE.TOKUSHO, false, finishWebViewAPI));
+                StartCoroutine(WebViewDataCtrl.Instance.loadAsyc(new UserDataCtrl().getUser().user_id, WebViewDataCtrl.Instance.getUrl((int)WebViewDataCtrl.UrlType.AOSCT), (int)WebViewDataCtrl.UrlType.AOSCT, false, finishWebViewAPI));
             }
             );
             m_StorePopup._btnReject.gameObject.GetComponent<PlaySoundEffectEvent>()._seName = ResourcePath.audio._se._buttonOK;
@@ -541,7 +541,7 @@ public class Sc72UserItems : SceneBase
             m_StorePopup.setOnRejectEvent(delegate ()
             {
                 VALVINOR.SingletonMonoBehaviour<SceneCtrl>.GetInstance()._sharedUI._objectClickWall.SetActive(true);
-                StartCoroutine(WebViewDataCtrl.Instance.loadAsyc(new UserDataCtrl().getUser().user_id, WebViewDataCtrl.Instance.getUrl(WebViewDataCtrl.PAGE_TYPE.SHIKIN), (int)WebViewDataCtrl.PAGE_TYPE.SHIKIN, false, finishWebViewAPI));
+                StartCoroutine(WebViewDataCtrl.Instance.loadAsyc(new UserDataCtrl().getUser().user_id, WebViewDataCtrl.Instance.getUrl((int)WebViewDataCtrl.UrlType.AOS), (int)WebViewDataCtrl.UrlType.AOS, false, finishWebViewAPI));
             }
             );
         }

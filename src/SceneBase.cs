@@ -4,13 +4,6 @@ using System.Collections;
 using VALVINOR;
 using VALVINOR.SoundManagement;
 
-public enum SceneState
-{
-    USUALLY,
-    INITILIZE,
-    TERMINATE,
-};
-
 
 public abstract class SceneBase : MonoBehaviour
 {

@@ -15,6 +15,7 @@ using UnityEngine.Rendering;
 /// while enabled and starts boot loading once the splash screen ends.
 /// </summary>
 public class SceneCtrl : SingletonMonoBehaviour<SceneCtrl> {
+	public static SceneCtrl Instance { get { return GetInstance(); } }
 	[Header("Components")]
 	public string _firstSceneName;
 	public Camera _uiCamera;

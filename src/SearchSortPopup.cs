@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 using UnityEngine.Events;
 using VALVINOR;
 using System.Linq;

@@ -230,7 +230,7 @@ public class SelectAvatarPanelCtrl : MonoBehaviour
 			LoadImageAsyncCtrl load = button._image.gameObject.AddComponent<LoadImageAsyncCtrl>();
 			// The image path is the avatar root joined with avatar_cd, e.g. root plus "A001" gives
 			// root/A001.
-			load.startLoad(System.IO.Path.Combine(ResourcePath.avatar._avatarImagesRoot, avatar.avatar_cd), loadPixuleDefult: true);
+			load.startLoad(System.IO.Path.Combine(ResourcePath.avatar._avatarImagesRoot, avatar.avatar_cd), iIsAssetBundle: true);
 
 			// ボタン押下時指定アバターの説明を表示する処理を追加
 			button.setOnTappedEvent((arg) => {
@@ -289,7 +289,7 @@ public class SelectAvatarPanelCtrl : MonoBehaviour
 		}
 
 		LoadImageAsyncCtrl load = this.m_EquipedImage.gameObject.AddComponent<LoadImageAsyncCtrl>();
-		load.startLoad(System.IO.Path.Combine(ResourcePath.avatar._avatarImagesRoot, iAvatar.avatar_cd), loadPixuleDefult: true);
+		load.startLoad(System.IO.Path.Combine(ResourcePath.avatar._avatarImagesRoot, iAvatar.avatar_cd), iIsAssetBundle: true);
 		
 		// アバター名テキスト
 		this.m_EquipedName.text = iAvatar.avatar_name;

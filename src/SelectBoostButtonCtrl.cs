@@ -52,9 +52,9 @@ public class SelectBoostButtonCtrl : MonoBehaviour
 		LoadImageAsyncCtrl loadBoost = m_Image.gameObject.AddComponent<LoadImageAsyncCtrl>();
 		// A loader component is added on every call, so calling setData twice on the same button
 		// adds a second loader.
-		loadBoost.startLoad(Path.Combine(ResourcePath.commonTexture._boostsRoot, iEntity.item_cd), loadPixuleDefult: true,
+		loadBoost.startLoad(Path.Combine(ResourcePath.commonTexture._boostsRoot, iEntity.item_cd), iIsAssetBundle: true,
 
-			iAction: (Image image) => {
+			iOnFinished: (Image image) => {
 				// The loaded sprite is fitted into a 130 by 130 box once it arrives.
 				ImageSizeFitter.Fit(image, 130f, 130f);
 			}

@@ -7,8 +7,6 @@ using System.Linq;
 using VALVINOR;
 using BR.Easing;
 using VALVINOR.SoundManagement;
-using Helper;
-using DG.Tweening;
 using System;
 
 /// <summary>

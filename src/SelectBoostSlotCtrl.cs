@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using System.IO;
-using DG.Tweening;
 
 /// <summary>
 /// One boost slot in the popup; it holds a boost entity or is empty (null entity with the empty

@@ -72,7 +72,7 @@ public class ShopItemDataCtrl : DataCtrl
         if (isReturnedError(aData)) { UnityEngine.Debug.LogError("User data not returned."); }
 
         //受信データを文字列に変換
-        Dictionary<string, object> json = (Dictionary<string, object>)VALVINOR.MiniJSON.Json.Deserialize(aData);
+        Dictionary<string, object> json = (Dictionary<string, object>)BR.MiniJSON.Json.Deserialize(aData);
 
         //アイテムリストをインスタンス化
         List<MShopBoostItemVEntity> boostEntities = new List<MShopBoostItemVEntity>();
@@ -85,7 +85,7 @@ public class ShopItemDataCtrl : DataCtrl
         foreach (object obj in (List<object>)json[MShopBoostItemVEntity.s_SaveKey])
         {
             MShopBoostItemVEntity entity = MShopBoostItemVEntity.CreateInstance<MShopBoostItemVEntity>();
-            JsonUtility.FromJsonOverwrite(VALVINOR.MiniJSON.Json.Serialize(obj), entity);
+            JsonUtility.FromJsonOverwrite(BR.MiniJSON.Json.Serialize(obj), entity);
 
             boostEntities.Add(entity);
         }
@@ -99,7 +99,7 @@ public class ShopItemDataCtrl : DataCtrl
                 MShopRoomItemVEntity aEntity = MShopRoomItemVEntity.CreateInstance<MShopRoomItemVEntity>();
 
                 //返却値を上書き
-                JsonUtility.FromJsonOverwrite(VALVINOR.MiniJSON.Json.Serialize(obj), aEntity);
+                JsonUtility.FromJsonOverwrite(BR.MiniJSON.Json.Serialize(obj), aEntity);
 
                 //リストに追加
                 roomEntities.Add(aEntity);
@@ -158,7 +158,7 @@ public class ShopItemDataCtrl : DataCtrl
         aData = aIterator.Current.ToString();
 
         //受信データを文字列に変換
-        Dictionary<string, object> aJson = (Dictionary<string, object>)VALVINOR.MiniJSON.Json.Deserialize(aData);
+        Dictionary<string, object> aJson = (Dictionary<string, object>)BR.MiniJSON.Json.Deserialize(aData);
 
         // Deserialization already ran above, so a non-JSON error body fails before this check.
         if (isReturnedError(aData)) { UnityEngine.Debug.LogError("User data not returned."); }
@@ -168,7 +168,7 @@ public class ShopItemDataCtrl : DataCtrl
             if (iSaleType == 3 || iSaleType == 4)
             {
                 //受信データを文字列に変換
-                Dictionary<string, object> json = (Dictionary<string, object>)VALVINOR.MiniJSON.Json.Deserialize(aData);
+                Dictionary<string, object> json = (Dictionary<string, object>)BR.MiniJSON.Json.Deserialize(aData);
 
                 //アイテムリストをインスタンス化
                 List<MShopBoostItemVEntity> boostEntities = new List<MShopBoostItemVEntity>();
@@ -178,7 +178,7 @@ public class ShopItemDataCtrl : DataCtrl
                 foreach (object obj in (List<object>)json[MShopBoostItemVEntity.s_SaveKey])
                 {
                     MShopBoostItemVEntity entity = MShopBoostItemVEntity.CreateInstance<MShopBoostItemVEntity>();
-                    JsonUtility.FromJsonOverwrite(VALVINOR.MiniJSON.Json.Serialize(obj), entity);
+                    JsonUtility.FromJsonOverwrite(BR.MiniJSON.Json.Serialize(obj), entity);
 
                     boostEntities.Add(entity);
                 }
@@ -193,7 +193,7 @@ public class ShopItemDataCtrl : DataCtrl
                     MShopRoomItemVEntity aEntity = MShopRoomItemVEntity.CreateInstance<MShopRoomItemVEntity>();
 
                     //返却値を上書き
-                    JsonUtility.FromJsonOverwrite(VALVINOR.MiniJSON.Json.Serialize(obj), aEntity);
+                    JsonUtility.FromJsonOverwrite(BR.MiniJSON.Json.Serialize(obj), aEntity);
 
                     //リストに追加
                     roomEntities.Add(aEntity);
@@ -251,7 +251,7 @@ public class ShopItemDataCtrl : DataCtrl
 
         // The receipt is expected to be a JSON object with a "Payload" key; otherwise the cast or
         // lookup throws.
-        Dictionary<string, object> iSignatureData = (Dictionary<string, object>)VALVINOR.MiniJSON.Json.Deserialize(iArgs.purchasedProduct.receipt);
+        Dictionary<string, object> iSignatureData = (Dictionary<string, object>)BR.MiniJSON.Json.Deserialize(iArgs.purchasedProduct.receipt);
         string iSignature = Convert.ToString(iSignatureData["Payload"]);
         // "2" is Android in getOSType's scheme; Android sends the store receipt and its payload,
         // any other value sends iReceipt with no signature.
@@ -277,7 +277,7 @@ public class ShopItemDataCtrl : DataCtrl
         aData = aIterator.Current.ToString();
 
         //受信データを文字列に変換
-        Dictionary<string, object> aJson = (Dictionary<string, object>)VALVINOR.MiniJSON.Json.Deserialize(aData);
+        Dictionary<string, object> aJson = (Dictionary<string, object>)BR.MiniJSON.Json.Deserialize(aData);
 
         // On error the code still reaches the callback, which reads return_cd from the parsed
         // reply.
@@ -335,7 +335,7 @@ public class ShopItemDataCtrl : DataCtrl
         aData = aIterator.Current.ToString();
 
         //受信データを文字列に変換
-        Dictionary<string, object> aJson = (Dictionary<string, object>)VALVINOR.MiniJSON.Json.Deserialize(aData);
+        Dictionary<string, object> aJson = (Dictionary<string, object>)BR.MiniJSON.Json.Deserialize(aData);
 
         // Unlike the purchase methods, an error stops here without touching the cached user.
         if (isReturnedError(aData)) { UnityEngine.Debug.LogError("User data not returned."); yield break; }

@@ -25,7 +25,7 @@ public class StageDataCtrl : DataCtrl
         // StageData.
         IEnumerator iterator = POSTAsync("st/gs", new Dictionary<string, object> { { "stage_id", iStageId } });
         yield return iterator;
-        Dictionary<string, object> deserialized = (Dictionary<string, object>)VALVINOR.MiniJSON.Json.Deserialize(iterator.Current.ToString());
+        Dictionary<string, object> deserialized = (Dictionary<string, object>)BR.MiniJSON.Json.Deserialize(iterator.Current.ToString());
 
         MStageVEntity stageEntity = deserializeToEntity<MStageVEntity>(deserialized[MStageVEntity.s_SaveKey]);
 
@@ -76,7 +76,7 @@ public class StageDataCtrl : DataCtrl
         IEnumerator iterator = POSTAsync("st/gs", new Dictionary<string, object> { { "stage_id", iStageId } });
         yield return iterator;
         // Returns the raw dictionary for callers that parse the stage reply themselves.
-        yield return (Dictionary<string, object>)VALVINOR.MiniJSON.Json.Deserialize(iterator.Current.ToString());
+        yield return (Dictionary<string, object>)BR.MiniJSON.Json.Deserialize(iterator.Current.ToString());
     }
 
     //こんてぃぬーするときに呼ばれる
@@ -93,7 +93,7 @@ public class StageDataCtrl : DataCtrl
             }
             yield break;
         }
-        Dictionary<string, object> deserialized = (Dictionary<string, object>)VALVINOR.MiniJSON.Json.Deserialize(iterator.Current.ToString());
+        Dictionary<string, object> deserialized = (Dictionary<string, object>)BR.MiniJSON.Json.Deserialize(iterator.Current.ToString());
 
         TUserVEntity nUser = deserializeToEntity<TUserVEntity>(deserialized[TUserVEntity.s_SaveKey]);
 

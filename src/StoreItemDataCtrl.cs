@@ -53,7 +53,7 @@ public class StoreItemDataCtrl : DataCtrl
         if (isReturnedError(aData)) { UnityEngine.Debug.LogError("User data not returned."); }
 
         //受信データを文字列に変換
-        Dictionary<string, object> aJson = (Dictionary<string, object>)VALVINOR.MiniJSON.Json.Deserialize(aData);
+        Dictionary<string, object> aJson = (Dictionary<string, object>)BR.MiniJSON.Json.Deserialize(aData);
 
         //アイテムリストをインスタンス化
         List<MStoreItemVEntity> entities = new List<MStoreItemVEntity>();
@@ -65,7 +65,7 @@ public class StoreItemDataCtrl : DataCtrl
             MStoreItemVEntity aEntity = MStoreItemVEntity.CreateInstance<MStoreItemVEntity>();
 
             //返却値を上書き
-            JsonUtility.FromJsonOverwrite(VALVINOR.MiniJSON.Json.Serialize(a), aEntity);
+            JsonUtility.FromJsonOverwrite(BR.MiniJSON.Json.Serialize(a), aEntity);
 
             //リストに追加
             entities.Add(aEntity);

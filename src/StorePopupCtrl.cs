@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Networking;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using NETTimer = System.Timers;
@@ -67,6 +66,10 @@ public class StorePopupCtrl : PopupBase,  IStoreListener
     static IStoreController m_StoreController;
     private int m_ApiCounter;
     private static readonly string SURL = "ss/gspt";
+    // ユーザーの年齢区分（age_type）：１・未認証　２・認証済み　３・年齢凍結
+    private enum AgeType { AgeUnconfirmed = 1, Adult = 2, AgeFreezing = 3, Under18 = 4 }
+    // WebViewDataCtrl.getUrl の番号（0：特定商取引法）
+    private enum WebViewType { Contract = 0 }
 
     private void Init()
     {

@@ -61,7 +61,7 @@ public class SystemDataCtrl : DataCtrl
         aData = aIterator.Current.ToString();
 
         //受信データを文字列に変換
-        Dictionary<string, object> aJson = (Dictionary<string, object>)VALVINOR.MiniJSON.Json.Deserialize(aData);
+        Dictionary<string, object> aJson = (Dictionary<string, object>)BR.MiniJSON.Json.Deserialize(aData);
 
         // The callback runs only when return_cd is 1; otherwise the caller is not notified.
         if (Convert.ToInt32(aJson["return_cd"]) == 1)
@@ -91,7 +91,7 @@ public class SystemDataCtrl : DataCtrl
         aData = aIterator.Current.ToString();
 
         //受信データを文字列に変換
-        Dictionary<string, object> aJson = (Dictionary<string, object>)VALVINOR.MiniJSON.Json.Deserialize(aData);
+        Dictionary<string, object> aJson = (Dictionary<string, object>)BR.MiniJSON.Json.Deserialize(aData);
 
         // This overload always hands return_cd to the caller.
         iCallBack(Convert.ToInt32(aJson["return_cd"]));

@@ -604,8 +604,8 @@ public class TreasureChestCtrl : TimeCtrl {
         SceneCtrl.GetInstance()._sharedUI._objectClickWall.SetActive(true);
         StartCoroutine(WebViewDataCtrl.Instance.loadAsyc(
           this.m_UserId,
-          WebViewDataCtrl.Instance.getUrl((int)WebViewDataCtrl.UrlType.Law),
-          (int)WebViewDataCtrl.UrlType.Law, false, finishWebViewAPI
+          WebViewDataCtrl.Instance.getUrl((int)WebViewDataCtrl.UrlType.AOSCT),
+          (int)WebViewDataCtrl.UrlType.AOSCT, false, finishWebViewAPI
         ));
         this.m_StorePopup.close();
       });
@@ -619,8 +619,8 @@ public class TreasureChestCtrl : TimeCtrl {
         SceneCtrl.GetInstance()._sharedUI._objectClickWall.SetActive(true);
         StartCoroutine(WebViewDataCtrl.Instance.loadAsyc(
           this.m_UserId,
-          WebViewDataCtrl.Instance.getUrl((int)WebViewDataCtrl.UrlType.SettLaw),
-          (int)WebViewDataCtrl.UrlType.SettLaw, false, finishWebViewAPI
+          WebViewDataCtrl.Instance.getUrl((int)WebViewDataCtrl.UrlType.AOS),
+          (int)WebViewDataCtrl.UrlType.AOS, false, finishWebViewAPI
         ));
         this.m_StorePopup.close();
       });

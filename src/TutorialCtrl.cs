@@ -104,7 +104,7 @@ public class TutorialCtrl : MonoBehaviour
     /// <param name="iWaitCall">呼び出し待ちするかどうか</param>
     /// <param name="iStartDelay">開始からの遅延秒数</param>
     /// <param name="iEndDelay">終了後の遅延秒数</param>
-    public IEnumerator playFreeTutorialAsync(string iTutorialCd, Vector2 iMessagePosition, float iMessageHeight, string iPagingType, bool iUseImage, bool iWaitCall, float iStartDelay, float iEndDelay)
+    public IEnumerator playFreeTutorialAsync(string iTutorialCd, Vector2 iMessagePosition, float iMessageHeight, string iPagingType, bool iUseImage = false, bool iWaitCall = false, float iStartDelay = 0f, float iEndDelay = 0f)
     {
         // This builds a temporary entry with the arrow off. Entity flags are the strings "1" and
         // "0".

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Linq;
-using BR.SharedObjects;
 using UnityEngine.UI;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using BR.SharedObjects;
 using VALVINOR.SoundManagement;
 
 /// <summary>

@@ -415,7 +415,7 @@ public class UnitBase : CollisionableObject
 		{
 			// Manual units always climb; following units climb only when the condition accepts the
 			// ladder.
-			if(p_MoveType == UnitMoveType.Manual
+			if(p_MoveType == UnitMoveType.Default
 				|| p_MoveType == UnitMoveType.Follow && m_MoveLadderCondition(fromElement))
 			{
 				this.onHitFromLadder(fromElement);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// ユニット動作方向

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using VALVINOR;
-using BR.LunchboxRush;
 
 public class WarningOverCapacityPanelCtrl : MonoBehaviour
 {

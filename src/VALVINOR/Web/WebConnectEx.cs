@@ -1,6 +1,6 @@
 using System.Collections;
 using VALVINOR.Security;
-using VALVINOR.MiniJSON;
+using BR.MiniJSON;
 
 namespace VALVINOR.Web {
 	public class WebConnectEx : WebConnect {
@@ -54,7 +54,7 @@ namespace VALVINOR.Web {
 				string iv = m_Result[ "iv" ].ToString();
 				string data = m_Result[ "data" ].ToString();
 				
-				string resultDecode	= AESCrypt.DecryptRJ256( string.Empty, iv, data );
+				string resultDecode	= AESCryptWeb.DecryptRJ256( string.Empty, iv, data );
 				var aDic2 = Json.Deserialize( resultDecode ) as System.Collections.Generic.IDictionary<string, object>;
 				m_Result = aDic2 as System.Collections.IDictionary;
 			}
