@@ -66,8 +66,8 @@ public class StorePopupCtrl : PopupBase,  IStoreListener
     static IStoreController m_StoreController;
     private int m_ApiCounter;
     private static readonly string SURL = "ss/gspt";
-    // ユーザーの年齢区分（age_type）：１・未認証　２・認証済み　３・年齢凍結
-    private enum AgeType { AgeUnconfirmed = 1, Adult = 2, AgeFreezing = 3, Under18 = 4 }
+    // ユーザーの年齢区分（TUserVEntity.age_type）
+    private enum AgeType { AgeUnconfirmed, Adult, Under18, AgeFreezing }
     // WebViewDataCtrl.getUrl の番号（0：特定商取引法）
     private enum WebViewType { Contract = 0 }
 

@@ -9,6 +9,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Game")]
+[assembly: InternalsVisibleTo("Tests")]
 
 namespace UnityEngine
 {
