@@ -37,12 +37,16 @@ internal static class Harness
     }
 
     /// <summary>Runs the routine as a coroutine, frame by frame, until it ends; returns its last value.</summary>
-    public static object Run(IEnumerator routine, int maxFrames = 3000)
+    public static object Run(IEnumerator routine, int maxFrames = 30000)
     {
         var host = GameObject.Find("TestHost") ? GameObject.Find("TestHost").GetComponent<TestHost>() : Add<TestHost>();
         bool done = false;
         host.StartCoroutine(Track(routine, () => done = true));
-        for (int i = 0; i < maxFrames && !done; i++) EngineLoop.RunFrame();
+        for (int i = 0; i < maxFrames && !done; i++)
+        {
+            EngineLoop.RunFrame();
+            System.Threading.Thread.Sleep(1);   // requests run on worker threads in real time
+        }
         Assert.True(done, "the coroutine did not end in " + maxFrames + " frames");
         return routine.Current;
     }
