@@ -15,7 +15,7 @@ public class SaveDataTests
     }
 
     [Fact]
-    public void EntityRowsAreSavedUnderIndexedKeysLoadedBackAndCleared()
+    public void EntityRowsAreSavedUnderIndexedKeysSurviveAReloadAndAreCleared()
     {
         Harness.Fresh();
         Harness.Add<SaveData>();
@@ -28,6 +28,7 @@ public class SaveDataTests
         Assert.Equal(2, PlayerPrefs.GetInt("TestVEntity_count", 0));
         Assert.Contains("\"bob\"", PlayerPrefs.GetString("1_TestVEntity"));
 
+        PlayerPrefs.Reload();   // as a new start reads them from the data folder's file
         TestVEntity.load();
         Assert.Equal(new[] { "alice", "bob" }, TestVEntity.s_DataList.Select(r => r.user_name));
         Assert.Equal(new[] { 1, 2 }, TestVEntity.s_DataList.Select(r => r.id));

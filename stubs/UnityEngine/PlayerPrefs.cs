@@ -17,6 +17,7 @@ namespace UnityEngine
         private const int FlushDelayMs = 100;
         private static readonly object s_Lock = new object();
         private static Dictionary<string, object> s_Values;
+        private static string s_Path;   // the file s_Values came from and is written to
         private static bool s_Dirty;
         private static bool s_FlushPending;
         private static System.Threading.Timer s_FlushTimer;
@@ -102,7 +103,12 @@ namespace UnityEngine
         {
             get
             {
-                if (s_Values == null) s_Values = Load();
+                // A changed data folder (another start's) reads its own file.
+                if (s_Values == null || s_Path != FilePath)
+                {
+                    Flush();
+                    s_Values = Load();
+                }
                 return s_Values;
             }
         }
@@ -110,7 +116,7 @@ namespace UnityEngine
         private static Dictionary<string, object> Load()
         {
             var result = new Dictionary<string, object>();
-            string path = FilePath;
+            string path = s_Path = FilePath;
             if (!File.Exists(path)) return result;
             Dictionary<string, object> json;
             try { json = JsonUtility.Parse(File.ReadAllText(path, Encoding.UTF8)) as Dictionary<string, object>; }
@@ -156,7 +162,7 @@ namespace UnityEngine
             s_FlushPending = false;
             if (!s_Dirty || s_Values == null) return;
             try { Write(); }
-            catch (Exception e) { Application.CallLog("PlayerPrefs: cannot write " + FilePath + ": " + e.Message, "", LogType.Error); }
+            catch (Exception e) { Application.CallLog("PlayerPrefs: cannot write " + s_Path + ": " + e.Message, "", LogType.Error); }
         }
 
         private static void Write()
@@ -164,7 +170,7 @@ namespace UnityEngine
             s_Dirty = false;
             var sb = new StringBuilder("{\n");
             bool first = true;
-            foreach (var pair in Values)
+            foreach (var pair in s_Values)
             {
                 if (!first) sb.Append(",\n");
                 first = false;
@@ -176,7 +182,7 @@ namespace UnityEngine
                 else JsonUtility.WriteString(sb, (string)pair.Value);
             }
             sb.Append("\n}\n");
-            string path = FilePath;
+            string path = s_Path;
             string tmp = path + ".tmp";
             File.WriteAllText(tmp, sb.ToString(), new UTF8Encoding(false));
             if (File.Exists(path)) File.Replace(tmp, path, null);

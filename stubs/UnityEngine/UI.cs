@@ -9,6 +9,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : MonoBehaviour
     {
         [SerializeField] Color m_Color = Color.white;

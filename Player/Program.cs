@@ -1,0 +1,171 @@
+// The start (Player/): the host's part of the game as a console program. It reads its settings,
+// builds the boot scene as Unity loads it (Boot.Start), runs frames on the engine stand-in and takes
+// the player's commands from standard input, one a line:
+//   frames N              run N frames
+//   wait SECONDS          run the frames of that many seconds of game time
+//   press NAME            tap the active Button (onClick) or Toggle (isOn flips) of the object NAME
+//   call TYPE.METHOD [ARG] what a button wired in the editor does: SendMessage to the live TYPE
+//   input NAME TEXT       type TEXT into the active InputField NAME and end the edit (onEndEdit)
+//   show                  the active scene and the active objects (indented) with their Text
+//   quit                  (also the end of the input)
+// Frames run at the pace of the wall clock (one frame per EngineLoop.FrameTime at most), as Unity's
+// player does, so server answers arrive in game time as they would. The game advances only by
+// frames and wait; press, call and input then run one frame so their effects land.
+// Settings: data folder = --data DIR or UNITY_PERSISTENT_DATA_PATH; server = --server URL or
+// UNITY_WWW_REDIRECT; Resources = UNITY_DATA_PATH, else the repo root above the program or the
+// current folder.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static class Boot
+    {
+        /// <summary>The boot scene "Sc01Splash" as Unity loads it: the boot objects (kept across
+        /// scenes), then the scene itself, whose SceneBase SceneCtrl replaces once the splash ends.</summary>
+        public static void Start()
+        {
+            Make<VALVINOR.PlayerPrefsManagement.SaveData>();
+            Make<AppCtrl>();
+            Make<AppSceneManager>();
+            Make<VALVINOR.SoundManagement.SoundManager>();
+            Make<SceneCtrl>();
+            SceneManager.LoadScene("Sc01Splash");
+        }
+
+        // The boot object of that class from its template (Resources "Boot/<class>" and its view file).
+        static void Make<T>() where T : Component
+        {
+            var go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Boot/" + typeof(T).Name));
+            go.name = typeof(T).Name;
+            UnityEngine.Object.DontDestroyOnLoad(go);
+        }
+    }
+
+    static class Program
+    {
+        static readonly Stopwatch Clock = Stopwatch.StartNew();
+        static int s_Faults;
+
+        static int Main(string[] args)
+        {
+            for (int i = 0; i + 1 < args.Length; i += 2)
+                if (args[i] == "--data") Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.GetFullPath(args[i + 1]));
+                else if (args[i] == "--server") Environment.SetEnvironmentVariable("UNITY_WWW_REDIRECT", args[i + 1]);
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_DATA_PATH")))
+                for (var d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)
+                    if (Directory.Exists(Path.Combine(d.FullName, "Resources")))
+                    {
+                        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", d.FullName);
+                        break;
+                    }
+            Console.OutputEncoding = new UTF8Encoding(false);
+            Application.logMessageReceived += (m, s, t) => { if (t == LogType.Exception || t == LogType.Error) s_Faults++; };
+
+            Boot.Start();
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0 || line.StartsWith("#")) continue;
+                Console.WriteLine("> " + line);
+                var parts = line.Split(new[] { ' ' }, 2);
+                string cmd = parts[0], rest = parts.Length > 1 ? parts[1].Trim() : "";
+                try
+                {
+                    if (cmd == "quit") break;
+                    else if (cmd == "frames") Run(int.Parse(rest));
+                    else if (cmd == "wait") Run((int)Math.Ceiling(float.Parse(rest) / EngineLoop.FrameTime - 1e-3));
+                    else if (cmd == "press") { Press(rest); Run(1); }
+                    else if (cmd == "call") { Call(rest); Run(1); }
+                    else if (cmd == "input") { TypeInto(rest); Run(1); }
+                    else if (cmd == "show") Show();
+                    else Console.WriteLine("? unknown command: " + cmd);
+                }
+                catch (Exception e) { Console.WriteLine("? " + e.Message); }
+            }
+            Console.WriteLine("> end: scene " + SceneManager.GetActiveScene().name + ", " + s_Faults + " errors/exceptions logged");
+            return 0;
+        }
+
+        static void Run(int frames)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                int due = (int)(EngineLoop.FrameTime * 1000) - (int)Clock.ElapsedMilliseconds;
+                if (due > 0) Thread.Sleep(due);
+                Clock.Restart();
+                EngineLoop.RunFrame();
+            }
+        }
+
+        static bool Active(Component c) { return c != null && c.gameObject.activeInHierarchy; }
+
+        static void Press(string name)
+        {
+            var button = UnityEngine.Object.FindObjectsOfType<Button>().LastOrDefault(b => b.name == name && Active(b));
+            var toggle = UnityEngine.Object.FindObjectsOfType<Toggle>().LastOrDefault(b => b.name == name && Active(b));
+            var sel = (Selectable)button ?? toggle;
+            if (sel == null) Console.WriteLine("? no active button or toggle " + name);
+            else if (!sel.interactable || !sel.enabled) Console.WriteLine("? " + name + " is not interactable");
+            else if (button != null) button.onClick.Invoke();
+            else toggle.isOn = !toggle.isOn;
+        }
+
+        static void Call(string text)
+        {
+            var parts = text.Split(new[] { ' ' }, 2);
+            int dot = parts[0].LastIndexOf('.');
+            string typeName = parts[0].Substring(0, dot), method = parts[0].Substring(dot + 1);
+            var type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
+                .FirstOrDefault(t => (t.Name == typeName || t.FullName == typeName) && typeof(Component).IsAssignableFrom(t));
+            var target = type == null ? null : UnityEngine.Object.FindObjectOfType(type) as Component;
+            if (target == null) { Console.WriteLine("? no live " + typeName); return; }
+            if (parts.Length < 2) { target.gameObject.SendMessage(method); return; }
+            var m = type.GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == 1);
+            var pt = m == null ? typeof(string) : m.GetParameters()[0].ParameterType;
+            object arg = pt.IsEnum ? Enum.Parse(pt, parts[1]) : Convert.ChangeType(parts[1], pt, System.Globalization.CultureInfo.InvariantCulture);
+            target.gameObject.SendMessage(method, arg);
+        }
+
+        static void TypeInto(string text)
+        {
+            var parts = text.Split(new[] { ' ' }, 2);
+            var field = UnityEngine.Object.FindObjectsOfType<InputField>().LastOrDefault(f => f.name == parts[0] && Active(f));
+            if (field == null) { Console.WriteLine("? no active input field " + parts[0]); return; }
+            field.text = parts.Length > 1 ? parts[1] : "";
+            field.onEndEdit.Invoke(field.text);
+        }
+
+        static void Show()
+        {
+            Console.WriteLine("scene " + SceneManager.GetActiveScene().name);
+            foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+                ShowTree(t, 1);
+        }
+
+        static void ShowTree(Transform t, int depth)
+        {
+            if (!t.gameObject.activeInHierarchy) return;
+            var s = new StringBuilder().Append(' ', depth * 2).Append(t.name);
+            var text = t.GetComponent<Text>();
+            if (text != null && text.enabled && text.text.Length > 0) s.Append(": \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+            var input = t.GetComponent<InputField>();
+            if (input != null) s.Append(" [input \"").Append(input.text).Append("\"]");
+            var sel = t.GetComponent<Selectable>();
+            if (sel != null && !(sel is InputField)) s.Append(sel.interactable ? " [" : " [disabled ").Append(sel.GetType().Name.ToLowerInvariant()).Append(']');
+            var toggle = sel as Toggle;
+            if (toggle != null) s.Append(toggle.isOn ? " on" : " off");
+            Console.WriteLine(s);
+            foreach (Transform c in t) ShowTree(c, depth + 1);
+        }
+    }
+}
