@@ -79,7 +79,7 @@ namespace UnityEngine
 
         public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 
-        internal static ScriptableObject CreateInstance(Type type) { return CreateInstance(type, null); }
+        public static ScriptableObject CreateInstance(Type type) { return CreateInstance(type, null); }
 
         // A new instance; `init` (e.g. reading its JSON) runs before Awake/OnEnable, as for a loaded asset.
         internal static ScriptableObject CreateInstance(Type type, Action<ScriptableObject> init)
