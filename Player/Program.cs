@@ -4,10 +4,14 @@
 //   frames N              run N frames
 //   wait SECONDS          run the frames of that many seconds of game time
 //   press NAME            tap the active Button (onClick) or Toggle (isOn flips) of the object NAME
+//                         (the one made last when several share the name: the popup on top)
 //   call TYPE.METHOD [ARG] what a button wired in the editor does: SendMessage to the live TYPE
-//   input NAME TEXT       type TEXT into the active InputField NAME and end the edit (onEndEdit)
+//   input NAME TEXT       type TEXT into the active InputField NAME and end the edit (onEndEdit;
+//                         a listener the editor wired, e.g. to onValueChanged, is reached by call)
 //   show                  the active scene and the active objects (indented) with their Text
-//   quit                  (also the end of the input)
+//   quit                  (also the end of the input); empty lines and "# ..." lines are skipped
+// Each command is echoed ("> ..."), a change of screen (the game's SceneBase) is printed as
+// "[screen] NAME", and the end line counts the errors and exceptions logged.
 // Frames run at the pace of the wall clock (one frame per EngineLoop.FrameTime at most), as Unity's
 // player does, so server answers arrive in game time as they would. The game advances only by
 // frames and wait; press, call and input then run one frame so their effects land.
@@ -49,10 +53,18 @@ namespace Player
         }
     }
 
-    static class Program
+    public static class Program
     {
         static readonly Stopwatch Clock = Stopwatch.StartNew();
         static int s_Faults;
+        static string s_Screen = "";
+
+        // The screen shown: the game's SceneBase in the scene (one at a time).
+        static string CurrentScreen()
+        {
+            var scene = UnityEngine.Object.FindObjectOfType<SceneBase>();
+            return scene == null ? "" : scene.name;
+        }
 
         static int Main(string[] args)
         {
@@ -71,28 +83,42 @@ namespace Player
 
             Boot.Start();
             string line;
-            while ((line = Console.ReadLine()) != null)
-            {
-                line = line.Trim();
-                if (line.Length == 0 || line.StartsWith("#")) continue;
-                Console.WriteLine("> " + line);
-                var parts = line.Split(new[] { ' ' }, 2);
-                string cmd = parts[0], rest = parts.Length > 1 ? parts[1].Trim() : "";
-                try
-                {
-                    if (cmd == "quit") break;
-                    else if (cmd == "frames") Run(int.Parse(rest));
-                    else if (cmd == "wait") Run((int)Math.Ceiling(float.Parse(rest) / EngineLoop.FrameTime - 1e-3));
-                    else if (cmd == "press") { Press(rest); Run(1); }
-                    else if (cmd == "call") { Call(rest); Run(1); }
-                    else if (cmd == "input") { TypeInto(rest); Run(1); }
-                    else if (cmd == "show") Show();
-                    else Console.WriteLine("? unknown command: " + cmd);
-                }
-                catch (Exception e) { Console.WriteLine("? " + e.Message); }
-            }
-            Console.WriteLine("> end: scene " + SceneManager.GetActiveScene().name + ", " + s_Faults + " errors/exceptions logged");
+            while ((line = Console.ReadLine()) != null && Execute(line)) { }
+            Console.WriteLine("> end: screen " + CurrentScreen() + ", " + s_Faults + " errors/exceptions logged");
             return 0;
+        }
+
+        /// <summary>Runs one command line of the player's (the tests drive the game with it too);
+        /// false for quit.</summary>
+        public static bool Execute(string line)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) return true;
+            Console.WriteLine("> " + line);
+            var parts = line.Split(new[] { ' ' }, 2);
+            string cmd = parts[0], rest = parts.Length > 1 ? parts[1].Trim() : "";
+            try
+            {
+                if (cmd == "quit") return false;
+                else if (cmd == "frames") Run(int.Parse(rest));
+                else if (cmd == "wait") Run((int)Math.Ceiling(float.Parse(rest) / EngineLoop.FrameTime - 1e-3));
+                else if (cmd == "press") { Press(rest); Run(1); }
+                else if (cmd == "call") { Call(rest); Run(1); }
+                else if (cmd == "input") { TypeInto(rest); Run(1); }
+                else if (cmd == "show") Show();
+                else Console.WriteLine("? unknown command: " + cmd);
+            }
+            catch (System.Reflection.TargetInvocationException e) { Fault(e.InnerException); }
+            catch (FormatException e) { Console.WriteLine("? " + e.Message); }
+            catch (Exception e) { Fault(e); }
+            return true;
+        }
+
+        // An exception thrown by what a command did (a button's listeners ...), logged as Unity logs one.
+        static void Fault(Exception e)
+        {
+            s_Faults++;
+            Console.Error.WriteLine("[Exception] " + e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
         }
 
         static void Run(int frames)
@@ -103,6 +129,8 @@ namespace Player
                 if (due > 0) Thread.Sleep(due);
                 Clock.Restart();
                 EngineLoop.RunFrame();
+                var screen = CurrentScreen();
+                if (screen != s_Screen && screen != "") Console.WriteLine("[screen] " + (s_Screen = screen));
             }
         }
 
@@ -147,7 +175,7 @@ namespace Player
 
         static void Show()
         {
-            Console.WriteLine("scene " + SceneManager.GetActiveScene().name);
+            Console.WriteLine("scene " + SceneManager.GetActiveScene().name + ", screen " + CurrentScreen());
             foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
                 ShowTree(t, 1);
         }

@@ -140,9 +140,21 @@ namespace GameServer
                 var full = Path.GetFullPath(Path.Combine(root, iRelative));
                 if (full.StartsWith(root, StringComparison.Ordinal) && File.Exists(full)) file = full;
             }
-            Console.WriteLine("GET /AssetBundles/" + iRelative + (file == null ? " -> 404" : ""));
-            if (file == null) Send(iResponse, 404, "text/plain", Encoding.UTF8.GetBytes("not found"));
+            // A bundle the manifest names (WWW.LoadFromCacheOrDownload of "<bundle>") is there, with
+            // no file of its own: its art is blank and its data files are served one by one.
+            bool bundle = file == null && IsBundle(iRelative);
+            Console.WriteLine("GET /AssetBundles/" + iRelative + (bundle ? " (bundle)" : file == null ? " -> 404" : ""));
+            if (bundle) Send(iResponse, 200, "application/octet-stream", new byte[0]);
+            else if (file == null) Send(iResponse, 404, "text/plain", Encoding.UTF8.GetBytes("not found"));
             else Send(iResponse, 200, "application/octet-stream", File.ReadAllBytes(file));
+        }
+
+        private static bool IsBundle(string iName)
+        {
+            var manifest = s_AssetBundlesDir == null ? null : Path.Combine(s_AssetBundlesDir, "AssetBundles.manifest.json");
+            if (manifest == null || !File.Exists(manifest)) return false;
+            var bundles = ((Obj)Json.Parse(File.ReadAllText(manifest)))["bundles"] as List<object>;
+            return bundles != null && bundles.OfType<Obj>().Any(b => string.Equals(b["name"] as string, iName, StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>The fields of a urlencoded or multipart form body.</summary>
