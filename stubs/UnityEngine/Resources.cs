@@ -36,7 +36,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
+using JObj = System.Collections.Generic.Dictionary<string, object>;
 
 namespace UnityEngine
 {
@@ -183,7 +183,7 @@ namespace UnityEngine
                 if (viewFile != null)
                 {
                     JObj view = null;
-                    try { view = MiniJson.Parse(File.ReadAllText(viewFile)) as JObj; }
+                    try { view = JsonUtility.Parse(File.ReadAllText(viewFile)) as JObj; }
                     catch (Exception e) { Application.CallLog("Resources: bad view file " + viewFile + ": " + e.Message, "", LogType.Error); }
                     if (view != null) ApplyNode(root, root, view);
                 }
@@ -338,6 +338,7 @@ namespace UnityEngine
         static object Convert(GameObject root, GameObject node, object v, Type t, string field)
         {
             if (v == null) return null;
+            if (v is JsonUtility.JsonNumber) v = double.Parse(v.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture);
             if (t == typeof(string)) return v as string ?? System.Convert.ToString(v, CultureInfo.InvariantCulture);
             if (t.IsEnum) return v is string ? Enum.Parse(t, (string)v, true) : Enum.ToObject(t, System.Convert.ToInt64(v));
             if (t.IsPrimitive || t == typeof(decimal)) return System.Convert.ChangeType(v, t, CultureInfo.InvariantCulture);
@@ -384,101 +385,6 @@ namespace UnityEngine
             var r = Part(go, t);
             if (r == null) Warn("cannot set a " + t.Name + " from \"" + s + "\"");
             return r;
-        }
-    }
-
-    // A JSON object with its keys in order.
-    internal sealed class JObj : List<KeyValuePair<string, object>> { }
-
-    // A small JSON reader for the view files: objects (JObj), arrays (List<object>), strings,
-    // numbers (double), true/false/null.
-    internal sealed class MiniJson
-    {
-        readonly string s;
-        int i;
-        MiniJson(string text) { s = text; }
-
-        internal static object Parse(string text)
-        {
-            var p = new MiniJson(text);
-            var v = p.Value();
-            p.Ws();
-            if (p.i < p.s.Length) throw p.Error();
-            return v;
-        }
-
-        Exception Error() { return new FormatException("JSON error at " + i); }
-        void Ws() { while (i < s.Length && char.IsWhiteSpace(s[i])) i++; }
-
-        object Value()
-        {
-            Ws();
-            if (i >= s.Length) throw Error();
-            char c = s[i];
-            if (c == '{')
-            {
-                var o = new JObj();
-                i++; Ws();
-                if (s[i] == '}') { i++; return o; }
-                while (true)
-                {
-                    Ws();
-                    var k = Str();
-                    Ws();
-                    if (s[i++] != ':') throw Error();
-                    o.Add(new KeyValuePair<string, object>(k, Value()));
-                    Ws();
-                    if (s[i] == ',') { i++; continue; }
-                    if (s[i++] == '}') return o;
-                    throw Error();
-                }
-            }
-            if (c == '[')
-            {
-                var a = new List<object>();
-                i++; Ws();
-                if (s[i] == ']') { i++; return a; }
-                while (true)
-                {
-                    a.Add(Value());
-                    Ws();
-                    if (s[i] == ',') { i++; continue; }
-                    if (s[i++] == ']') return a;
-                    throw Error();
-                }
-            }
-            if (c == '"') return Str();
-            foreach (var lit in new[] { "true", "false", "null" })
-                if (string.CompareOrdinal(s, i, lit, 0, lit.Length) == 0) { i += lit.Length; return lit == "null" ? null : (object)(lit == "true"); }
-            int st = i;
-            while (i < s.Length && "+-0123456789.eE".IndexOf(s[i]) >= 0) i++;
-            double d;
-            if (!double.TryParse(s.Substring(st, i - st), NumberStyles.Float, CultureInfo.InvariantCulture, out d)) throw Error();
-            return d;
-        }
-
-        string Str()
-        {
-            if (s[i++] != '"') throw Error();
-            var b = new StringBuilder();
-            while (s[i] != '"')
-            {
-                char c = s[i++];
-                if (c != '\\') { b.Append(c); continue; }
-                c = s[i++];
-                switch (c)
-                {
-                    case 'n': b.Append('\n'); break;
-                    case 't': b.Append('\t'); break;
-                    case 'r': b.Append('\r'); break;
-                    case 'b': b.Append('\b'); break;
-                    case 'f': b.Append('\f'); break;
-                    case 'u': b.Append((char)int.Parse(s.Substring(i, 4), NumberStyles.HexNumber)); i += 4; break;
-                    default: b.Append(c); break;
-                }
-            }
-            i++;
-            return b.ToString();
         }
     }
 }
