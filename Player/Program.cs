@@ -13,7 +13,8 @@
 // Each command is echoed ("> ..."), a change of screen (the game's SceneBase) is printed as
 // "[screen] NAME", and the end line counts the errors and exceptions logged.
 // Frames run at the pace of the wall clock (one frame per EngineLoop.FrameTime at most), as Unity's
-// player does, so server answers arrive in game time as they would. The game advances only by
+// player does, so server answers arrive in game time as they would; the tests set RealTime false
+// (frames run at once, each after the requests in flight: EngineLoop.SettleRequests). The game advances only by
 // frames and wait; press, call and input then run one frame so their effects land.
 // Settings: data folder = --data DIR or UNITY_PERSISTENT_DATA_PATH; server = --server URL or
 // UNITY_WWW_REDIRECT; Resources = UNITY_DATA_PATH, else the repo root above the program or the
@@ -56,6 +57,7 @@ namespace Player
     public static class Program
     {
         static readonly Stopwatch Clock = Stopwatch.StartNew();
+        public static bool RealTime = true;
         static int s_Faults;
         static string s_Screen = "";
 
@@ -126,7 +128,7 @@ namespace Player
             for (int i = 0; i < frames; i++)
             {
                 int due = (int)(EngineLoop.FrameTime * 1000) - (int)Clock.ElapsedMilliseconds;
-                if (due > 0) Thread.Sleep(due);
+                if (due > 0 && RealTime) Thread.Sleep(due);
                 Clock.Restart();
                 EngineLoop.RunFrame();
                 var screen = CurrentScreen();

@@ -25,9 +25,9 @@ internal static class Harness
     {
         var data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(data);
+        EngineLoop.Reset();   // before the data folder changes: what the destroyed objects save stays in the old one
         Environment.SetEnvironmentVariable("UNITY_DATA_PATH", RepoRoot);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", data);
-        EngineLoop.Reset();
         return data;
     }
 

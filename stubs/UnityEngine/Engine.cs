@@ -4,6 +4,9 @@
 //                                      coroutines, LateUpdate, Physics.StepTriggers (trigger messages,
 //                                      animators), WaitForEndOfFrame coroutines, the destroys due, a
 //                                      SceneManager.LoadScene asked for during the frame; then Time advances.
+//   UnityEngine.EngineLoop.SettleRequests  when true, a frame first waits (up to 30 s of wall time)
+//                                      for the WWW requests in flight, so a request takes no game time
+//                                      (the tests run frames without the clock)
 //   UnityEngine.EngineLoop.RunFrames(n)
 //   UnityEngine.EngineLoop.Reset()     destroys every object and clears the engine's static state (tests).
 using System;
@@ -15,6 +18,7 @@ namespace UnityEngine
     public static class EngineLoop
     {
         public static float FrameTime = 1f / 30f;
+        public static bool SettleRequests;
 
         internal static int frame;
         internal static bool inFrame;
@@ -24,6 +28,9 @@ namespace UnityEngine
 
         public static void RunFrame()
         {
+            if (SettleRequests)
+                for (var clock = System.Diagnostics.Stopwatch.StartNew(); WWW.InFlight > 0 && clock.ElapsedMilliseconds < 30000; )
+                    System.Threading.Thread.Sleep(1);
             Time.BeginFrame();
             inFrame = true;
             try

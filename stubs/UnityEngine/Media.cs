@@ -4,7 +4,10 @@
 // once, so code that waits on one goes on. An Animator plays its default state (its controller's
 // first clip) when it becomes active; the events of a played state's clip are sent late in the frame
 // it was played in; from the next frame on the state has finished and the Animator is back in its
-// default state.
+// default state. A controller described in a view ("animator", Resources.cs) is a small state machine
+// instead: Play, and SetTrigger / SetBool(true) named in it, enter a state; a state's clip ends after
+// its length in game time (at the earliest the frame after it was entered), its events are sent then
+// and the Animator goes to the state's next one, if it has one, else stays.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Audio;
@@ -25,8 +28,33 @@ namespace UnityEngine
     public class RuntimeAnimatorController : Object
     {
         [SerializeField] AnimationClip[] m_Clips = new AnimationClip[0];
+        // A described controller (view files): a state's next state, and what trigger or bool enters which.
+        internal bool described;
+        internal readonly Dictionary<string, string> next = new Dictionary<string, string>();
+        internal readonly Dictionary<string, string> triggers = new Dictionary<string, string>();
+        internal readonly Dictionary<string, string> bools = new Dictionary<string, string>();
 
         public AnimationClip[] animationClips { get { return m_Clips; } }
+
+        // A controller with one state (and clip) of that name and length in seconds per entry, the first the default.
+        internal static RuntimeAnimatorController Described(string name, IList<KeyValuePair<string, float>> states)
+        {
+            var c = new RuntimeAnimatorController { described = true };
+            c.name = name;
+            c.m_Clips = new AnimationClip[states.Count];
+            for (int i = 0; i < states.Count; i++)
+            {
+                c.m_Clips[i] = new AnimationClip { m_Length = states[i].Value };
+                c.m_Clips[i].name = states[i].Key;
+            }
+            return c;
+        }
+
+        internal AnimationClip Clip(string state)
+        {
+            foreach (var clip in m_Clips) if (clip != null && clip.name == state) return clip;
+            return null;
+        }
 
         // A controller whose only state plays a blank clip of that name.
         internal static RuntimeAnimatorController Blank(string state)
@@ -53,6 +81,7 @@ namespace UnityEngine
         [NonSerialized] int m_PlayedFrame = -1;    // the frame (EngineLoop.frame) it was played in
         [NonSerialized] bool m_EventsDue;          // its clip's events are still to be sent
         [NonSerialized] bool m_WasActive;
+        [NonSerialized] float m_PlayedAt;          // Time.time it was played at
 
         public Animator() { s_All.Add(this); }
 
@@ -77,8 +106,11 @@ namespace UnityEngine
         {
             m_State = stateName;
             m_PlayedFrame = EngineLoop.frame;
+            m_PlayedAt = Time.time;
             m_EventsDue = true;
         }
+
+        bool Described { get { return m_Controller != null && m_Controller.described; } }
 
         public void Rebind()
         {
@@ -90,7 +122,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            bool finished = m_PlayedFrame < EngineLoop.frame;
+            bool finished = m_PlayedFrame < EngineLoop.frame && !Described;
             return new AnimatorStateInfo { state = finished || m_State == null ? DefaultState : m_State };
         }
 
@@ -98,9 +130,21 @@ namespace UnityEngine
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
 
         public bool GetBool(string name) { bool v; return m_Bools.TryGetValue(name, out v) && v; }
-        public void SetBool(string name, bool value) { m_Bools[name] = value; }
+        public void SetBool(string name, bool value)
+        {
+            m_Bools[name] = value;
+            string state;
+            if (value && Described && m_Controller.bools.TryGetValue(name, out state)) Play(state);
+        }
+
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
-        public void SetTrigger(string name) { m_Triggers.Add(name); }
+
+        public void SetTrigger(string name)
+        {
+            string state;
+            if (Described && m_Controller.triggers.TryGetValue(name, out state)) Play(state);
+            else m_Triggers.Add(name);
+        }
 
         // Once a frame, late in it (from Physics.StepTriggers): an Animator that became active enters
         // its default state, unless something was played on it this frame; then the events of the
@@ -113,7 +157,17 @@ namespace UnityEngine
                 bool active = a.isActiveAndEnabled;
                 if (active && !a.m_WasActive && a.m_PlayedFrame != EngineLoop.frame) a.Play(null);
                 a.m_WasActive = active;
-                if (active && a.m_EventsDue)
+                if (active && a.m_EventsDue && a.Described)
+                {
+                    string state = a.m_State ?? a.DefaultState;
+                    var clip = a.m_Controller.Clip(state);
+                    if (a.m_PlayedFrame == EngineLoop.frame || Time.time - a.m_PlayedAt < (clip == null ? 0f : clip.length) - 1e-4f) continue;
+                    a.m_EventsDue = false;
+                    a.SendClipEvents(state);
+                    string next;
+                    if (a.m_Controller.next.TryGetValue(state, out next) && a != null) a.Play(next);
+                }
+                else if (active && a.m_EventsDue)
                 {
                     a.m_EventsDue = false;
                     a.SendClipEvents(a.m_State ?? a.DefaultState);
@@ -142,7 +196,7 @@ namespace UnityEngine
 
     public class AnimationClip : Object
     {
-        [SerializeField] float m_Length;
+        [SerializeField] internal float m_Length;
         internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
 
         public float length { get { return m_Length; } }

@@ -21,7 +21,12 @@
 //            "active": false,                           activeSelf (default true)
 //            "tag": "Name",
 //            "children": { "ChildName": node, ... },    child objects, made if missing, in this order
-//            "fields": { "field": value, "Type.field": value, ... } }
+//            "fields": { "field": value, "Type.field": value, ... },
+//            "animator": { "states": [{"name": "Idle"}, {"name": "Open", "length": 0.25, "next": "Idle"}],
+//                          "triggers": {"OpenTrigger": "Open"}, "bools": {"IsActive": "Open"} } }
+//   "animator" gives the node an Animator (if missing) whose controller has those states, the first the
+//   default, each with a clip of that name and length (seconds, default 0); Play, a trigger or a bool
+//   set true enters a state; when its clip ends it goes to "next" if given (Media.cs).
 //   A field (or settable property) is looked up on the node's components (the first that has it, or
 //   the one of that type). Values: a number / bool / string (enums by name or number); an object
 //   {"x":1,...} for a struct or [Serializable] class (its fields); for a UnityEngine.Object field a
@@ -298,6 +303,7 @@ namespace UnityEngine
                     }
                 else if (kv.Key == "active") node.activeSelf0 = kv.Value is bool && (bool)kv.Value;
                 else if (kv.Key == "tag") node.tag = kv.Value as string;
+                else if (kv.Key == "animator" && kv.Value is JObj) Describe(node, (JObj)kv.Value);
             foreach (var kv in view)
                 if (kv.Key == "children" && kv.Value is JObj)
                     foreach (var ch in (JObj)kv.Value)
@@ -308,6 +314,29 @@ namespace UnityEngine
             foreach (var kv in view)
                 if (kv.Key == "fields" && kv.Value is JObj)
                     foreach (var f in (JObj)kv.Value) SetMember(root, node, f.Key, f.Value);
+        }
+
+        // The node's Animator with the controller the view describes.
+        static void Describe(GameObject node, JObj view)
+        {
+            var states = new List<KeyValuePair<string, float>>();
+            var nexts = new Dictionary<string, string>();
+            object v;
+            foreach (var st in (view.TryGetValue("states", out v) ? v as List<object> : null) ?? new List<object>())
+            {
+                var o = st as JObj ?? new JObj();
+                string name = (o.TryGetValue("name", out v) ? v as string : null) ?? "";
+                states.Add(new KeyValuePair<string, float>(name, o.TryGetValue("length", out v) && v != null
+                    ? float.Parse(v.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture) : 0f));
+                if (o.TryGetValue("next", out v) && v is string) nexts[name] = (string)v;
+            }
+            var c = RuntimeAnimatorController.Described(node.name, states);
+            foreach (var kv in nexts) c.next[kv.Key] = kv.Value;
+            foreach (var map in new[] { "triggers", "bools" })
+                if (view.TryGetValue(map, out v) && v is JObj)
+                    foreach (var kv in (JObj)v) (map == "triggers" ? c.triggers : c.bools)[kv.Key] = kv.Value as string;
+            var animator = (Animator)(node.GetComponentOf(typeof(Animator)) ?? node.AddComponent(typeof(Animator)));
+            animator.runtimeAnimatorController = c;
         }
 
         static void Warn(string what) { Application.CallLog("Resources view: " + what, "", LogType.Warning); }

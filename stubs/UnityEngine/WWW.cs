@@ -28,6 +28,8 @@ namespace UnityEngine
         private volatile HttpWebRequest m_Request;
         private volatile bool m_Disposed;
         private Texture2D m_Texture;
+        private static int s_InFlight;   // requests started and not yet done (EngineLoop.SettleRequests)
+        internal static int InFlight { get { return Volatile.Read(ref s_InFlight); } }
 
         static WWW()
         {
@@ -118,6 +120,7 @@ namespace UnityEngine
 
         private void Start(byte[] postData, string contentType)
         {
+            Interlocked.Increment(ref s_InFlight);
             var thread = new Thread(() => Run(postData, contentType));
             thread.IsBackground = true;
             thread.Name = "WWW";
@@ -129,6 +132,7 @@ namespace UnityEngine
             m_Bytes = data ?? new byte[0];
             m_Error = err;
             m_Done = true;
+            Interlocked.Decrement(ref s_InFlight);
         }
 
         private void Run(byte[] postData, string contentType)

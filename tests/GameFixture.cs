@@ -1,0 +1,73 @@
+// Test helper: one server stand-in and one user registered once (Player/example.txt's first start, up
+// to home) for the job tests of the collection "Game". Home() boots that user's copy as the start does
+// and plays to the home screen; Play(...) then drives the game with the player's commands, frames run
+// without the clock.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[CollectionDefinition("Game")]
+public class GameCollection : ICollectionFixture<GameFixture> { }
+
+public sealed class GameFixture : IDisposable
+{
+    public readonly ServerFixture Server = new ServerFixture();
+    public readonly List<string> Faults = new List<string>();
+    readonly string m_UserData;
+
+    public GameFixture()
+    {
+        Player.Program.RealTime = false;
+        EngineLoop.SettleRequests = true;
+        Application.logMessageReceived += (message, stack, type) =>
+        {
+            if (type == LogType.Exception) Faults.Add(message + "\n" + stack);
+        };
+        m_UserData = Boot();
+        var example = File.ReadAllLines(Path.Combine(Harness.RepoRoot, "Player", "example.txt"));
+        Play(example.TakeWhile(l => !l.StartsWith("press m_BtnToMenu")).ToArray());
+        Assert.Equal("Sc06Home", Screen);
+        PlayerPrefs.Save();
+    }
+
+    /// <summary>The current screen (the game's SceneBase).</summary>
+    public string Screen
+    {
+        get
+        {
+            var scene = UnityEngine.Object.FindObjectOfType<SceneBase>();
+            return scene == null ? "" : scene.name;
+        }
+    }
+
+    // A fresh engine, the boot scene and a data folder: a copy of the registered user's, or a new one.
+    string Boot(string copyFrom = null)
+    {
+        Server.Fresh();
+        var data = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+        if (copyFrom != null)
+            foreach (var f in Directory.GetFiles(copyFrom)) File.Copy(f, Path.Combine(data, Path.GetFileName(f)), true);
+        Faults.Clear();
+        Player.Boot.Start();
+        return data;
+    }
+
+    /// <summary>The registered user's game, booted and played to the home screen.</summary>
+    public void Home()
+    {
+        Boot(m_UserData);
+        Play("wait 32", "call Sc03Title.onClickBtnToLoading", "wait 8");
+        Assert.Equal("Sc06Home", Screen);
+    }
+
+    /// <summary>Runs the player's commands (Player.Program.Execute).</summary>
+    public void Play(params string[] commands)
+    {
+        foreach (var c in commands) Player.Program.Execute(c);
+    }
+
+    public void Dispose() { Server.Dispose(); }
+}
