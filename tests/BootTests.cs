@@ -13,6 +13,8 @@ public class BootTests : IClassFixture<ServerFixture>
     public BootTests(ServerFixture server)
     {
         server.Fresh();
+        Player.Program.RealTime = false;
+        EngineLoop.SettleRequests = true;
         TUserVEntity.s_DataList = null;
         Application.logMessageReceived += (message, stack, type) =>
         {
