@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -43,16 +44,34 @@ public sealed class GameFixture : IDisposable
         }
     }
 
-    // A fresh engine, the boot scene and a data folder: a copy of the registered user's, or a new one.
+    // A fresh engine, the game's static state as a new process has it, the boot scene and a data
+    // folder: a copy of the registered user's, or a new one.
     string Boot(string copyFrom = null)
     {
         Server.Fresh();
+        ResetStatics();
         var data = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
         if (copyFrom != null)
             foreach (var f in Directory.GetFiles(copyFrom)) File.Copy(f, Path.Combine(data, Path.GetFileName(f)), true);
         Faults.Clear();
         Player.Boot.Start();
         return data;
+    }
+
+    // Every static field of the game's types (and of the generic bases they close) back to its initial value.
+    static void ResetStatics()
+    {
+        var types = new HashSet<Type>();
+        foreach (var t in typeof(SceneBase).Assembly.GetTypes())
+            for (var b = t; b != null && b.Assembly == t.Assembly; b = b.BaseType)
+                if (!b.ContainsGenericParameters) types.Add(b);
+        const BindingFlags Statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        foreach (var t in types)
+        {
+            foreach (var f in t.GetFields(Statics))
+                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+            if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+        }
     }
 
     /// <summary>The registered user's game, booted and played to the home screen.</summary>
