@@ -43,7 +43,6 @@ namespace GameServer
                 // --- generic reads: the keys, from the user's state or else the master data
                 ["a/gmcl"] = Lists("TUserAvatarListVEntity", "MAvatarCategoryTypeVEntity", "TUserRecipeCdNameVEntity", "MAvatarSkillTypeVEntity"),
                 ["a/gmal"] = Lists("TUserAvatarListVEntity"),
-                ["a/snar"] = Lists("TUserAvatarListVEntity"),
                 ["a/sta"] = ok,
                 ["st/gnml"] = Lists("MStageVEntity", "TUserAreaVEntity"),
                 ["st/guns"] = Lists("TUserStageVEntity"),
@@ -92,6 +91,7 @@ namespace GameServer
                 // --- avatars, items, stages, recipes
                 ["a/sua"] = r => { r.SetAvatar(r.Arg("avatar_cd")); return r.Reply("TUserVEntity", r.U, "TUserAvatarListVEntity", r.Mine("TUserAvatarListVEntity")); },
                 ["a/suaf"] = r => SetRow(r, "TUserAvatarListVEntity", "avatar_cd", "favorite_flg", r.Arg("favorite_type")),
+                ["a/snar"] = r => SetRow(r, "TUserAvatarListVEntity", "avatar_cd", "read_flg", "1"),
                 ["it/ssbi"] = SelectBoosts,
                 ["it/ssi"] = SellIngredient,
                 ["it/salb"] = r => { r.U["item_box_limit_num"] = Json.I(r.U["item_box_limit_num"]) + Json.I(r.ReplyValue("ExtBoxUpNum")); return r.Reply("TUserVEntity", r.U); },
