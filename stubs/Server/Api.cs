@@ -51,7 +51,7 @@ namespace GameServer
                 ["it/gibl"] = Lists("MItemBoostVEntity"),
                 ["it/guibl"] = Lists("TUserItemBoostVEntity"),
                 ["it/guil"] = Lists("TUserItemVEntity"),
-                ["it/guinl"] = Lists("TUserIngredientsVEntity"),
+                ["it/guinl"] = r => r.Reply("TUserIngredientsVEntity", r.Get("TUserIngredientsVEntity"), "ExtBoxUpNum", RaisesLeft(r)),
                 ["m/gml"] = Lists(Missions),
                 ["lb/slb"] = Lists("TUserVEntity", "MLoginBonusVEntity", "TUserLoginBonusVEntity"),
                 ["p/gpbl"] = Lists("TUserPresentBoxVEntity"),
@@ -83,7 +83,7 @@ namespace GameServer
                 ["p/subr"] = r => { r.U["ap_auto_return"] = Json.S(r.U["ap_auto_return"]) == "1" ? "0" : "1"; return r.Reply("TUserVEntity", r.U); },
                 ["log/stl"] = Tutorial,
                 ["st/sc"] = r => r.Reply("TUserVEntity", r.U),
-                ["s/ssmp"] = r => r.Reply("TUserVEntity", r.U, "purchase_id", ""),
+                ["s/ssmp"] = BuyGold,
                 ["ms/smsi"] = r => SetSwitch(r, NewSwitchId(), NewCode(6)),
                 ["ms/scms"] = r => SetSwitch(r, "", ""),
                 ["ms/sms"] = MobileSwitch,
@@ -94,7 +94,7 @@ namespace GameServer
                 ["a/snar"] = r => SetRow(r, "TUserAvatarListVEntity", "avatar_cd", "read_flg", "1"),
                 ["it/ssbi"] = SelectBoosts,
                 ["it/ssi"] = SellIngredient,
-                ["it/salb"] = r => { r.U["item_box_limit_num"] = Json.I(r.U["item_box_limit_num"]) + Json.I(r.ReplyValue("ExtBoxUpNum")); return r.Reply("TUserVEntity", r.U); },
+                ["it/salb"] = RaiseLimit,
                 ["s/ssbip"] = BuyBoost,
                 ["st/ssr"] = StageResult,
                 ["st/sarfs"] = UnlockArea,
@@ -303,7 +303,7 @@ namespace GameServer
             return r.Reply();
         }
 
-        private static Obj SellIngredient(Req r)
+        private Obj SellIngredient(Req r)
         {
             var rows = r.Mine("TUserIngredientsVEntity");
             var row = Json.Find(rows, "ingredient_cd", r.Arg("ingredient_cd"));
@@ -313,17 +313,59 @@ namespace GameServer
             if (Json.I(row["ingredient_num"]) == 0) rows.Remove(row);
             r.U["coin"] = Json.I(r.U["coin"]) + num * Json.I(r.ReplyValue("IngredientsToCoin"));
             r.U["ingredient_num"] = rows.OfType<Obj>().Sum(x => Json.I(x["ingredient_num"]));
-            return r.Reply("TUserVEntity", r.U, "TUserIngredientsVEntity", rows);
+            return r.Reply("TUserVEntity", r.U, "TUserIngredientsVEntity", rows, "ExtBoxUpNum", RaisesLeft(r));
         }
 
-        /// <summary>A shop boost product adds its count to the user's boost of that product.</summary>
+        /// <summary>How many more times the ingredient box can be raised (settings: the step, AppDefine's, and the maximum).</summary>
+        private int RaisesLeft(Req r)
+        {
+            int step = Json.I(m_Store.Settings["item_box_expand"]);
+            return Math.Max(0, Json.I(m_Store.Settings["item_box_limit_max"]) - Json.I(r.U["item_box_limit_num"]) + step - 1) / step;
+        }
+
+        /// <summary>Raises the ingredient box by a step for its gold: 2 at the maximum, 1 without enough gold.</summary>
+        private Obj RaiseLimit(Req r)
+        {
+            int left = RaisesLeft(r);
+            if (left == 0) return r.Fail(2, "ExtBoxUpNum", 0);
+            if (!Spend(r.U, "gold", Json.I(r.ReplyValue("ExtBoxMoney")))) return r.Fail(1, "ExtBoxUpNum", left);
+            r.U["item_box_limit_num"] = Math.Min(Json.I(r.U["item_box_limit_num"]) + Json.I(m_Store.Settings["item_box_expand"]), Json.I(m_Store.Settings["item_box_limit_max"]));
+            return r.Reply("TUserVEntity", r.U, "ExtBoxUpNum", RaisesLeft(r));
+        }
+
+        /// <summary>Takes a price in "coin" or "gold" (free gold first, then paid); false if the user has too little.</summary>
+        private static bool Spend(Obj iUser, string iCurrency, int iPrice)
+        {
+            if (iCurrency == "coin")
+            {
+                if (Json.I(iUser["coin"]) < iPrice) return false;
+                iUser["coin"] = Json.I(iUser["coin"]) - iPrice;
+                return true;
+            }
+            int free = Json.I(iUser["money_free"]), paid = Json.I(iUser["money"]);
+            if (free + paid < iPrice) return false;
+            iUser["money_free"] = Math.Max(0, free - iPrice);
+            iUser["money"] = paid - Math.Max(0, iPrice - free);
+            return true;
+        }
+
+        /// <summary>A shop boost product (price_type 1 gold, 2 coins) adds its count to the user's boost of its item_cd.</summary>
         private static Obj BuyBoost(Req r)
         {
             var product = Json.Find(Json.A(r.Get("MShopBoostItemVEntity")), "product_id", r.Arg("product_id"));
-            var boost = product == null ? null : Json.Find(r.Mine("TUserItemBoostVEntity"), "product_id", product["product_id"]);
-            if (boost == null) return r.Fail(1);
+            var boost = product == null ? null : Json.Find(r.Mine("TUserItemBoostVEntity"), "item_cd", product["item_cd"]);
+            if (boost == null || !Spend(r.U, Json.I(product["price_type"]) == 2 ? "coin" : "gold", Json.I(product["price_num"]))) return r.Fail(1);
             boost["item_num"] = Json.I(boost["item_num"]) + Math.Max(1, Json.I(product["product_num"]));
             return r.Reply("TUserVEntity", r.U, "MShopBoostItemVEntity", r.Get("MShopBoostItemVEntity"), "MShopRoomItemVEntity", r.Get("MShopRoomItemVEntity"));
+        }
+
+        /// <summary>A paid store purchase (only a test's paid answer gets here) adds the item's gold.</summary>
+        private static Obj BuyGold(Req r)
+        {
+            var item = Json.Find(Json.A(r.Get("MStoreItemVEntity")), "store_product_id", r.Arg("store_product_id"));
+            if (item == null) return r.Fail(1);
+            r.U["money"] = Json.I(r.U["money"]) + Json.I(item["product_num"]);
+            return r.Reply("TUserVEntity", r.U, "purchase_id", "");
         }
 
         // ---------------------------------------------------------------- stages
@@ -593,9 +635,9 @@ namespace GameServer
             return reply;
         }
 
-        public Obj Fail(int iReturnCd)
+        public Obj Fail(int iReturnCd, params object[] iKeyValues)
         {
-            var reply = Reply();
+            var reply = Reply(iKeyValues);
             reply["return_cd"] = iReturnCd;
             return reply;
         }
