@@ -75,7 +75,7 @@ namespace GameServer
                 ["u/gui"] = r => r.Reply("TUserVEntity", r.State == null ? null : r.U),
                 ["u/sun"] = SetUser("user_name", "user_name"),
                 ["u/suc"] = SetUser("comment", "comment"),
-                ["u/suav"] = r => { r.SetAvatar(r.Arg("avatar_cd")); return r.Reply("TUserVEntity", r.U); },
+                ["u/suav"] = SetOwnAvatar,
                 ["u/sua"] = r => ChangeAp(r, Math.Max(0, Json.I(r.U["ap"]) - 1)),
                 ["u/saa"] = r => ChangeAp(r, Json.I(r.U["ap"]) + r.ArgInt("ap_num")),
                 ["u/saam"] = r => ChangeAp(r, Math.Max(Json.I(r.U["ap"]), Json.I(m_Store.Settings["ap_max"]))),
@@ -158,9 +158,25 @@ namespace GameServer
             return r => r.Reply(iKeys.SelectMany(k => new object[] { k, r.Get(k) }).ToArray());
         }
 
-        private static Func<Req, Obj> SetUser(string iField, string iArg)
+        /// <summary>Sets a text of the user; 1 (forbidden word) when it holds a word of settings' forbidden_words.</summary>
+        private Func<Req, Obj> SetUser(string iField, string iArg)
         {
-            return r => { r.U[iField] = r.Arg(iArg); return r.Reply("TUserVEntity", r.U); };
+            return r =>
+            {
+                var text = r.Arg(iArg);
+                if (Json.A(m_Store.Settings["forbidden_words"]).Any(w => text.Contains(Json.S(w)))) return r.Fail(1);
+                r.U[iField] = text;
+                return r.Reply("TUserVEntity", r.U);
+            };
+        }
+
+        /// <summary>Wears an avatar the user owns; 1 (not owned) for one of avatar_num 0.</summary>
+        private static Obj SetOwnAvatar(Req r)
+        {
+            var row = Json.Find(r.Mine("TUserAvatarListVEntity"), "avatar_cd", r.Arg("avatar_cd"));
+            if (row == null || Json.I(row["avatar_num"]) <= 0) return r.Fail(1);
+            r.SetAvatar(r.Arg("avatar_cd"));
+            return r.Reply("TUserVEntity", r.U);
         }
 
         // ---------------------------------------------------------------- user
