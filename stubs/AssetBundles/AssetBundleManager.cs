@@ -73,7 +73,7 @@ namespace AssetBundles
             string key = Key(type, path);
             Object kept;
             if (s_Loaded.TryGetValue(key, out kept) && kept != null)
-                return new AssetBundleLoadAssetOperation(path, kept);
+                return new AssetBundleLoadAssetOperation(path, kept) { placeholderPath = kept is GameObject ? null : path };
 
             if (typeof(TextAsset).IsAssignableFrom(type) || typeof(ScriptableObject).IsAssignableFrom(type))
             {
