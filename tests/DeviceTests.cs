@@ -93,7 +93,7 @@ public class DeviceTests
         Assert.Equal(comment, new UserDataCtrl().getUser().comment);
         Assert.Equal(comment, TextOf("_comment"));
 
-        m_Game.Play("call Sc71UserInfo.onClickBtnToChange 3", "wait 2", "press _btnAvatar", "press _btnAccept", "wait 2");
+        m_Game.Play("call Sc71UserInfo.onClickBtnToChange 3", "wait 2", "press _btnAvatar#2", "press _btnAccept", "wait 2");
         Assert.Equal("アイコン変更エラー", TextOf("_title"));
         Assert.Equal("AVT0001", new UserDataCtrl().getUser().avatar_cd);
     }
