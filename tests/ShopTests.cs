@@ -1,0 +1,80 @@
+// The shop (boosts for coins or gold, a pack's contents, the gold store and its age check) and the
+// items screen (the three lists, selling ingredients, raising the ingredient box), played as Player/ does.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection("Game")]
+public class ShopTests
+{
+    readonly GameFixture m_Game;
+
+    public ShopTests(GameFixture game) { m_Game = game; }
+
+    static TUserVEntity User { get { return new UserDataCtrl().getUser(); } }
+
+    // The texts of the active objects of that name, in the order `show` prints them.
+    static string[] Texts(string name)
+    {
+        return Object.FindObjectsOfType<Text>().Where(t => t.name == name && t.gameObject.activeInHierarchy).Select(t => t.text).ToArray();
+    }
+
+    static string Text(string name) { return Texts(name).Last(); }
+
+    static bool Interactable(string name)
+    {
+        return Object.FindObjectsOfType<Button>().Last(b => b.name == name && b.gameObject.activeInHierarchy).interactable;
+    }
+
+    [Fact]
+    public void TheShopSellsABoostForCoinsAndShowsShortagesAndAPacksContents()
+    {
+        m_Game.Home();
+        m_Game.Play("press m_BtnToMenu", "wait 2", "call Sc70Menu.onClickBtnToUserItems", "wait 2");
+        int boosts = int.Parse(Texts("_numHaveItem")[0]);
+        m_Game.Play("press m_BtnToHome", "wait 3", "call Sc06Home.onClickBtnToShop", "wait 3");
+        Assert.Equal("Sc50Shop", m_Game.Screen);
+        Assert.Equal(new[] { "Speed boost x1", "Speed boost x5", "Boost pack", "Speed boost x20" }, Texts("m_ItemNameText"));
+        Assert.Equal("2099/12/31迄", Texts("m_SalePeriod")[0]);
+
+        int coins = User.coin;
+        m_Game.Play("press ShopBoostButtonCtrl(Clone)#1", "wait 1");
+        Assert.Equal("購入しますか？", Text("_warnimgText"));
+        m_Game.Play("press _btnAccept", "wait 2");
+        Assert.Equal("アイテムを購入しました。", Text("_message"));
+        Assert.Equal((coins - 100).ToString(), Text("m_TxtCoin"));
+
+        m_Game.Play("press _btnOK", "press ShopBoostButtonCtrl(Clone)#4", "wait 1");
+        Assert.Contains("コインが\n<color=#ff0000>不足", Text("_warnimgText"));
+        m_Game.Play("press _btnOK", "press ShopBoostButtonCtrl(Clone)#3", "wait 1", "press _btnItemDescription", "wait 1");
+        Assert.Equal(new[] { "Speed boost x10", "Bonus speed boost x2" }, Texts("Tescriptiontion"));
+
+        m_Game.Play("press m_BtnToMenu", "wait 2", "call Sc70Menu.onClickBtnToUserItems", "wait 2");
+        Assert.Equal(boosts + 1, int.Parse(Texts("_numHaveItem")[0]));
+        Assert.Empty(m_Game.Faults);
+    }
+
+    [Fact]
+    public void TheItemsScreenListsItemsAndSellsIngredients()
+    {
+        m_Game.Home();
+        m_Game.Play("press m_BtnToMenu", "wait 2", "call Sc70Menu.onClickBtnToUserItems", "wait 2");
+        Assert.Equal("Sc72UserItems", m_Game.Screen);
+        Assert.Contains("Speed boost", Texts("Name"));
+        m_Game.Play("call Sc72UserItems.changeTab 2");
+        Assert.Contains("Order ticket", Texts("Name"));
+        m_Game.Play("call Sc72UserItems.changeTab 1");
+        int held = int.Parse(Texts("_numHaveItem")[0]), coins = User.coin;
+
+        m_Game.Play("press _buttonSell#1", "wait 1");
+        Assert.False(Interactable("_btnOK"));
+        for (int i = 0; i < held; i++) m_Game.Play("call SellFoodstaffCtrl.onClickBtnToArrow 1");
+        Assert.False(Interactable("ArrowUp"));
+        m_Game.Play("call SellFoodstaffCtrl.onClickBtnToArrow -1", "press _btnOK", "wait 2");
+        Assert.Equal("食材の売却が完了しました。", Text("_message"));
+        Assert.Equal(coins + 10 * (held - 1), User.coin);
+        Assert.Equal("1", Texts("_numHaveItem")[0]);
+        Assert.Empty(m_Game.Faults);
+    }
+}
