@@ -114,16 +114,16 @@ namespace GameServer
                 ["tb/sotb"] = r => Treasure(r, null),
 
                 // --- friends (other users of this server)
-                ["f/gl"] = r => Friends(r, "TUserFriendListVEntity", s => Ids(r.State, "friends").Contains(Id(s))),
+                ["f/gl"] = r => Friends(r, "TUserFriendListVEntity", s => s == r.State || Ids(r.State, "friends").Contains(Id(s))),
                 ["f/grl"] = r => Friends(r, "TUserRequestListVEntity", s => Ids(r.State, "friend_requests").Contains(Id(s))),
                 ["f/gpl"] = r => Friends(r, "TUserPendingListVEntity", s => Ids(s, "friend_requests").Contains(Id(r.State))),
-                ["f/gfs"] = r => Friends(r, "TUserFriendSearchVEntity", s => s != r.State && Matches(s, r.Arg("word"))),
+                ["f/gfs"] = r => Friends(r, "TUserFriendSearchVEntity", s => Matches(s, r.Arg("word"))),
                 ["f/sfrq"] = r => FriendAction(r, (me, other) => !Ids(me, "friends").Contains(Id(other)) && Ids(me, "friend_requests").Add(Id(other))),
                 ["f/sfc"] = r => FriendAction(r, (me, other) => Ids(me, "friend_requests").Remove(Id(other))),
                 ["f/sfa"] = r => FriendAction(r, (me, other) => Ids(other, "friend_requests").Remove(Id(me)) && Ids(me, "friends").Add(Id(other)) | Ids(other, "friends").Add(Id(me))),
                 ["f/sfr"] = r => FriendAction(r, (me, other) => Ids(other, "friend_requests").Remove(Id(me))),
                 ["f/sfrl"] = r => FriendAction(r, (me, other) => Ids(me, "friends").Remove(Id(other)) | Ids(other, "friends").Remove(Id(me))),
-                ["p/sglf"] = r => { r.U["friend_stamp_num"] = Math.Min(Json.I(r.U["friend_stamp_num"]) + 1, Json.I(m_Store.Settings["friend_stamp_max"])); return r.Reply("TUserVEntity", r.U); },
+                ["p/sglf"] = SendLife,
             };
         }
 
@@ -510,9 +510,29 @@ namespace GameServer
                 return (object)new Obj {
                     { "user_id", me["user_id"] }, { "friend_user_id", user["user_id"] }, { "comment", user["comment"] },
                     { "avatar_cd", user["avatar_cd"] }, { "friend_user_name", user["user_name"] }, { "inquiry_id", user["inquiry_id"] },
-                    { "stage_no", top.ToString() }, { "star_total_num", user["star_total_num"] }, { "push_life_type", "0" } };
+                    { "stage_no", top.ToString() }, { "star_total_num", user["star_total_num"] }, { "push_life_type", SentToday(r.State, s) ? "1" : "0" } };
             }).ToList();
             return r.Reply(iKey, rows, "FriendStampNum", me["friend_stamp_num"], "FriendStampMax", m_Store.Settings["friend_stamp_max"]);
+        }
+
+        /// <summary>Whether the user sent a life to the other today ("life_sent": friend id to date, in the state).</summary>
+        private static bool SentToday(Obj iState, Obj iOther)
+        {
+            object sent;
+            return iState.TryGetValue("life_sent", out sent) && Json.O(sent).TryGetValue(Id(iOther).ToString(), out sent)
+                && Json.S(sent) == DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>A life sent to a friend, once a day each (1, already sent, for a second one); it earns a friend stamp up to the limit.</summary>
+        private Obj SendLife(Req r)
+        {
+            var user = r.U;
+            var other = m_Store.FindUser(r.ArgInt("friend_user_id"));
+            if (other == null || other == r.State || SentToday(r.State, other)) return r.Fail(1);
+            if (!r.State.ContainsKey("life_sent")) r.State["life_sent"] = new Obj();
+            Json.O(r.State["life_sent"])[Id(other).ToString()] = DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+            user["friend_stamp_num"] = Math.Min(Json.I(user["friend_stamp_num"]) + 1, Json.I(m_Store.Settings["friend_stamp_max"]));
+            return r.Reply("TUserVEntity", user);
         }
 
         /// <summary>An action on the user friend_user_id; 1 (already done) when it changes nothing.</summary>
