@@ -33,7 +33,7 @@ namespace GameServer
                     { "api_path", m_BaseUrl + "api/" }, { "asset_path", m_BaseUrl + "AssetBundles/" },
                     { "web_path", m_BaseUrl + "web/" }, { "event_banner_path", m_BaseUrl + "eventbanners/" } }),
                 ["ss/chk"] = ok,     // status: title, message, url from values.json; return_cd 0 = running
-                ["ss/gspt"] = ok,    // contact page: title, message, url
+                ["ss/gspt"] = r => r.Reply("url", m_BaseUrl + "web/contact"),   // contact page: title, message, url
                 ["ss/gst"] = r => r.Reply("SvCurrentTime", Now()),
                 ["ss/guwc"] = r => r.Reply("Url", m_BaseUrl + "web/" + r.Arg("url_key")),
                 ["log/sl"] = ok,
@@ -132,6 +132,15 @@ namespace GameServer
         {
             Func<Req, Obj> handler;
             var r = new Req(m_Store, iPath, iArgs);
+            if (System.IO.File.Exists(m_Store.MaintenanceFile))
+            {
+                // Maintenance: every path answers 900, with what RequestUnavailableCtrl shows (title,
+                // message, the site its button opens).
+                Console.WriteLine("  maintenance (" + m_Store.MaintenanceFile + ")");
+                var down = new Req(m_Store, "maintenance", iArgs).Fail(900);
+                down["url"] = m_BaseUrl + "web/maintenance";
+                return down;
+            }
             if (!m_Table.TryGetValue(iPath, out handler))
             {
                 Console.WriteLine("  unknown path '" + iPath + "'");

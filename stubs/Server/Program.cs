@@ -5,7 +5,8 @@
 //
 // Settings (environment variables):
 //   GAME_SERVER_PORT       port to listen on (default 8931; the argument --port N wins)
-//   GAME_SERVER_STATE      folder of state.json, the users' state (default ./stubs/Server/state)
+//   GAME_SERVER_STATE      folder of state.json, the users' state (default ./stubs/Server/state);
+//                          while a file "maintenance" is there, every path answers return_cd 900
 //   GAME_ASSETBUNDLES_DIR  folder served at /AssetBundles/ (default: the first AssetBundles/
 //                          folder found in the current dir or its parents)
 using System;

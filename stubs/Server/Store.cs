@@ -114,6 +114,10 @@ namespace GameServer
         public readonly Obj Replies;
         public readonly Obj Settings;
 
+        /// <summary>A file "maintenance" in the state folder: while it is there every path answers
+        /// return_cd 900 (Api.Answer); made and removed by hand, the server running.</summary>
+        public readonly string MaintenanceFile;
+
         private readonly string m_StateFile;
         private readonly Obj m_State;
 
@@ -127,6 +131,7 @@ namespace GameServer
 
             Directory.CreateDirectory(iStateDir);
             m_StateFile = Path.Combine(iStateDir, "state.json");
+            MaintenanceFile = Path.Combine(iStateDir, "maintenance");
             m_State = File.Exists(m_StateFile) ? Load(m_StateFile) : new Obj { { "next_user_id", 1 }, { "users", new Obj() } };
         }
 
