@@ -93,7 +93,8 @@ public class DeviceTests
         Assert.Equal(comment, new UserDataCtrl().getUser().comment);
         Assert.Equal(comment, TextOf("_comment"));
 
-        m_Game.Play("call Sc71UserInfo.onClickBtnToChange 3", "wait 2", "press _btnAvatar#2", "press _btnAccept", "wait 2");
+        // The third avatar (Baker) is never owned; the cooking test makes the second (Chef) owned.
+        m_Game.Play("call Sc71UserInfo.onClickBtnToChange 3", "wait 2", "press _btnAvatar#3", "press _btnAccept", "wait 2");
         Assert.Equal("アイコン変更エラー", TextOf("_title"));
         Assert.Equal("AVT0001", new UserDataCtrl().getUser().avatar_cd);
     }
