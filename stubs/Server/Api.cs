@@ -76,7 +76,7 @@ namespace GameServer
                 ["u/sun"] = SetUser("user_name", "user_name"),
                 ["u/suc"] = SetUser("comment", "comment"),
                 ["u/suav"] = SetOwnAvatar,
-                ["u/sua"] = r => ChangeAp(r, Math.Max(0, Json.I(r.U["ap"]) - 1)),
+                ["u/sua"] = r => Json.I(r.U["ap"]) <= 0 ? r.Fail(1) : ChangeAp(r, Json.I(r.U["ap"]) - 1),   // no AP: refused
                 ["u/saa"] = r => ChangeAp(r, Json.I(r.U["ap"]) + r.ArgInt("ap_num")),
                 ["u/saam"] = r => ChangeAp(r, Math.Max(Json.I(r.U["ap"]), Json.I(m_Store.Settings["ap_max"]))),
                 ["u/sar"] = SetAge,
@@ -97,8 +97,8 @@ namespace GameServer
                 ["it/salb"] = RaiseLimit,
                 ["s/ssbip"] = BuyBoost,
                 ["st/ssr"] = StageResult,
-                ["st/sarfs"] = UnlockArea,
-                ["st/sarm"] = UnlockArea,
+                ["st/sarfs"] = r => UnlockArea(r, "friend_stamp_num", Json.I(m_Store.Settings["unlock_area_fp"])),
+                ["st/sarm"] = r => UnlockArea(r, "money_free", Json.I(m_Store.Settings["unlock_area_gg"])),
                 ["c/sec"] = Cook,
 
                 // --- flags on the user's rows: missions, presents, notices, treasure boxes
@@ -439,14 +439,24 @@ namespace GameServer
                 "TUserIngredientsVEntity", new Arr(), "TUserIncentiveVEntity", new Arr());
         }
 
-        /// <summary>Unlocks the first locked area and opens its first stage.</summary>
-        private static Obj UnlockArea(Req r)
+        /// <summary>
+        /// Unlocks the first locked area of the maps (its exit: area_lock_state "0") for its cost in
+        /// friend points or gold (free gold first, then paid; 1 when short), and opens the first stage
+        /// of the next area, on the same map or the next one.
+        /// </summary>
+        private static Obj UnlockArea(Req r, string iPaidWith, int iCost)
         {
-            var area = r.Mine("TUserAreaVEntity").OfType<Obj>().OrderBy(a => Json.I(a["area_id"])).FirstOrDefault(a => Json.S(a["area_lock_state"]) != "0");
-            if (area == null) return r.Fail(1);
+            var stages = Json.A(r.Get("MStageVEntity")).OfType<Obj>().OrderBy(s => Json.I(s["area_id"])).ThenBy(s => Json.I(s["stage_no"])).ToList();
+            var area = r.Mine("TUserAreaVEntity").OfType<Obj>().OrderBy(a => Json.I(a["area_id"]))
+                .FirstOrDefault(a => Json.S(a["area_lock_state"]) != "0" && stages.Any(s => Json.I(s["area_id"]) == Json.I(a["area_id"])));
+            int have = Json.I(r.U[iPaidWith]) + (iPaidWith == "money_free" ? Json.I(r.U["money"]) : 0);
+            if (area == null || have < iCost) return r.Fail(1);
+            int rest = Json.I(r.U[iPaidWith]) - iCost;
+            r.U[iPaidWith] = Math.Max(0, rest);
+            if (rest < 0) r.U["money"] = Json.I(r.U["money"]) + rest;
             area["area_lock_state"] = "0";
-            var first = r.Stages().Where(s => Json.I(s["area_id"]) == Json.I(area["area_id"])).OrderBy(s => Json.I(s["stage_no"])).FirstOrDefault();
-            if (first != null) r.OpenStage(Json.I(first["stage_id"]));
+            var next = stages.FirstOrDefault(s => Json.I(s["area_id"]) > Json.I(area["area_id"]));
+            if (next != null) r.OpenStage(Json.I(next["stage_id"]));
             return r.Reply("TUserVEntity", r.U);
         }
 

@@ -99,6 +99,13 @@ namespace GameServer
                 Send(iContext.Response, 200, "text/html; charset=utf-8", Encoding.UTF8.GetBytes(page));
                 return;
             }
+            if (request.HttpMethod == "GET" && path.StartsWith("/eventbanners/", StringComparison.Ordinal))
+            {
+                // An event's banner image (Sc14SelectMap): blank, as the art is.
+                Console.WriteLine("GET " + path);
+                Send(iContext.Response, 200, "image/png", new byte[0]);
+                return;
+            }
             if (request.HttpMethod == "GET" && path == "/collect")
             {
                 // Analytics hits (GoogleAnalyticsSender) end here: taken and dropped.
