@@ -41,4 +41,48 @@ public class StageTests
         Assert.Equal(200, StageInfo._score);
         Assert.Equal(2, StageInfo._stageResultData._stageStarNum);
     }
+
+    [Fact]
+    public void PauseStopsThePlayResumeGoesOnAndGivingUpReturnsToStageSelect()
+    {
+        var stage = Enter(1);
+        var player = Object.FindObjectOfType<PlayerCtrl>().transform;
+        m_Game.Play("press m_BtnPause");
+        Assert.Equal(PlayState.Pause, stage._playState);
+        var at = player.position;
+        m_Game.Play("wait 1");
+        Assert.Equal(at, player.position);
+
+        m_Game.Play("press _btnAccept", "wait 0.5");
+        Assert.Equal(PlayState.Play, stage._playState);
+        Assert.NotEqual(at, player.position);
+
+        // Giving up sends the failed result ("1") and goes back to stage select.
+        m_Game.Play("press m_BtnPause", "press _btnReject");
+        for (int i = 0; i < 300 && m_Game.Screen != "Sc10SelectStage"; i++) m_Game.Play("frames 1");
+        Assert.Equal("Sc10SelectStage", m_Game.Screen);
+        Assert.Empty(m_Game.Faults);
+    }
+
+    [Fact]
+    public void WhenTheTimeRunsOutContinueWantsGoldAndGivingUpReturnsToStageSelect()
+    {
+        var stage = Enter(2);   // stars out of reach without a jump, 30 seconds
+        m_Game.Play("wait 30");
+        Assert.Equal(PlayState.Finished, stage._playState);
+        Assert.Equal("0", Text("m_Text"));
+        Random.InitState(1);    // a draw over 0.2: no rewarded movie offered in place of gold
+        m_Game.Play("wait 3");
+        Assert.Equal("はい", Text("_txtAccept"));
+
+        var user = new UserDataCtrl().getUser();
+        Assert.True(user.money + user.money_free < AppDefine.instance._nums._continueStage);
+        m_Game.Play("press _btnAccept", "wait 1");
+        Assert.NotNull(GameObject.Find("StoreDetail"));
+
+        m_Game.Play("press _btnCansel", "wait 1", "press _btnReject");
+        for (int i = 0; i < 300 && m_Game.Screen != "Sc10SelectStage"; i++) m_Game.Play("frames 1");
+        Assert.Equal("Sc10SelectStage", m_Game.Screen);
+        Assert.Empty(m_Game.Faults);
+    }
 }
