@@ -98,7 +98,7 @@ namespace GameServer
                 ["s/ssbip"] = BuyBoost,
                 ["st/ssr"] = StageResult,
                 ["st/sarfs"] = r => UnlockArea(r, "friend_stamp_num", Json.I(m_Store.Settings["unlock_area_fp"])),
-                ["st/sarm"] = r => UnlockArea(r, "money_free", Json.I(m_Store.Settings["unlock_area_gg"])),
+                ["st/sarm"] = r => UnlockArea(r, "gold", Json.I(m_Store.Settings["unlock_area_gg"])),
                 ["c/sec"] = Cook,
 
                 // --- flags on the user's rows: missions, presents, notices, treasure boxes
@@ -449,11 +449,9 @@ namespace GameServer
             var stages = Json.A(r.Get("MStageVEntity")).OfType<Obj>().OrderBy(s => Json.I(s["area_id"])).ThenBy(s => Json.I(s["stage_no"])).ToList();
             var area = r.Mine("TUserAreaVEntity").OfType<Obj>().OrderBy(a => Json.I(a["area_id"]))
                 .FirstOrDefault(a => Json.S(a["area_lock_state"]) != "0" && stages.Any(s => Json.I(s["area_id"]) == Json.I(a["area_id"])));
-            int have = Json.I(r.U[iPaidWith]) + (iPaidWith == "money_free" ? Json.I(r.U["money"]) : 0);
-            if (area == null || have < iCost) return r.Fail(1);
-            int rest = Json.I(r.U[iPaidWith]) - iCost;
-            r.U[iPaidWith] = Math.Max(0, rest);
-            if (rest < 0) r.U["money"] = Json.I(r.U["money"]) + rest;
+            if (area == null) return r.Fail(1);
+            if (iPaidWith == "gold" ? !Spend(r.U, "gold", iCost) : Json.I(r.U[iPaidWith]) < iCost) return r.Fail(1);
+            if (iPaidWith != "gold") r.U[iPaidWith] = Json.I(r.U[iPaidWith]) - iCost;
             area["area_lock_state"] = "0";
             var next = stages.FirstOrDefault(s => Json.I(s["area_id"]) > Json.I(area["area_id"]));
             if (next != null) r.OpenStage(Json.I(next["stage_id"]));
