@@ -35,7 +35,7 @@ public class ShopTests
         int boosts = int.Parse(Texts("_numHaveItem")[0]);
         m_Game.Play("press m_BtnToHome", "wait 3", "call Sc06Home.onClickBtnToShop", "wait 3");
         Assert.Equal("Sc50Shop", m_Game.Screen);
-        Assert.Equal(new[] { "Speed boost x1", "Speed boost x5", "Boost pack", "Speed boost x20" }, Texts("m_ItemNameText"));
+        Assert.Equal(new[] { "Speed boost x1", "Speed boost x5", "Boost pack", "Speed boost x20", "Barrier x1" }, Texts("m_ItemNameText"));
         Assert.Equal("2099/12/31迄", Texts("m_SalePeriod")[0]);
 
         int coins = User.coin;
