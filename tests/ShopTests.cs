@@ -56,7 +56,44 @@ public class ShopTests
     }
 
     [Fact]
-    public void TheItemsScreenListsItemsAndSellsIngredients()
+    public void AGoldPricedPackWithoutGoldLeadsToTheStoreWhoseGoldRaisesTheIngredientBox()
+    {
+        m_Game.Home();
+        m_Game.Play("call Sc06Home.onClickBtnToShop", "wait 3", "press ShopBoostButtonCtrl(Clone)#3", "wait 1");
+        Assert.Contains("ゴールドが\n<color=#ff0000>不足", Text("_warnimgText"));
+        m_Game.Play("press _btnOK", "wait 3");
+        Assert.Equal(new[] { "Gold x10", "Gold x50", "Gold x110" }, Texts("m_NumText"));
+
+        // The age check: a month past 12 keeps registration off, a year to come is refused, a right one is saved.
+        m_Game.Play("press m_BuyButton#3", "wait 1", "call AgeVerifyPopupCtrl.checkYearValidation 2000", "call AgeVerifyPopupCtrl.checkMonthValidation 13");
+        Assert.False(Interactable("_btnOK"));
+        m_Game.Play("call AgeVerifyPopupCtrl.checkMonthValidation 5", "call AgeVerifyPopupCtrl.checkYearValidation " + (System.DateTime.Now.Year + 1), "press _btnOK", "wait 1");
+        Assert.StartsWith("生年月に不備があります。", Text("_message"));
+        Assert.Equal("0", User.age_type);
+        m_Game.Play("press _btnOK", "call AgeVerifyPopupCtrl.checkYearValidation 2000", "press _btnOK", "wait 2");
+        Assert.Equal("1", User.age_type);
+
+        // The billing stand-in answers unpaid; a paid answer (this test's switch) brings the gold.
+        int gold = User.money + User.money_free;
+        m_Game.Play("press m_BuyButton#3", "wait 2");
+        Assert.Equal(gold, User.money + User.money_free);
+        UnityEngine.Purchasing.StandardPurchasingModule.TestAnswersPaid = true;
+        try { m_Game.Play("press m_BuyButton#3", "wait 2"); }
+        finally { UnityEngine.Purchasing.StandardPurchasingModule.TestAnswersPaid = false; }
+        Assert.Equal((gold + 110).ToString(), Text("_txtPossessionPassingNum"));
+
+        // The ingredient box is raised by AppDefine's amount for its gold.
+        int limit = User.item_box_limit_num;
+        m_Game.Play("press m_BtnToMenu", "wait 2", "call Sc70Menu.onClickBtnToUserItems", "wait 2",
+            "call Sc72UserItems.onClickBtnToUpperLimitReleaseDetail", "wait 1", "press _btnOK", "wait 2");
+        Assert.Equal("食材庫を拡張しました。", Text("DescriptionDone"));
+        Assert.Equal(limit + AppDefine.instance._nums._ingredientsLimitExpandAmount, User.item_box_limit_num);
+        Assert.Equal(gold + 10, User.money + User.money_free);
+        Assert.Empty(m_Game.Faults);
+    }
+
+    [Fact]
+    public void TheItemsScreenListsItemsSellsIngredientsAndWantsGoldForMoreRoom()
     {
         m_Game.Home();
         m_Game.Play("press m_BtnToMenu", "wait 2", "call Sc70Menu.onClickBtnToUserItems", "wait 2");
@@ -75,6 +112,12 @@ public class ShopTests
         Assert.Equal("食材の売却が完了しました。", Text("_message"));
         Assert.Equal(coins + 10 * (held - 1), User.coin);
         Assert.Equal("1", Texts("_numHaveItem")[0]);
+
+        // Without enough gold the raise leads to the gold store.
+        m_Game.Play("call Sc72UserItems.onClickBtnToUpperLimitReleaseDetail", "wait 1");
+        Assert.Equal("ぐでたまゴールドが不足しています。", Text("DescriptionNoGold"));
+        m_Game.Play("press _btnOK", "wait 3");
+        Assert.Equal(3, Texts("m_NumText").Length);
         Assert.Empty(m_Game.Faults);
     }
 }
