@@ -53,8 +53,8 @@ namespace GameServer
                 ["it/guil"] = Lists("TUserItemVEntity"),
                 ["it/guinl"] = r => r.Reply("TUserIngredientsVEntity", r.Get("TUserIngredientsVEntity"), "ExtBoxUpNum", RaisesLeft(r)),
                 ["m/gml"] = Lists(Missions),
-                ["lb/slb"] = Lists("TUserVEntity", "MLoginBonusVEntity", "TUserLoginBonusVEntity"),
-                ["p/gpbl"] = Lists("TUserPresentBoxVEntity"),
+                ["lb/slb"] = LoginBonus,
+                ["p/gpbl"] = r => r.Reply("TUserPresentBoxVEntity", Unreceived(r)),
                 ["i/gil"] = Lists("MInfomationVEntity"),
                 ["s/gpl"] = Lists("MShopBoostItemVEntity", "MShopRoomItemVEntity"),
                 ["s/gsbl"] = Lists("MShopBoostItemVEntity"),
@@ -66,8 +66,7 @@ namespace GameServer
                 ["a/garl"] = r => r.Reply("MAvatarRecipeListVEntity", r.Rows("MAvatarRecipeListVEntity", "avatar_cd", r.Arg("avatar_cd"))),
                 ["c/gial"] = r => r.Reply("MIngredientsAreaVEntity", r.Rows("MIngredientsAreaVEntity", "recipe_cd", r.Arg("recipe_cd"))),
                 ["st/gs"] = StageDetail,
-                ["ai/sai"] = r => r.Reply("TUserVEntity", r.U, "MAdsIncentiveVEntity",
-                    Json.Find(Json.A(r.Get("MAdsIncentiveVEntity")), "ads_key", r.Arg("ads_key")) ?? Json.A(r.Get("MAdsIncentiveVEntity")).FirstOrDefault()),
+                ["ai/sai"] = MovieReward,
 
                 // --- the user: registration, login, and what the client changes on it
                 ["u/scu"] = Register,
@@ -106,8 +105,8 @@ namespace GameServer
                 ["m/sms"] = Claim(Missions[1]),
                 ["m/smp"] = Claim(Missions[2]),
                 ["m/smo"] = Claim(Missions[3]),
-                ["p/spi"] = r => SetRows(r, "TUserPresentBoxVEntity", "present_box_id", r.Arg("present_box_id"), "receipt_flg", "1"),
-                ["p/sbpi"] = r => SetRows(r, "TUserPresentBoxVEntity", null, null, "receipt_flg", "1"),
+                ["p/spi"] = r => ReceivePresents(r, "present_box_id"),
+                ["p/sbpi"] = r => ReceivePresents(r, null),
                 ["i/sui"] = r => SetRows(r, "MInfomationVEntity", "info_id", r.Arg("info_id"), "read_flg", "1"),
                 ["tb/ssutb"] = r => Treasure(r, "2"),
                 ["tb/sutb"] = r => Treasure(r, "3"),
@@ -304,6 +303,57 @@ namespace GameServer
             };
         }
 
+        /// <summary>
+        /// The first call of a day (each arrival at home calls it) makes the next day's bonus due
+        /// (receipt_flg "1") and gives the day's movie rewards again; once answered it counts as
+        /// received ("2"), so the bonus shows once a day.
+        /// </summary>
+        private Obj LoginBonus(Req r)
+        {
+            var user = r.U;
+            var rows = r.Mine("TUserLoginBonusVEntity");
+            var today = DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+            Obj due = null;
+            if (!r.State.ContainsKey("login_day") || Json.S(r.State["login_day"]) != today)
+            {
+                r.State["login_day"] = today;
+                user["ads_home_cnt"] = m_Store.Settings["ads_home_cnt"];
+                due = rows.OfType<Obj>().OrderBy(x => Json.I(x["login_bonus_sort"])).FirstOrDefault(x => Json.S(x["receipt_flg"]) == "0");
+                if (due != null) due["receipt_flg"] = "1";
+            }
+            var reply = r.Reply("TUserVEntity", user, "MLoginBonusVEntity", r.Get("MLoginBonusVEntity"), "TUserLoginBonusVEntity", Json.Clone(rows));
+            if (due != null) due["receipt_flg"] = "2";
+            return reply;
+        }
+
+        /// <summary>The presents not yet received (receipt_flg "0").</summary>
+        private static Arr Unreceived(Req r)
+        {
+            return Json.Where(r.Mine("TUserPresentBoxVEntity"), "receipt_flg", "0").Cast<object>().ToList();
+        }
+
+        /// <summary>Receives the present of present_box_id (all for a null field); answers those left.</summary>
+        private static Obj ReceivePresents(Req r, string iField)
+        {
+            var rows = Unreceived(r).OfType<Obj>().Where(x => iField == null || Json.S(x[iField]) == r.Arg(iField)).ToList();
+            if (rows.Count == 0) return r.Fail(1);
+            foreach (var row in rows) row["receipt_flg"] = "1";
+            return r.Reply("TUserVEntity", r.U, "TUserPresentBoxVEntity", Unreceived(r));
+        }
+
+        /// <summary>A movie reward of the ads_key's row; home's ("Home") while the day's count (ads_home_cnt) lasts.</summary>
+        private static Obj MovieReward(Req r)
+        {
+            var user = r.U;
+            if (r.Arg("ads_key") == "Home")
+            {
+                if (Json.I(user["ads_home_cnt"]) <= 0) return r.Fail(1);
+                user["ads_home_cnt"] = Json.I(user["ads_home_cnt"]) - 1;
+            }
+            var rows = Json.A(r.Get("MAdsIncentiveVEntity"));
+            return r.Reply("TUserVEntity", user, "MAdsIncentiveVEntity", Json.Find(rows, "ads_key", r.Arg("ads_key")) ?? rows.FirstOrDefault());
+        }
+
         /// <summary>Treasure box state: "2" unlocking, "3" unlocked; null takes the box out.</summary>
         private static Obj Treasure(Req r, string iState)
         {
@@ -316,7 +366,9 @@ namespace GameServer
                 box["unlock_state_type"] = iState;
                 if (iState == "2") box["open_start_at"] = Now();
             }
-            return r.Reply("TUserVEntity", r.U, "TUserTreasureBoxList", boxes, "TIncentiveItemVEntity", new Arr());
+            // An opened box gives the rewards of its treasure_cd (master data).
+            return r.Reply("TUserVEntity", r.U, "TUserTreasureBoxList", boxes, "TIncentiveItemVEntity",
+                iState == null ? r.Rows("TIncentiveItemVEntity", "treasure_cd", box["treasure_cd"]) : new Arr());
         }
 
         /// <summary>boost_selected_cd_list is JSON text: [{"item_cd": ...}, ...], the boosts now selected.</summary>
