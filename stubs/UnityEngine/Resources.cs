@@ -26,7 +26,8 @@
 //                          "triggers": {"OpenTrigger": "Open"}, "bools": {"IsActive": "Open"} } }
 //   "animator" gives the node an Animator (if missing) whose controller has those states, the first the
 //   default, each with a clip of that name and length (seconds, default 0); Play, a trigger or a bool
-//   set true enters a state; when its clip ends it goes to "next" if given (Media.cs).
+//   set true enters a state; when its clip ends it goes to "next" if given (Media.cs). A state's
+//   "events": ["Method", ...] are the animation events the editor put at its clip's end.
 //   A field (or settable property) is looked up on the node's components (the first that has it, or
 //   the one of that type). Values: a number / bool / string (enums by name or number); an object
 //   {"x":1,...} for a struct or [Serializable] class (its fields); for a UnityEngine.Object field a
@@ -321,6 +322,7 @@ namespace UnityEngine
         {
             var states = new List<KeyValuePair<string, float>>();
             var nexts = new Dictionary<string, string>();
+            var events = new Dictionary<string, List<object>>();
             object v;
             foreach (var st in (view.TryGetValue("states", out v) ? v as List<object> : null) ?? new List<object>())
             {
@@ -329,8 +331,11 @@ namespace UnityEngine
                 states.Add(new KeyValuePair<string, float>(name, o.TryGetValue("length", out v) && v != null
                     ? float.Parse(v.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture) : 0f));
                 if (o.TryGetValue("next", out v) && v is string) nexts[name] = (string)v;
+                if (o.TryGetValue("events", out v) && v is List<object>) events[name] = (List<object>)v;
             }
             var c = RuntimeAnimatorController.Described(node.name, states);
+            foreach (var kv in events)
+                foreach (var f in kv.Value) c.Clip(kv.Key).AddEvent(new AnimationEvent { functionName = f as string, time = c.Clip(kv.Key).length });
             foreach (var kv in nexts) c.next[kv.Key] = kv.Value;
             foreach (var map in new[] { "triggers", "bools" })
                 if (view.TryGetValue(map, out v) && v is JObj)
