@@ -1,0 +1,109 @@
+// Home and missions, played as the start plays them: home's popups (avatar voice, news, presents,
+// movie reward, chest), the mission tabs, and the daily rules they rest on (login bonus, movie rewards).
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection("Game")]
+public class HomeTests
+{
+    readonly GameFixture m_Game;
+
+    public HomeTests(GameFixture game) { m_Game = game; }
+
+    // The text of the active object of that name (the one made last).
+    static string Text(string name)
+    {
+        var t = Object.FindObjectsOfType<Text>().LastOrDefault(x => x.name == name && x.gameObject.activeInHierarchy);
+        return t == null ? null : t.text;
+    }
+
+    static int Live<T>() where T : Component
+    {
+        return Object.FindObjectsOfType<T>().Count(x => x.gameObject.activeInHierarchy);
+    }
+
+    static int Unreceived() { var l = PresentDataCtrl.Instance.getPresentBoxList("0"); return l == null ? 0 : l.Count; }
+
+    [Fact]
+    public void HomesPopupsPlayTheVoiceListNewsAndPresentsAndGiveMovieAndChestRewards()
+    {
+        m_Game.Home();
+        m_Game.Play(Enumerable.Repeat("press m_btnObject", 7).Concat(new[] { "wait 1" }).ToArray());
+        Assert.False(string.IsNullOrEmpty(Text("m_voiceText")));
+
+        // News: three items; the unread text one opens its detail and is marked read.
+        m_Game.Play("press BtnNews", "wait 1");
+        Assert.Equal(3, Live<IFButtonCtrl>());
+        m_Game.Play("press m_Button#3", "wait 2");
+        Assert.Equal("This game talks to a local stand-in server.", Text("_webviewIF"));
+        Assert.Equal("1", InformationDataCtrl.Instance.getInfomationList().Single(i => i.info_id == 1).read_flg);
+
+        // Presents: receive one, then all the others.
+        m_Game.Play("press _btnOK", "wait 1", "call IFPTViewPopupCtrl.onClickBtnToPT", "wait 1");
+        int before = Unreceived();
+        Assert.Equal(before, Live<PTButtonCtrl>());
+        m_Game.Play("press m_Button#1", "wait 2");
+        Assert.Equal(before - 1, Unreceived());
+        m_Game.Play("press _btnOK", "wait 1", "call IFPTViewPopupCtrl.onClickBtnToAllPresent", "wait 2");
+        Assert.Equal("一括受け取り：" + (before - 1) + "件", Text("m_PTNumTxt"));
+        Assert.Equal(0, Unreceived());
+        m_Game.Play("press _btnOK", "wait 1", "press _btnOK", "wait 1");
+
+        // A movie reward: the day's count goes down and the reward shows.
+        int movies = new UserDataCtrl().getUser().ads_home_cnt;
+        m_Game.Play("press BtnMovie", "wait 1", "press _btnOK", "wait 2");
+        Assert.Equal(movies - 1, new UserDataCtrl().getUser().ads_home_cnt);
+        Assert.Equal("Soy sauce × 1", Text("m_CommonRewardCount"));
+        m_Game.Play("press _btnOK", "wait 1");
+
+        // The chest (after its three tutorial pages): the unlocked box opens with its rewards; the
+        // locked one starts unlocking, and saving its time with too little gold offers the store.
+        m_Game.Play("press BtnChest", "wait 2", "press _btnOK#2", "wait 1", "press _btnOK#2", "wait 1", "press _btnOK#2", "wait 1",
+            "press _buttonTreasure#1", "wait 3");
+        Assert.Equal(new[] { "Coin", "Ingredient 1" }, new[] { "Item1/Name", "Item2/Name" }
+            .Select(p => Object.FindObjectOfType<TreasureChestOpenDetailCtrl>().transform.Find(p).GetComponent<Text>().text));
+        m_Game.Play("press _btnOK#2", "wait 2", "press _buttonTreasure#1", "wait 2", "press _buttonTreasure#1", "wait 1",
+            "press _btnOK#2", "wait 1");
+        Assert.Contains("不足", Text("_textDescription"));
+        Assert.Empty(m_Game.Faults);
+    }
+
+    [Fact]
+    public void TheMissionTabsListTheirMissionsAndAClearedOneIsClaimed()
+    {
+        m_Game.Home();
+        m_Game.Play("call Sc06Home.onClickBtnToMission", "wait 3");
+        Assert.Equal("Sc07Mission", m_Game.Screen);
+        foreach (var tab in new[] { "m_MNSEToggle", "m_MNPYToggle", "m_MNORToggle", "m_MNARToggle" })
+        {
+            m_Game.Play("press " + tab, "wait 1");
+            Assert.Equal(2, Live<MNButtonCtrl>());
+        }
+        // The avatar tab: the uncleared mission (listed first) does nothing; the cleared one is claimed.
+        m_Game.Play("press m_Button#1", "wait 1");
+        Assert.Null(GameObject.Find("MSDetailPopup"));
+        Assert.Equal(1, UserMissionDataCtrl.Instance.getAvatarNum());
+        m_Game.Play("press m_Button#2", "wait 2");
+        Assert.Equal("Coin × 100", Text("m_ItemTxt"));
+        Assert.Equal(0, UserMissionDataCtrl.Instance.getAvatarNum());
+        Assert.Empty(m_Game.Faults);
+    }
+
+    [Fact]
+    public void TheLoginBonusIsDueOnTheDaysFirstArrivalOnlyAndTheDaysMovieRewardsRunOut()
+    {
+        // The first start (the fixture's) received day 1; this return home the same day shows none.
+        m_Game.Home();
+        Assert.Null(GameObject.Find("LoginBonusPopup"));
+        var days = LoginBonusDataCtrl.Instance.getUserLoginBonusBoxList().OrderBy(d => d.login_bonus_sort).Select(d => d.receipt_flg);
+        Assert.Equal(new[] { "2", "0", "0", "0", "0", "0", "0" }, days);
+
+        while (new UserDataCtrl().getUser().ads_home_cnt > 0)
+            m_Game.Play("press BtnMovie", "wait 1", "press _btnOK", "wait 2", "press _btnOK", "wait 1");
+        m_Game.Play("press BtnMovie", "wait 1");
+        Assert.Equal("本日分は再生済みです", Text("_message"));
+        Assert.False(GameObject.Find("MovieRewardPopup").GetComponent<CommonDGPopupCtrl>()._btnOK.enabled);
+    }
+}
