@@ -62,7 +62,7 @@ public class ShopTests
         m_Game.Play("call Sc06Home.onClickBtnToShop", "wait 3", "press ShopBoostButtonCtrl(Clone)#3", "wait 1");
         Assert.Contains("ゴールドが\n<color=#ff0000>不足", Text("_warnimgText"));
         m_Game.Play("press _btnOK", "wait 3");
-        Assert.Equal(new[] { "Gold x10", "Gold x50", "Gold x110" }, Texts("m_NumText"));
+        Assert.Equal(new[] { "Gold x10", "Gold x50", "Gold x100" }, Texts("m_NumText"));
 
         // The age check: a month past 12 keeps registration off, a year to come is refused, a right one is saved.
         m_Game.Play("press m_BuyButton#3", "wait 1", "call AgeVerifyPopupCtrl.checkYearValidation 2000", "call AgeVerifyPopupCtrl.checkMonthValidation 13");
@@ -80,15 +80,15 @@ public class ShopTests
         UnityEngine.Purchasing.StandardPurchasingModule.TestAnswersPaid = true;
         try { m_Game.Play("press m_BuyButton#3", "wait 2"); }
         finally { UnityEngine.Purchasing.StandardPurchasingModule.TestAnswersPaid = false; }
-        Assert.Equal((gold + 110).ToString(), Text("_txtPossessionPassingNum"));
+        Assert.Equal((gold + 100).ToString(), Text("_txtPossessionPassingNum"));
 
-        // The ingredient box is raised by AppDefine's amount for its gold.
+        // The ingredient box is raised by AppDefine's amount for its gold (what was bought: the user is left as found).
         int limit = User.item_box_limit_num;
         m_Game.Play("press m_BtnToMenu", "wait 2", "call Sc70Menu.onClickBtnToUserItems", "wait 2",
             "call Sc72UserItems.onClickBtnToUpperLimitReleaseDetail", "wait 1", "press _btnOK", "wait 2");
         Assert.Equal("食材庫を拡張しました。", Text("DescriptionDone"));
         Assert.Equal(limit + AppDefine.instance._nums._ingredientsLimitExpandAmount, User.item_box_limit_num);
-        Assert.Equal(gold + 10, User.money + User.money_free);
+        Assert.Equal(gold, User.money + User.money_free);
         Assert.Empty(m_Game.Faults);
     }
 
