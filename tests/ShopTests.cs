@@ -56,7 +56,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void AGoldPricedPackWithoutGoldLeadsToTheStoreWhoseGoldRaisesTheIngredientBox()
+    public void AGoldPricedPackWithoutGoldLeadsToTheStoreWhoseGoldRaisesTheIngredientBoxToItsMaximum()
     {
         m_Game.Home();
         m_Game.Play("call Sc06Home.onClickBtnToShop", "wait 3", "press ShopBoostButtonCtrl(Clone)#3", "wait 1");
@@ -77,23 +77,38 @@ public class ShopTests
         int gold = User.money + User.money_free;
         m_Game.Play("press m_BuyButton#3", "wait 2");
         Assert.Equal(gold, User.money + User.money_free);
-        UnityEngine.Purchasing.StandardPurchasingModule.TestAnswersPaid = true;
-        try { m_Game.Play("press m_BuyButton#3", "wait 2"); }
-        finally { UnityEngine.Purchasing.StandardPurchasingModule.TestAnswersPaid = false; }
+        BuyPaid("m_BuyButton#3");
         Assert.Equal((gold + 100).ToString(), Text("_txtPossessionPassingNum"));
 
-        // The ingredient box is raised by AppDefine's amount for its gold (what was bought: the user is left as found).
+        // The ingredient box is raised by AppDefine's amount for its gold; without gold the next raise
+        // leads to the store, whose gold raises it to its maximum, and no further (the gold bought is spent).
         int limit = User.item_box_limit_num;
         m_Game.Play("press m_BtnToMenu", "wait 2", "call Sc70Menu.onClickBtnToUserItems", "wait 2",
             "call Sc72UserItems.onClickBtnToUpperLimitReleaseDetail", "wait 1", "press _btnOK", "wait 2");
         Assert.Equal("食材庫を拡張しました。", Text("DescriptionDone"));
         Assert.Equal(limit + AppDefine.instance._nums._ingredientsLimitExpandAmount, User.item_box_limit_num);
+        m_Game.Play("press _btnOK", "call Sc72UserItems.onClickBtnToUpperLimitReleaseDetail", "wait 1");
+        Assert.Equal("ぐでたまゴールドが不足しています。", Text("DescriptionNoGold"));
+        m_Game.Play("press _btnOK", "wait 3");
+        BuyPaid("m_BuyButton#3");
+        m_Game.Play("call Sc72UserItems.onClickBtnToUpperLimitReleaseDetail", "wait 1", "press _btnOK", "wait 2");
+        Assert.Equal(limit + 2 * AppDefine.instance._nums._ingredientsLimitExpandAmount, User.item_box_limit_num);
+        m_Game.Play("press _btnOK", "call Sc72UserItems.onClickBtnToUpperLimitReleaseDetail", "wait 1");
+        Assert.Equal("これ以上拡張できません。", Text("_message"));
         Assert.Equal(gold, User.money + User.money_free);
         Assert.Empty(m_Game.Faults);
     }
 
+    // A store item bought with the billing stand-in answering paid (the test switch).
+    void BuyPaid(string button)
+    {
+        UnityEngine.Purchasing.StandardPurchasingModule.TestAnswersPaid = true;
+        try { m_Game.Play("press " + button, "wait 2"); }
+        finally { UnityEngine.Purchasing.StandardPurchasingModule.TestAnswersPaid = false; }
+    }
+
     [Fact]
-    public void TheItemsScreenListsItemsSellsIngredientsAndWantsGoldForMoreRoom()
+    public void TheItemsScreenListsItemsAndSellsIngredients()
     {
         m_Game.Home();
         m_Game.Play("press m_BtnToMenu", "wait 2", "call Sc70Menu.onClickBtnToUserItems", "wait 2");
@@ -112,12 +127,6 @@ public class ShopTests
         Assert.Equal("食材の売却が完了しました。", Text("_message"));
         Assert.Equal(coins + 10 * (held - 1), User.coin);
         Assert.Equal("1", Texts("_numHaveItem")[0]);
-
-        // Without enough gold the raise leads to the gold store.
-        m_Game.Play("call Sc72UserItems.onClickBtnToUpperLimitReleaseDetail", "wait 1");
-        Assert.Equal("ぐでたまゴールドが不足しています。", Text("DescriptionNoGold"));
-        m_Game.Play("press _btnOK", "wait 3");
-        Assert.Equal(3, Texts("m_NumText").Length);
         Assert.Empty(m_Game.Faults);
     }
 }
