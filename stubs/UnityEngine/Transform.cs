@@ -43,7 +43,7 @@ namespace UnityEngine
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {
-            if (parent == m_Parent) return;
+            if (parent == m_Parent || parent == this) return;   // parenting to itself has no effect
             for (var a = parent; a != null; a = a.m_Parent)
                 if (a == this) { Application.CallLog("SetParent: a transform cannot be its own ancestor.", "", LogType.Error); return; }
             var go = gameObject;
