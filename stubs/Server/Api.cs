@@ -460,11 +460,15 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A stage's result (stage_result_cd "0" cleared, "1" failed): used boosts are taken off;
-        /// a clear keeps the best score and stars (by the stage's score thresholds) and opens the
-        /// stages after it in the same area. StageCoin, BonusScore and ReleaseType are constants.
+        /// A stage's result (stage_result_cd "0" cleared, "1" failed): used boosts are taken off. A clear
+        /// keeps the best score and stars (by the stage's score thresholds), opens the stages after it in
+        /// the same area, and gives: coins for the score and a bonus for the time or lives left (settings),
+        /// the stage's ingredients (MIngredientsAreaVEntity; each bag picked adds its grade to each), the
+        /// treasure box picked (to the user's boxes, locked for an hour a grade) and, the first time,
+        /// settings' first_clear_incentive. When the clear gives the area all its stars while it is still
+        /// locked, the area opens as a paid unlock would, with its recipe (ReleaseType "2").
         /// </summary>
-        private static Obj StageResult(Req r)
+        private Obj StageResult(Req r)
         {
             int id = r.ArgInt("stage_id");
             var stage = r.Stage(id);
@@ -474,21 +478,104 @@ namespace GameServer
                 if (boost != null) boost["item_num"] = Math.Max(0, Json.I(boost["item_num"]) - Json.I(used["item_num"]));
             }
 
-            int stars = 0;
+            int stars = 0, coin = 0, bonus = 0;
+            string release = "0";
+            var ingredients = new Arr();
+            var incentives = new Arr();
             if (r.Arg("stage_result_cd") == "0" && stage != null)
             {
                 int score = r.ArgInt("stage_score");
                 stars = score >= Json.I(stage["stage_score3"]) ? 3 : score >= Json.I(stage["stage_score2"]) ? 2 : score >= Json.I(stage["stage_score1"]) ? 1 : 0;
                 var row = r.OpenStage(id);
+                if (Json.I(row["clear_num"]) == 0) incentives.Add(Json.Clone(m_Store.Settings["first_clear_incentive"]));
                 row["clear_num"] = Json.I(row["clear_num"]) + 1;
                 row["clear_score"] = Math.Max(score, Json.I(row["clear_score"]));
                 row["clear_star_num"] = Math.Max(stars, Json.I(row["clear_star_num"]));
                 foreach (var next in r.Stages().Where(s => Json.I(s["prev_stage_id"]) == id && Json.I(s["area_id"]) == Json.I(stage["area_id"])))
                     r.OpenStage(Json.I(next["stage_id"]));
                 r.U["star_total_num"] = r.Mine("TUserStageVEntity").OfType<Obj>().Sum(x => Json.I(x["clear_star_num"]));
+
+                coin = score / Math.Max(1, Json.I(m_Store.Settings["result_coin_points"]));
+                bonus = r.ArgInt("limit_num") * Json.I(Json.O(m_Store.Settings["result_bonus"])[Json.S(stage["stage_limit_type"])]);
+                r.U["coin"] = Json.I(r.U["coin"]) + coin;
+                int each = 1 + r.ArgList("gunny_bag").OfType<Obj>().Sum(b => Grade(b["gunny_bug_cd"]) * Json.I(b["gunny_bug_num"]));
+                foreach (var cd in r.Rows("MIngredientsAreaVEntity", "stage_id", id).OfType<Obj>().Select(x => Json.S(x["ingredient_cd"])).Distinct())
+                    ingredients.Add(AddIngredient(r, cd, each));
+                AddTreasureBox(r, r.Arg("treasurebox_cd"), stage);
+                if (ReleaseArea(r, stage, incentives)) release = "2";
+                foreach (var incentive in incentives.OfType<Obj>()) Give(r, incentive);
             }
-            return r.Reply("MStageVEntity", stage, "StageStarNum", stars, "TUserVEntity", r.U,
-                "TUserIngredientsVEntity", new Arr(), "TUserIncentiveVEntity", new Arr());
+            return r.Reply("MStageVEntity", stage, "StageStarNum", stars, "StageCoin", coin, "BonusScore", bonus, "ReleaseType", release,
+                "TUserVEntity", r.U, "TUserIngredientsVEntity", ingredients, "TUserIncentiveVEntity", incentives);
+        }
+
+        /// <summary>An item's grade: the number in its code (GB002, TB003).</summary>
+        private static int Grade(object iCd)
+        {
+            var digits = new string(Json.S(iCd).Where(char.IsDigit).ToArray());
+            return digits == "" ? 0 : int.Parse(digits);
+        }
+
+        /// <summary>Adds to the user's ingredient (named as the recipes name it); the row given as the reply lists it.</summary>
+        private static Obj AddIngredient(Req r, string iCd, int iNum)
+        {
+            var rows = r.Mine("TUserIngredientsVEntity");
+            var row = Json.Find(rows, "ingredient_cd", iCd);
+            if (row == null)
+            {
+                var named = Json.Find(r.Mine("TUserRecipeIngredientsVEntity"), "ingredient_cd", iCd) ?? new Obj();
+                row = new Obj { { "user_id", r.U["user_id"] }, { "ingredient_cd", iCd }, { "ingredient_num", 0 },
+                    { "ingredient_name", named.ContainsKey("ingredient_name") ? named["ingredient_name"] : iCd },
+                    { "ingredient_description", named.ContainsKey("ingredient_description") ? named["ingredient_description"] : "" } };
+                rows.Add(row);
+            }
+            row["ingredient_num"] = Json.I(row["ingredient_num"]) + iNum;
+            r.U["ingredient_num"] = rows.OfType<Obj>().Sum(x => Json.I(x["ingredient_num"]));
+            var got = (Obj)Json.Clone(row);
+            got["ingredient_num"] = iNum;
+            return got;
+        }
+
+        private static void AddTreasureBox(Req r, string iCd, Obj iStage)
+        {
+            var item = Json.Find(Json.A(r.Get("MItemVEntity")), "item_cd", iCd);
+            if (item == null) return;
+            var boxes = r.Mine("TUserTreasureBoxList");
+            boxes.Add(new Obj { { "treasure_box_id", boxes.OfType<Obj>().Select(b => Json.I(b["treasure_box_id"])).DefaultIfEmpty(0).Max() + 1 },
+                { "treasure_cd", iCd }, { "treasure_box_name", item["item_name"] }, { "treasure_box_description", item["item_description"] },
+                { "lock_time", 60 * Grade(iCd) }, { "area_id", iStage["area_id"] }, { "stage_id", iStage["stage_id"] },
+                { "find_at", Now() }, { "open_start_at", "" }, { "receipt_at", "" }, { "unlock_state_type", "1" } });
+        }
+
+        /// <summary>All the stars of a locked area open it and the next area's first stage, with the area's recipe.</summary>
+        private static bool ReleaseArea(Req r, Obj iStage, Arr iIncentives)
+        {
+            int areaId = Json.I(iStage["area_id"]);
+            var area = Json.Find(r.Mine("TUserAreaVEntity"), "area_id", areaId);
+            var stages = r.Stages().Where(s => Json.I(s["area_id"]) == areaId).ToList();
+            if (area == null || Json.S(area["area_lock_state"]) == "0"
+                || stages.Any(s => Json.I((Json.Find(r.Mine("TUserStageVEntity"), "stage_id", s["stage_id"]) ?? new Obj { { "clear_star_num", 0 } })["clear_star_num"]) < 3)) return false;
+            area["area_lock_state"] = "0";
+            var next = Json.A(r.Get("MStageVEntity")).OfType<Obj>().OrderBy(s => Json.I(s["area_id"])).ThenBy(s => Json.I(s["stage_no"]))
+                .FirstOrDefault(s => Json.I(s["area_id"]) > areaId);
+            if (next != null) r.OpenStage(Json.I(next["stage_id"]));
+            foreach (var recipe in Json.Where(r.Mine("TUserRecipeVEntity"), "area_id", areaId).Where(x => Json.S(x["possess_flg"]) != "1").Take(1))
+                iIncentives.Add(new Obj { { "incentive_cd", recipe["recipe_cd"] }, { "incentive_name", recipe["recipe_name"] },
+                    { "incentive_num", 1 }, { "incentive_description", recipe["recipe_description"] } });
+            return true;
+        }
+
+        /// <summary>An incentive to the user: coins, gold, a boost or a recipe, by its code.</summary>
+        private static void Give(Req r, Obj iIncentive)
+        {
+            var cd = Json.S(iIncentive["incentive_cd"]);
+            int num = Json.I(iIncentive["incentive_num"]);
+            var boost = Json.Find(r.Mine("TUserItemBoostVEntity"), "item_cd", cd);
+            var recipe = Json.Find(r.Mine("TUserRecipeVEntity"), "recipe_cd", cd);
+            if (cd == "COIN") r.U["coin"] = Json.I(r.U["coin"]) + num;
+            else if (cd == "MONEY") r.U["money_free"] = Json.I(r.U["money_free"]) + num;
+            else if (boost != null) boost["item_num"] = Json.I(boost["item_num"]) + num;
+            else if (recipe != null) recipe["possess_flg"] = "1";
         }
 
         /// <summary>

@@ -1,0 +1,86 @@
+// Stage result (Sc12StageResult): a cleared stage's result played as Player/ does, then the server's rules it shows.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection("Game")]
+public class ResultTests
+{
+    readonly GameFixture m_Game;
+
+    public ResultTests(GameFixture game) { m_Game = game; }
+
+    static TUserVEntity User { get { return new UserDataCtrl().getUser(); } }
+
+    // The digits of a counted-up number as laid out, highest first.
+    static string Digits(string group)
+    {
+        return string.Concat(GameObject.Find(group).GetComponentsInChildren<Text>().Select(t => t.text));
+    }
+
+    static Button Active(string name)
+    {
+        return Object.FindObjectsOfType<Button>().LastOrDefault(b => b.name == name && b.gameObject.activeInHierarchy && b.interactable);
+    }
+
+    // Stage 1 from stage select (AP full first), played until its result screen's buttons can be
+    // pressed; every panel on the way is shown (its texts kept) and closed with OK.
+    List<string> ClearStage1()
+    {
+        m_Game.Home();
+        Harness.Run(new UserDataCtrl().buyAPAsync(() => { }, null));
+        m_Game.Play("call AppSceneManager.changeScene 7", "wait 5", "press StageButtonCtrl(Clone)#1", "wait 2", "press _btnAccept");
+        Random.InitState(1);    // a draw over 0.1: no movie ad offered after the result
+        for (int i = 0; i < 3000 && m_Game.Screen != "Sc12StageResult"; i++) m_Game.Play("frames 1");
+        m_Game.Play("wait 1");
+        var panels = new List<string>();
+        for (int i = 0; i < 3000 && Active("m_BtnRetry") == null; i++)
+        {
+            m_Game.Play("frames 1");
+            if (Active("_btnOK") == null) continue;
+            panels.Add(string.Join("|", Object.FindObjectOfType<CommonDGPopupCtrl>().GetComponentsInChildren<Text>().Select(t => t.text)));
+            m_Game.Play("press _btnOK", "wait 1");
+        }
+        Assert.Equal("Sc12StageResult", m_Game.Screen);
+        return panels;
+    }
+
+    [Fact]
+    public void AClearedStageCountsUpItsResultAndGoesBackToStageSelectWithTheNextStageOpen()
+    {
+        int coin = User.coin;
+        var panels = ClearStage1();
+        var result = StageInfo._stageResultData;
+        Assert.Equal("200", Digits("m_Scores"));
+        Assert.Equal(result._bonusScore.ToString(), Digits("m_Bonuses"));
+        Assert.Equal(result._stageCoin.ToString(), Digits("m_Coins"));
+        Assert.True(result._bonusScore > 0 && result._stageCoin > 0);
+        var stars = Object.FindObjectOfType<Sc12StageResult>().transform.Find("m_Stars").GetComponentsInChildren<Animator>();
+        Assert.Equal(new[] { true, true, false }, stars.Select(a => a.GetCurrentAnimatorStateInfo(0).IsName("ResultStar")));
+
+        // The stage's ingredient, then each incentive (a first clear's coins), each on its own panel.
+        Assert.Contains("x1", panels[0].Split('|'));
+        Assert.Equal(result._incentives.Count + 1, panels.Count);
+        int given = result._incentives.Where(x => x.incentive_cd == "COIN").Sum(x => x.incentive_num);
+        Assert.Equal(coin + result._stageCoin + given, User.coin);
+
+        m_Game.Play("press m_BtnToSelectStage", "wait 5");
+        Assert.Equal("Sc10SelectStage", m_Game.Screen);
+        Assert.True(Object.FindObjectsOfType<StageButtonCtrl>().Single(b => b._entity.stage_id == 2).GetComponent<Button>().interactable);
+        Assert.Empty(m_Game.Faults);
+    }
+
+    [Fact]
+    public void RetryStartsTheStageAgainForItsAP()
+    {
+        ClearStage1();
+        int ap = User.ap;
+        m_Game.Play("press m_BtnRetry", "wait 2", "press _btnAccept", "wait 5");
+        Assert.Equal("Sc11Stage", m_Game.Screen);
+        Assert.Equal(ap - 1, User.ap);
+        Assert.Empty(m_Game.Faults);
+        Harness.Run(new UserDataCtrl().buyAPAsync(() => { }, null));
+    }
+}
