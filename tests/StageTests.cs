@@ -17,9 +17,11 @@ public class StageTests
         m_Game.Play("call AppSceneManager.changeScene 7", "wait 5");
         m_Game.Faults.Clear();
         StageInfo._stageId = stageId;
-        m_Game.Play("call AppSceneManager.changeScene 8", "wait 6");
-        Assert.Equal("Sc11Stage", m_Game.Screen);
-        return Object.FindObjectOfType<Sc11Stage>();
+        m_Game.Play("call AppSceneManager.changeScene 8", "wait 1");
+        var stage = Object.FindObjectOfType<Sc11Stage>();
+        for (int i = 0; i < 300 && stage._playState != PlayState.Play; i++) m_Game.Play("frames 1");
+        Assert.Equal(PlayState.Play, stage._playState);    // the opening played: the player starts to run
+        return stage;
     }
 
     static string Text(string name)
@@ -30,8 +32,7 @@ public class StageTests
     [Fact]
     public void AScoreStageIsClearedFromItsData()
     {
-        var stage = Enter(1);
-        Assert.Equal(PlayState.Play, stage._playState);
+        Enter(1);
         for (int i = 0; i < 600 && m_Game.Screen != "Sc12StageResult"; i++) m_Game.Play("frames 1");
         Assert.Empty(m_Game.Faults);
 
@@ -68,7 +69,7 @@ public class StageTests
     public void WhenTheTimeRunsOutContinueWantsGoldAndGivingUpReturnsToStageSelect()
     {
         var stage = Enter(2);   // stars out of reach without a jump, 30 seconds
-        m_Game.Play("wait 30");
+        m_Game.Play("wait 31");
         Assert.Equal(PlayState.Finished, stage._playState);
         Assert.Equal("0", Text("m_Text"));
         Random.InitState(1);    // a draw over 0.2: no rewarded movie offered in place of gold
@@ -83,6 +84,48 @@ public class StageTests
         m_Game.Play("press _btnCansel", "wait 1", "press _btnReject");
         for (int i = 0; i < 300 && m_Game.Screen != "Sc10SelectStage"; i++) m_Game.Play("frames 1");
         Assert.Equal("Sc10SelectStage", m_Game.Screen);
+        Assert.Empty(m_Game.Faults);
+    }
+
+    static bool GoalOpen() { return Object.FindObjectOfType<GoalCtrl>().canGaol(); }
+
+    [Fact]
+    public void AClearKeyStageOpensItsGoalWhenAllItsKeysAreTaken()
+    {
+        Enter(4);   // two keys, a gunny bag, a treasure box and a drop item before the goal
+        m_Game.Play("wait 1");
+        Assert.False(GoalOpen());
+        m_Game.Play("wait 1.5");
+        Assert.True(GoalOpen());
+        m_Game.Play("wait 3");
+        Assert.Equal("x01", Text("m_Item1"));
+        Assert.True(Object.FindObjectOfType<UITreasureCtrl>() != null);
+        for (int i = 0; i < 600 && m_Game.Screen != "Sc12StageResult"; i++) m_Game.Play("frames 1");
+        Assert.Equal("Sc12StageResult", m_Game.Screen);
+    }
+
+    [Fact]
+    public void AGimmickStageOpensItsGoalWhenAllItsTriggersAreOn()
+    {
+        Enter(5);   // two toggles before the goal
+        m_Game.Play("wait 1");
+        Assert.False(GoalOpen());
+        m_Game.Play("wait 2");
+        Assert.True(GoalOpen());
+        for (int i = 0; i < 600 && m_Game.Screen != "Sc12StageResult"; i++) m_Game.Play("frames 1");
+        Assert.Equal("Sc12StageResult", m_Game.Screen);
+    }
+
+    [Fact]
+    public void OnALifeStageEachHitCostsALifeAndTheLastOneFails()
+    {
+        var stage = Enter(3);   // three lives, an enemy coming, the goal out of reach without jumps
+        Assert.Equal("x3", Text("m_Life"));
+        m_Game.Play("wait 3");
+        Assert.Equal("x2", Text("m_Life"));
+        for (int i = 0; i < 900 && stage._playState == PlayState.Play; i++) m_Game.Play("frames 1");
+        Assert.Equal(PlayState.Finished, stage._playState);
+        Assert.Equal("x0", Text("m_Life"));
         Assert.Empty(m_Game.Faults);
     }
 }
