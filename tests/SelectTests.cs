@@ -98,6 +98,7 @@ public class SelectTests
         Assert.True(refused);
         Assert.Equal(0, User.ap);
 
+        Random.InitState(1);    // a draw over 0.2: no rewarded movie offered in place of AP
         m_Game.Play("press StageButtonCtrl(Clone)#1", "wait 2", "press _btnAccept", "wait 3");
         Assert.Equal("Sc10SelectStage", m_Game.Screen);
         Assert.Equal("しょう油回復", Text("_title"));
