@@ -84,3 +84,58 @@ public class ResultTests
         Harness.Run(new UserDataCtrl().buyAPAsync(() => { }, null));
     }
 }
+
+// The result the server stand-in gives, for a new user of its own.
+public class ResultRulesTests : IClassFixture<ServerFixture>
+{
+    public ResultRulesTests(ServerFixture server)
+    {
+        server.Fresh();
+        Harness.Add<VALVINOR.PlayerPrefsManagement.SaveData>();
+        TUserVEntity.s_DataList = null;
+        Harness.Run(new UserDataCtrl().requestNewUserAsync());
+    }
+
+    static StageResultData Send(string cd, int stageId, int score, Dictionary<string, int> bags = null, string treasure = "")
+    {
+        return (StageResultData)Harness.Run(new ResultDataCtrl().sendResultDataAsync(cd, stageId, score, 10,
+            bags ?? new Dictionary<string, int>(), treasure, new Dictionary<string, int>()));
+    }
+
+    [Fact]
+    public void AClearGivesItsCoinsBonusIngredientsAndTheBoxPickedAFailNothing()
+    {
+        var fail = Send("1", 1, 0);
+        Assert.Equal(new[] { 0, 0, 0 }, new[] { fail._stageStarNum, fail._stageCoin, fail._bonusScore });
+        Assert.Empty(fail._ingredients);
+
+        int coin = new UserDataCtrl().getUser().coin, held = new UserDataCtrl().getUser().ingredient_num;
+        var result = Send("0", 1, 250, new Dictionary<string, int> { { "GB001", 1 }, { "GB002", 1 } }, "TB001");
+        Assert.Equal(2, result._stageStarNum);
+        Assert.Equal(new[] { 25, 100 }, new[] { result._stageCoin, result._bonusScore });   // 10 seconds left
+        Assert.Equal("IGD001:4", string.Join(",", result._ingredients.Select(i => i.ingredient_cd + ":" + i.ingredient_num)));
+        Assert.Equal(new[] { "COIN" }, result._incentives.Select(i => i.incentive_cd));
+        Assert.Equal(coin + 25 + 100, result._user.coin);
+        Assert.Equal(held + 4, result._user.ingredient_num);
+        Harness.Run(TreasureChestDataCtrl.Instance.loadAsync(result._user.user_id, "", false, null));
+        var box = TUserTreasureBoxList.s_DataList.Last();
+        Assert.Equal("TB001 1 60", box.treasure_cd + " " + box.unlock_state_type + " " + box.lock_time);   // locked, an hour to open
+
+        Assert.Empty(Send("0", 1, 250)._incentives);   // the first clear's coins once
+    }
+
+    [Fact]
+    public void AllTheStarsOfAnAreaReleaseItAndOpenTheNextAreasFirstStage()
+    {
+        Assert.Equal("0", Send("0", 1, 300)._releaseType);
+        Assert.Equal("0", Send("0", 2, 300)._releaseType);
+        Assert.Equal("0", Send("0", 3, 200)._releaseType);   // two stars
+        Assert.Equal("2", Send("0", 3, 300)._releaseType);
+        Assert.Equal("0", Send("0", 3, 300)._releaseType);   // once
+
+        var select = new SelectStageDataCtrl();
+        Harness.Run(select.loadStageDataAsync(false));
+        Assert.Equal("0", select.getArea(1).area_lock_state);
+        Assert.Contains(4, select.getUserStageList().Select(s => s.stage_id));
+    }
+}
