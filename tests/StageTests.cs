@@ -1,6 +1,7 @@
 // Stage play (Sc11Stage): a stage played from its data with the player's commands, then the rules it rests on.
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [Collection("Game")]
@@ -26,21 +27,37 @@ public class StageTests
 
     static string Text(string name)
     {
-        return Object.FindObjectsOfType<UnityEngine.UI.Text>().Last(t => t.name == name && t.gameObject.activeInHierarchy).text;
+        return Object.FindObjectsOfType<Text>().Last(t => t.name == name && t.gameObject.activeInHierarchy).text;
     }
 
     [Fact]
     public void AScoreStageIsClearedFromItsData()
     {
-        Enter(1);
+        // Home, the first map's globe, stage 1's button and its start (AP full first).
+        m_Game.Home();
+        Harness.Run(new UserDataCtrl().buyAPAsync(() => { }, null));
+        m_Game.Play("call Sc06Home.onClickBtnToSelectStage", "wait 5", "press m_BtnOpenMapList", "wait 1", "press m_Button#1", "wait 2",
+            "tap 375 667", "press m_TouchMapArea", "wait 5", "press StageButtonCtrl(Clone)#1", "wait 2", "press _btnAccept", "wait 3");
+        Assert.Equal("Sc11Stage", m_Game.Screen);
         for (int i = 0; i < 600 && m_Game.Screen != "Sc12StageResult"; i++) m_Game.Play("frames 1");
         Assert.Empty(m_Game.Faults);
 
-        // The player ran round the dial, picked the two stars (200 points) and reached the opened goal;
-        // the result ("0") was sent and counted two stars, and the result screen opened.
+        // The player ran round the dial, picked the two stars (200 points) and reached the opened
+        // goal; the result ("0") was sent and counted two stars, and the result screen opened.
         Assert.Equal("Sc12StageResult", m_Game.Screen);
         Assert.Equal(200, StageInfo._score);
         Assert.Equal(2, StageInfo._stageResultData._stageStarNum);
+    }
+
+    [Fact]
+    public void AJumpReachesTheStarsUpHigh()
+    {
+        Enter(2);   // two stars a jump high, then the goal
+        m_Game.Play("wait 0.5", "press m_BtnJump", "wait 1.5");
+        Assert.Equal("100", Object.FindObjectOfType<UIScoreCtrl>().GetComponentInChildren<Text>().text);
+        m_Game.Play("wait 0.9", "press m_BtnJump");
+        for (int i = 0; i < 600 && m_Game.Screen != "Sc12StageResult"; i++) m_Game.Play("frames 1");
+        Assert.Equal(200, StageInfo._score);
     }
 
     [Fact]
@@ -71,7 +88,7 @@ public class StageTests
         var stage = Enter(2);   // stars out of reach without a jump, 30 seconds
         m_Game.Play("wait 31");
         Assert.Equal(PlayState.Finished, stage._playState);
-        Assert.Equal("0", Text("m_Text"));
+        Assert.Equal("0", Object.FindObjectOfType<UITimerCtrl>().GetComponentInChildren<Text>().text);
         Random.InitState(1);    // a draw over 0.2: no rewarded movie offered in place of gold
         m_Game.Play("wait 3");
         Assert.Equal("はい", Text("_txtAccept"));
