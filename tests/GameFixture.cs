@@ -31,6 +31,11 @@ public sealed class GameFixture : IDisposable
         var example = File.ReadAllLines(Path.Combine(Harness.RepoRoot, "Player", "example.txt"));
         Play(example.TakeWhile(l => !l.StartsWith("press m_BtnToMenu")).ToArray());
         Assert.Equal("Sc06Home", Screen);
+        // The tutorial goes on on the stage screens: the registered user finishes it, and home opens
+        // again with the day's login bonus, accepted.
+        Harness.Run(new TutorialDataCtrl().sendTutorialLogAsync("TT999"));
+        Play("call AppSceneManager.changeScene 5", "wait 5", "press _btnOK", "wait 2");
+        Assert.Equal("Sc06Home", Screen);
         PlayerPrefs.Save();
     }
 

@@ -225,11 +225,19 @@ namespace GameServer
             return r.Reply("TUserVEntity", r.U);
         }
 
-        /// <summary>Keeps the last tutorial logged; the last one of all marks the tutorial done.</summary>
+        /// <summary>Keeps the last tutorial logged; the last one of all marks the tutorial done, and
+        /// one of settings' tutorial_gifts gives the user its avatar (the client's TT206/TT210 branch reads it).</summary>
         private Obj Tutorial(Req r)
         {
             var cd = r.Arg("tutorial_cd");
             r.State["tutorial_cd"] = cd;
+            object gift;
+            var avatar = Json.O(m_Store.Settings["tutorial_gifts"]).TryGetValue(cd, out gift) ? Json.Find(r.Mine("TUserAvatarListVEntity"), "avatar_cd", gift) : null;
+            if (avatar != null && Json.I(avatar["avatar_num"]) == 0)
+            {
+                avatar["avatar_num"] = 1;
+                avatar["lock_state_flg"] = "1";
+            }
             if (cd == Json.S(m_Store.Settings["tutorial_done_cd"])) r.U["tutorial_type"] = "1";
             return r.Reply("TUserVEntity", r.U);
         }
