@@ -145,4 +145,38 @@ public class StageTests
         Assert.Equal("x0", Text("m_Life"));
         Assert.Empty(m_Game.Faults);
     }
+
+    [Fact]
+    public void TheStageObjectsTakeThePlayerRoundTheTowersToTheGoal()
+    {
+        // A toggle lets a ladder down to the second dial, where a switch sets an enemy loose (one hit);
+        // a pitfall drops the player to the third, a button puts a rock in the way that breaks and turns
+        // the player back onto a spring; the ladder leads up again to a portal to the second tower,
+        // where a follower joins on the way to the goal.
+        var stage = Enter(6);
+        var player = Object.FindObjectOfType<PlayerCtrl>();
+        var dials = new System.Collections.Generic.List<string>();
+        int followers = 0, enemies = 0, rocks = 0;
+        bool broken = false, secondTower = false;
+        for (int i = 0; i < 1500 && stage != null && stage._playState == PlayState.Play; i++)
+        {
+            m_Game.Play("frames 1");
+            var dial = player._currentDial == null ? "-" : player._currentDial.name;
+            if (dials.LastOrDefault() != dial) dials.Add(dial);
+            int r = Object.FindObjectsOfType<ObstacleCtrl>().Length;
+            broken |= r < rocks;
+            rocks = r;
+            enemies = Object.FindObjectsOfType<EnemyCtrl>().Length;
+            followers = player._followerCount;
+            secondTower |= player.transform.position.x > 10f;
+        }
+        Assert.Equal(new[] { "-", "Dial_001", "Dial_002", "Dial_001", "Dial_000" }, dials);
+        Assert.True(broken);
+        Assert.Equal(2, enemies);   // the switch pressed on the way down and on the way back
+        Assert.True(secondTower);
+        Assert.Equal(1, followers);
+        for (int i = 0; i < 600 && m_Game.Screen != "Sc12StageResult"; i++) m_Game.Play("frames 1");
+        Assert.Equal(199, StageInfo._score);
+        Assert.Empty(m_Game.Faults);
+    }
 }
