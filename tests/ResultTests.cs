@@ -25,13 +25,18 @@ public class ResultTests
         return Object.FindObjectsOfType<Button>().LastOrDefault(b => b.name == name && b.gameObject.activeInHierarchy && b.interactable);
     }
 
-    // Stage 1 from stage select (AP full first), played until its result screen's buttons can be
-    // pressed; every panel on the way is shown (its texts kept) and closed with OK.
+    // Stage 1 from stage select (AP full first), played until its result screen's buttons can be pressed.
     List<string> ClearStage1()
     {
         m_Game.Home();
         Harness.Run(new UserDataCtrl().buyAPAsync(() => { }, null));
         m_Game.Play("call AppSceneManager.changeScene 7", "wait 5", "press StageButtonCtrl(Clone)#1", "wait 2", "press _btnAccept");
+        return ToTheButtons();
+    }
+
+    // The result's panels, each shown (its texts kept) and closed with OK, until the screen's buttons can be pressed.
+    List<string> ToTheButtons()
+    {
         Random.InitState(1);    // a draw over 0.1: no movie ad offered after the result
         for (int i = 0; i < 3000 && m_Game.Screen != "Sc12StageResult"; i++) m_Game.Play("frames 1");
         m_Game.Play("wait 1");
@@ -69,6 +74,20 @@ public class ResultTests
         m_Game.Play("press m_BtnToSelectStage", "wait 5");
         Assert.Equal("Sc10SelectStage", m_Game.Screen);
         Assert.True(Object.FindObjectsOfType<StageButtonCtrl>().Single(b => b._entity.stage_id == 2).GetComponent<Button>().interactable);
+        Assert.Empty(m_Game.Faults);
+    }
+
+    [Fact]
+    public void AStageWithATreasureBoxShowsTheBagsAndTheBoxPicked()
+    {
+        m_Game.Home();
+        m_Game.Play("call AppSceneManager.changeScene 7", "wait 5");
+        StageInfo._stageId = 4;     // as stage select hands it over
+        m_Game.Play("call AppSceneManager.changeScene 8");
+        var panels = ToTheButtons();
+        Assert.Contains("x01", panels[0].Split('|'));
+        Assert.Contains("銅の宝箱を手に入れた！\nホームで開けよう", panels[1].Split('|'));
+        Assert.NotNull(Object.FindObjectOfType<UITreasureCtrl>());   // the box popped beside the coins
         Assert.Empty(m_Game.Faults);
     }
 
@@ -112,10 +131,10 @@ public class ResultRulesTests : IClassFixture<ServerFixture>
         int coin = new UserDataCtrl().getUser().coin, held = new UserDataCtrl().getUser().ingredient_num;
         var result = Send("0", 1, 250, new Dictionary<string, int> { { "GB001", 1 }, { "GB002", 1 } }, "TB001");
         Assert.Equal(2, result._stageStarNum);
-        Assert.Equal(new[] { 25, 100 }, new[] { result._stageCoin, result._bonusScore });   // 10 seconds left
+        Assert.Equal(new[] { 100, 35 }, new[] { result._bonusScore, result._stageCoin });   // 10 seconds left; a coin for 10 points
         Assert.Equal("IGD001:4", string.Join(",", result._ingredients.Select(i => i.ingredient_cd + ":" + i.ingredient_num)));
         Assert.Equal(new[] { "COIN" }, result._incentives.Select(i => i.incentive_cd));
-        Assert.Equal(coin + 25 + 100, result._user.coin);
+        Assert.Equal(coin + 35 + 100, result._user.coin);
         Assert.Equal(held + 4, result._user.ingredient_num);
         Harness.Run(TreasureChestDataCtrl.Instance.loadAsync(result._user.user_id, "", false, null));
         var box = TUserTreasureBoxList.s_DataList.Last();

@@ -470,7 +470,7 @@ namespace GameServer
         /// <summary>
         /// A stage's result (stage_result_cd "0" cleared, "1" failed): used boosts are taken off. A clear
         /// keeps the best score and stars (by the stage's score thresholds), opens the stages after it in
-        /// the same area, and gives: coins for the score and a bonus for the time or lives left (settings),
+        /// the same area, and gives: a bonus for the time or lives left and coins for score and bonus (settings),
         /// the stage's ingredients (MIngredientsAreaVEntity; each bag picked adds its grade to each), the
         /// treasure box picked (to the user's boxes, locked for an hour a grade) and, the first time,
         /// settings' first_clear_incentive. When the clear gives the area all its stars while it is still
@@ -503,8 +503,8 @@ namespace GameServer
                     r.OpenStage(Json.I(next["stage_id"]));
                 r.U["star_total_num"] = r.Mine("TUserStageVEntity").OfType<Obj>().Sum(x => Json.I(x["clear_star_num"]));
 
-                coin = score / Math.Max(1, Json.I(m_Store.Settings["result_coin_points"]));
                 bonus = r.ArgInt("limit_num") * Json.I(Json.O(m_Store.Settings["result_bonus"])[Json.S(stage["stage_limit_type"])]);
+                coin = (score + bonus) / Math.Max(1, Json.I(m_Store.Settings["result_coin_points"]));
                 r.U["coin"] = Json.I(r.U["coin"]) + coin;
                 int each = 1 + r.ArgList("gunny_bag").OfType<Obj>().Sum(b => Grade(b["gunny_bug_cd"]) * Json.I(b["gunny_bug_num"]));
                 foreach (var cd in r.Rows("MIngredientsAreaVEntity", "stage_id", id).OfType<Obj>().Select(x => Json.S(x["ingredient_cd"])).Distinct())
