@@ -42,6 +42,11 @@ public class DeviceTests
         string id = TextOf("_textInheritanceNumber"), password = TextOf("_textPasswordNumber");
         Assert.False(string.IsNullOrEmpty(id));
         Assert.Equal(new UserDataCtrl().getUser().mobile_switch_pass, password);
+        m_Game.Play("call Sc05MobileSwitch.onClickBtnToButton 2", "wait 1");
+        Assert.Equal(id, AndroidJavaObject.Clipboard);
+        m_Game.Play("press _btnOK", "call Sc05MobileSwitch.onClickBtnToButton 3", "wait 1");
+        Assert.Equal(password, AndroidJavaObject.Clipboard);
+        m_Game.Play("press _btnOK");
 
         // Device B: a new data folder.
         m_Game.Server.Fresh();
