@@ -151,6 +151,8 @@ public class ResultRulesTests : IClassFixture<ServerFixture>
         Assert.Equal("0", Send("0", 3, 200)._releaseType);   // two stars
         Assert.Equal("2", Send("0", 3, 300)._releaseType);
         Assert.Equal("0", Send("0", 3, 300)._releaseType);   // once
+        Send("0", 101, 300);
+        Assert.Equal("0", Send("0", 102, 300)._releaseType);   // an event map's area: the client marks it cleared
 
         var select = new SelectStageDataCtrl();
         Harness.Run(select.loadStageDataAsync(false));

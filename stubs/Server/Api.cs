@@ -557,14 +557,15 @@ namespace GameServer
 
         /// <summary>
         /// All the stars of a locked area open it and the next area's first stage, with the area's recipe;
-        /// an area whose last stage has area_lock_type "9" (shown closed for good) stays as it is.
+        /// an area whose last stage has area_lock_type "9" (shown closed for good) stays as it is, and an
+        /// event map's area is left to the client (it marks the event map cleared itself).
         /// </summary>
         private static bool ReleaseArea(Req r, Obj iStage, Arr iIncentives)
         {
             int areaId = Json.I(iStage["area_id"]);
             var area = Json.Find(r.Mine("TUserAreaVEntity"), "area_id", areaId);
-            var stages = r.Stages().Where(s => Json.I(s["area_id"]) == areaId).OrderBy(s => Json.I(s["stage_no"])).ToList();
-            if (area == null || Json.S(area["area_lock_state"]) == "0" || Json.S(stages.Last()["area_lock_type"]) == "9"
+            var stages = Json.A(r.Get("MStageVEntity")).OfType<Obj>().Where(s => Json.I(s["area_id"]) == areaId).OrderBy(s => Json.I(s["stage_no"])).ToList();
+            if (area == null || stages.Count == 0 || Json.S(area["area_lock_state"]) == "0" || Json.S(stages.Last()["area_lock_type"]) == "9"
                 || stages.Any(s => Json.I((Json.Find(r.Mine("TUserStageVEntity"), "stage_id", s["stage_id"]) ?? new Obj { { "clear_star_num", 0 } })["clear_star_num"]) < 3)) return false;
             area["area_lock_state"] = "0";
             var next = Json.A(r.Get("MStageVEntity")).OfType<Obj>().OrderBy(s => Json.I(s["area_id"])).ThenBy(s => Json.I(s["stage_no"]))
