@@ -5,6 +5,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameFixture;
 
 [Collection("Game")]
 public class CollectionTests
@@ -12,22 +13,6 @@ public class CollectionTests
     readonly GameFixture m_Game;
 
     public CollectionTests(GameFixture game) { m_Game = game; }
-
-    static string TextOf(string name)
-    {
-        var text = Object.FindObjectsOfType<Text>().LastOrDefault(t => t.name == name && t.gameObject.activeInHierarchy);
-        return text == null ? null : text.text;
-    }
-
-    static bool Shown(string name)
-    {
-        return Object.FindObjectsOfType<Transform>().Any(t => t.name == name && t.gameObject.activeInHierarchy);
-    }
-
-    static int Count(string name)
-    {
-        return Object.FindObjectsOfType<Transform>().Count(t => t.name == name && t.gameObject.activeInHierarchy);
-    }
 
     [Fact]
     public void TheCollectionsListEachTabOpenTheHowToGetOrRecipePopupAndTheDetailSetsTheAvatar()

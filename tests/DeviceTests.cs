@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using VALVINOR.PlayerPrefsManagement;
 using Xunit;
+using static GameFixture;
 
 [Collection("Game")]
 public class DeviceTests
@@ -12,18 +13,6 @@ public class DeviceTests
     readonly GameFixture m_Game;
 
     public DeviceTests(GameFixture game) { m_Game = game; }
-
-    static string TextOf(string name)
-    {
-        var text = Object.FindObjectsOfType<Text>().LastOrDefault(t => t.name == name && t.gameObject.activeInHierarchy);
-        return text == null ? null : text.text;
-    }
-
-    static bool Shown(string name)
-    {
-        var go = GameObject.Find(name);
-        return go != null && go.activeInHierarchy;
-    }
 
     // The ID input popup of Sc05MobileSwitch, filled and sent.
     void SendTransfer(string id, string password)

@@ -87,6 +87,23 @@ public sealed class GameFixture : IDisposable
         Assert.Equal("Sc06Home", Screen);
     }
 
+    /// <summary>The texts of the active Text objects of that name, in the order `show` prints them.</summary>
+    public static string[] Texts(string name)
+    {
+        return UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.name == name && t.gameObject.activeInHierarchy).Select(t => t.text).ToArray();
+    }
+
+    /// <summary>The text of the last of them (the one made last: the popup on top), or null.</summary>
+    public static string TextOf(string name) { return Texts(name).LastOrDefault(); }
+
+    /// <summary>How many active objects have that name.</summary>
+    public static int Count(string name)
+    {
+        return UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == name && t.gameObject.activeInHierarchy);
+    }
+
+    public static bool Shown(string name) { return Count(name) > 0; }
+
     /// <summary>Runs the player's commands (Player.Program.Execute).</summary>
     public void Play(params string[] commands)
     {

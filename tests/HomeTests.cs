@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameFixture;
 
 [Collection("Game")]
 public class HomeTests
@@ -11,13 +12,6 @@ public class HomeTests
     readonly GameFixture m_Game;
 
     public HomeTests(GameFixture game) { m_Game = game; }
-
-    // The text of the active object of that name (the one made last).
-    static string Text(string name)
-    {
-        var t = Object.FindObjectsOfType<Text>().LastOrDefault(x => x.name == name && x.gameObject.activeInHierarchy);
-        return t == null ? null : t.text;
-    }
 
     static int Live<T>() where T : Component
     {
@@ -31,13 +25,13 @@ public class HomeTests
     {
         m_Game.Home();
         m_Game.Play(Enumerable.Repeat("press m_btnObject", 7).Concat(new[] { "wait 1" }).ToArray());
-        Assert.False(string.IsNullOrEmpty(Text("m_voiceText")));
+        Assert.False(string.IsNullOrEmpty(TextOf("m_voiceText")));
 
         // News: three items; the unread text one opens its detail and is marked read.
         m_Game.Play("press BtnNews", "wait 1");
         Assert.Equal(3, Live<IFButtonCtrl>());
         m_Game.Play("press m_Button#3", "wait 2");
-        Assert.Equal("This game talks to a local stand-in server.", Text("_webviewIF"));
+        Assert.Equal("This game talks to a local stand-in server.", TextOf("_webviewIF"));
         Assert.Equal("1", InformationDataCtrl.Instance.getInfomationList().Single(i => i.info_id == 1).read_flg);
 
         // Presents: receive one, then all the others.
@@ -47,7 +41,7 @@ public class HomeTests
         m_Game.Play("press m_Button#1", "wait 2");
         Assert.Equal(before - 1, Unreceived());
         m_Game.Play("press _btnOK", "wait 1", "call IFPTViewPopupCtrl.onClickBtnToAllPresent", "wait 2");
-        Assert.Equal("一括受け取り：" + (before - 1) + "件", Text("m_PTNumTxt"));
+        Assert.Equal("一括受け取り：" + (before - 1) + "件", TextOf("m_PTNumTxt"));
         Assert.Equal(0, Unreceived());
         m_Game.Play("press _btnOK", "wait 1", "press _btnOK", "wait 1");
 
@@ -55,7 +49,7 @@ public class HomeTests
         int movies = new UserDataCtrl().getUser().ads_home_cnt;
         m_Game.Play("press BtnMovie", "wait 1", "press _btnOK", "wait 2");
         Assert.Equal(movies - 1, new UserDataCtrl().getUser().ads_home_cnt);
-        Assert.Equal("Soy sauce × 1", Text("m_CommonRewardCount"));
+        Assert.Equal("Soy sauce × 1", TextOf("m_CommonRewardCount"));
         m_Game.Play("press _btnOK", "wait 1");
 
         // The chest (after its three tutorial pages): the unlocked box opens with its rewards; the
@@ -66,7 +60,7 @@ public class HomeTests
             .Select(p => Object.FindObjectOfType<TreasureChestOpenDetailCtrl>().transform.Find(p).GetComponent<Text>().text));
         m_Game.Play("press _btnOK#2", "wait 2", "press _buttonTreasure#1", "wait 2", "press _buttonTreasure#1", "wait 1",
             "press _btnOK#2", "wait 1");
-        Assert.Contains("不足", Text("_textDescription"));
+        Assert.Contains("不足", TextOf("_textDescription"));
         Assert.Empty(m_Game.Faults);
     }
 
@@ -86,7 +80,7 @@ public class HomeTests
         Assert.Null(GameObject.Find("MSDetailPopup"));
         Assert.Equal(1, UserMissionDataCtrl.Instance.getAvatarNum());
         m_Game.Play("press m_Button#2", "wait 2");
-        Assert.Equal("Coin × 100", Text("m_ItemTxt"));
+        Assert.Equal("Coin × 100", TextOf("m_ItemTxt"));
         Assert.Equal(0, UserMissionDataCtrl.Instance.getAvatarNum());
         Assert.Empty(m_Game.Faults);
     }
@@ -103,7 +97,7 @@ public class HomeTests
         while (new UserDataCtrl().getUser().ads_home_cnt > 0)
             m_Game.Play("press BtnMovie", "wait 1", "press _btnOK", "wait 2", "press _btnOK", "wait 1");
         m_Game.Play("press BtnMovie", "wait 1");
-        Assert.Equal("本日分は再生済みです", Text("_message"));
+        Assert.Equal("本日分は再生済みです", TextOf("_message"));
         Assert.False(GameObject.Find("MovieRewardPopup").GetComponent<CommonDGPopupCtrl>()._btnOK.enabled);
     }
 }

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using VALVINOR.PlayerPrefsManagement;
 using Xunit;
+using static GameFixture;
 
 [Collection("Game")]
 public class SelectTests
@@ -14,13 +15,6 @@ public class SelectTests
     public SelectTests(GameFixture game) { m_Game = game; }
 
     static TUserVEntity User { get { return new UserDataCtrl().getUser(); } }
-
-    static string[] Texts(string name)
-    {
-        return Object.FindObjectsOfType<Text>().Where(t => t.name == name && t.gameObject.activeInHierarchy).Select(t => t.text).ToArray();
-    }
-
-    static string Text(string name) { return Texts(name).Last(); }
 
     // The stage buttons shown: "number:tappable".
     static string[] StageButtons()
@@ -50,17 +44,17 @@ public class SelectTests
     public void TheMapListPicksAMapAndATapOnItsGlobeOpensItsStages()
     {
         ToMapSelect();
-        Assert.Equal("Map 2", Text("m_MapName"));
+        Assert.Equal("Map 2", TextOf("m_MapName"));
         m_Game.Play("press m_BtnOpenMapList", "wait 1");
         Assert.Equal(new[] { "Map 1", "Map 2" }, Texts("m_Text"));
         m_Game.Play("press m_Button#1", "wait 2");
-        Assert.Equal("Map 1", Text("m_MapName"));
+        Assert.Equal("Map 1", TextOf("m_MapName"));
 
         m_Game.Play("tap 40 40", "press m_TouchMapArea", "wait 1");
         Assert.Equal("Sc14SelectMap", m_Game.Screen);
         m_Game.Play("tap 375 667", "press m_TouchMapArea", "wait 5");
         Assert.Equal("Sc10SelectStage", m_Game.Screen);
-        Assert.Equal("Area 1", Text("_label"));
+        Assert.Equal("Area 1", TextOf("_label"));
         Assert.Empty(m_Game.Faults);
     }
 
@@ -73,7 +67,7 @@ public class SelectTests
         // (stage 2 opens once another test has cleared stage 1)
         Assert.Equal(new[] { "1:True", "3:False" }, StageButtons().Where(b => !b.StartsWith("2:")));
         m_Game.Play("press StageButtonCtrl(Clone)#1", "wait 2");
-        Assert.Equal("Stage 1-1", Text("_title"));
+        Assert.Equal("Stage 1-1", TextOf("_title"));
         m_Game.Play("press SelectBoostButtonCtrl(Clone)#1", "wait 1");
         Assert.Equal(new[] { "BST001" }, Object.FindObjectOfType<SelectBoostPanelCtrl>().getSelectedBoosts().Select(b => b.item_cd));
         m_Game.Play("press SelectBoostButtonCtrl(Clone)#2", "wait 1");
@@ -101,8 +95,8 @@ public class SelectTests
         Random.InitState(1);    // a draw over 0.2: no rewarded movie offered in place of AP
         m_Game.Play("press StageButtonCtrl(Clone)#1", "wait 2", "press _btnAccept", "wait 3");
         Assert.Equal("Sc10SelectStage", m_Game.Screen);
-        Assert.Equal("しょう油回復", Text("_title"));
-        Assert.Equal("ぐでたまゴールドが足りません。", Text("m_BuyMessage"));
+        Assert.Equal("しょう油回復", TextOf("_title"));
+        Assert.Equal("ぐでたまゴールドが足りません。", TextOf("m_BuyMessage"));
         Harness.Run(new UserDataCtrl().buyAPAsync(() => { }, null));
         Assert.Equal(5, User.ap);
     }
@@ -113,7 +107,7 @@ public class SelectTests
         ToMapSelect();
         m_Game.Play("press m_BtnToEventStage", "wait 5");
         Assert.Equal("Sc10SelectStage", m_Game.Screen);
-        Assert.Equal("Event Area", Text("_label"));
+        Assert.Equal("Event Area", TextOf("_label"));
         Assert.Equal(new[] { "1:True", "2:False" }, StageButtons());
         Assert.Empty(m_Game.Faults);
     }

@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameFixture;
 
 [Collection("Game")]
 public class ShopTests
@@ -13,14 +14,6 @@ public class ShopTests
     public ShopTests(GameFixture game) { m_Game = game; }
 
     static TUserVEntity User { get { return new UserDataCtrl().getUser(); } }
-
-    // The texts of the active objects of that name, in the order `show` prints them.
-    static string[] Texts(string name)
-    {
-        return Object.FindObjectsOfType<Text>().Where(t => t.name == name && t.gameObject.activeInHierarchy).Select(t => t.text).ToArray();
-    }
-
-    static string Text(string name) { return Texts(name).Last(); }
 
     static bool Interactable(string name)
     {
@@ -40,13 +33,13 @@ public class ShopTests
 
         int coins = User.coin;
         m_Game.Play("press ShopBoostButtonCtrl(Clone)#1", "wait 1");
-        Assert.Equal("購入しますか？", Text("_warnimgText"));
+        Assert.Equal("購入しますか？", TextOf("_warnimgText"));
         m_Game.Play("press _btnAccept", "wait 2");
-        Assert.Equal("アイテムを購入しました。", Text("_message"));
-        Assert.Equal((coins - 100).ToString(), Text("m_TxtCoin"));
+        Assert.Equal("アイテムを購入しました。", TextOf("_message"));
+        Assert.Equal((coins - 100).ToString(), TextOf("m_TxtCoin"));
 
         m_Game.Play("press _btnOK", "press ShopBoostButtonCtrl(Clone)#4", "wait 1");
-        Assert.Contains("コインが\n<color=#ff0000>不足", Text("_warnimgText"));
+        Assert.Contains("コインが\n<color=#ff0000>不足", TextOf("_warnimgText"));
         m_Game.Play("press _btnOK", "press ShopBoostButtonCtrl(Clone)#3", "wait 1", "press _btnItemDescription", "wait 1");
         Assert.Equal(new[] { "Speed boost x10", "Bonus speed boost x2" }, Texts("Tescriptiontion"));
 
@@ -60,7 +53,7 @@ public class ShopTests
     {
         m_Game.Home();
         m_Game.Play("call Sc06Home.onClickBtnToShop", "wait 3", "press ShopBoostButtonCtrl(Clone)#3", "wait 1");
-        Assert.Contains("ゴールドが\n<color=#ff0000>不足", Text("_warnimgText"));
+        Assert.Contains("ゴールドが\n<color=#ff0000>不足", TextOf("_warnimgText"));
         m_Game.Play("press _btnOK", "wait 3");
         Assert.Equal(new[] { "Gold x10", "Gold x50", "Gold x100" }, Texts("m_NumText"));
 
@@ -68,7 +61,7 @@ public class ShopTests
         m_Game.Play("press m_BuyButton#3", "wait 1", "call AgeVerifyPopupCtrl.checkYearValidation 2000", "call AgeVerifyPopupCtrl.checkMonthValidation 13");
         Assert.False(Interactable("_btnOK"));
         m_Game.Play("call AgeVerifyPopupCtrl.checkMonthValidation 5", "call AgeVerifyPopupCtrl.checkYearValidation " + (System.DateTime.Now.Year + 1), "press _btnOK", "wait 1");
-        Assert.StartsWith("生年月に不備があります。", Text("_message"));
+        Assert.StartsWith("生年月に不備があります。", TextOf("_message"));
         Assert.Equal("0", User.age_type);
         m_Game.Play("press _btnOK", "call AgeVerifyPopupCtrl.checkYearValidation 2000", "press _btnOK", "wait 2");
         Assert.Equal("1", User.age_type);
@@ -78,23 +71,23 @@ public class ShopTests
         m_Game.Play("press m_BuyButton#3", "wait 2");
         Assert.Equal(gold, User.money + User.money_free);
         BuyPaid("m_BuyButton#3");
-        Assert.Equal((gold + 100).ToString(), Text("_txtPossessionPassingNum"));
+        Assert.Equal((gold + 100).ToString(), TextOf("_txtPossessionPassingNum"));
 
         // The ingredient box is raised by AppDefine's amount for its gold; without gold the next raise
         // leads to the store, whose gold raises it to its maximum, and no further (the gold bought is spent).
         int limit = User.item_box_limit_num;
         m_Game.Play("press m_BtnToMenu", "wait 2", "call Sc70Menu.onClickBtnToUserItems", "wait 2",
             "call Sc72UserItems.onClickBtnToUpperLimitReleaseDetail", "wait 1", "press _btnOK", "wait 2");
-        Assert.Equal("食材庫を拡張しました。", Text("DescriptionDone"));
+        Assert.Equal("食材庫を拡張しました。", TextOf("DescriptionDone"));
         Assert.Equal(limit + AppDefine.instance._nums._ingredientsLimitExpandAmount, User.item_box_limit_num);
         m_Game.Play("press _btnOK", "call Sc72UserItems.onClickBtnToUpperLimitReleaseDetail", "wait 1");
-        Assert.Equal("ぐでたまゴールドが不足しています。", Text("DescriptionNoGold"));
+        Assert.Equal("ぐでたまゴールドが不足しています。", TextOf("DescriptionNoGold"));
         m_Game.Play("press _btnOK", "wait 3");
         BuyPaid("m_BuyButton#3");
         m_Game.Play("call Sc72UserItems.onClickBtnToUpperLimitReleaseDetail", "wait 1", "press _btnOK", "wait 2");
         Assert.Equal(limit + 2 * AppDefine.instance._nums._ingredientsLimitExpandAmount, User.item_box_limit_num);
         m_Game.Play("press _btnOK", "call Sc72UserItems.onClickBtnToUpperLimitReleaseDetail", "wait 1");
-        Assert.Equal("これ以上拡張できません。", Text("_message"));
+        Assert.Equal("これ以上拡張できません。", TextOf("_message"));
         Assert.Equal(gold, User.money + User.money_free);
         Assert.Empty(m_Game.Faults);
     }
@@ -124,7 +117,7 @@ public class ShopTests
         for (int i = 0; i < held; i++) m_Game.Play("call SellFoodstaffCtrl.onClickBtnToArrow 1");
         Assert.False(Interactable("ArrowUp"));
         m_Game.Play("call SellFoodstaffCtrl.onClickBtnToArrow -1", "press _btnOK", "wait 2");
-        Assert.Equal("食材の売却が完了しました。", Text("_message"));
+        Assert.Equal("食材の売却が完了しました。", TextOf("_message"));
         Assert.Equal(coins + 10 * (held - 1), User.coin);
         Assert.Equal("1", Texts("_numHaveItem")[0]);
         Assert.Empty(m_Game.Faults);
