@@ -1,5 +1,5 @@
 // A new user's tutorial, played as the start plays it: from home's first popup through the first
-// stage and its result, home and the collections, to the last step, which marks it done.
+// stage, its result and stage select, home and the collections, to the last step, which marks it done.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -40,7 +40,10 @@ public class TutorialTests
         m_Game.Play("press StageButtonCtrl(Clone)#1", "wait 2", "press _btnAccept", "wait 6", "press _btnOK", "wait 1");
         for (int i = 0; i < 900 && m_Game.Screen != "Sc12StageResult"; i++) m_Game.Play("frames 1");
 
-        // The first clear's steps lead home and on to the collections, where the avatar it gave is shown.
+        // The first clear's steps lead to stage select, whose step waits for the next area to open,
+        // then home and on to the collections, where the avatar it gave is shown.
+        OkUntil("TT205");
+        Assert.Equal("Sc10SelectStage", m_Game.Screen);
         OkUntil("TT212");
         Assert.Equal("Sc20Collections", m_Game.Screen);
         m_Game.Play("press m_Button#2", "wait 5");

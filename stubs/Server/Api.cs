@@ -226,10 +226,15 @@ namespace GameServer
         }
 
         /// <summary>Keeps the last tutorial logged; the last one of all marks the tutorial done, and
-        /// one of settings' tutorial_gifts gives the user its avatar (the client's TT206/TT210 branch reads it).</summary>
+        /// one of settings' tutorial_gifts gives the user its avatar (the client's TT206/TT210 branch reads it);
+        /// settings' tutorial_area_cd, logged the first time, opens the first area for free (the stage
+        /// select step after the first clear, TT204, shows the next area opening).</summary>
         private Obj Tutorial(Req r)
         {
             var cd = r.Arg("tutorial_cd");
+            object last;
+            if (cd == Json.S(m_Store.Settings["tutorial_area_cd"]) && !(r.State.TryGetValue("tutorial_cd", out last) && Json.S(last) == cd))
+                UnlockArea(r, "friend_stamp_num", 0);
             r.State["tutorial_cd"] = cd;
             object gift;
             var avatar = Json.O(m_Store.Settings["tutorial_gifts"]).TryGetValue(cd, out gift) ? Json.Find(r.Mine("TUserAvatarListVEntity"), "avatar_cd", gift) : null;
