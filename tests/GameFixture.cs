@@ -34,7 +34,7 @@ public sealed class GameFixture : IDisposable
         // The tutorial goes on on the stage screens: the registered user finishes it, and home opens
         // again with the day's login bonus, accepted.
         Harness.Run(new TutorialDataCtrl().sendTutorialLogAsync("TT999"));
-        Play("call AppSceneManager.changeScene 5", "wait 5", "press _btnOK", "wait 2");
+        Play("call AppSceneManager.changeScene 7", "wait 5", "press _btnOK", "wait 2");
         Assert.Equal("Sc06Home", Screen);
         PlayerPrefs.Save();
     }

@@ -30,7 +30,7 @@ public class ResultTests
     {
         m_Game.Home();
         Harness.Run(new UserDataCtrl().buyAPAsync(() => { }, null));
-        m_Game.Play("call AppSceneManager.changeScene 7", "wait 5", "press StageButtonCtrl(Clone)#1", "wait 2", "press _btnAccept");
+        m_Game.Play("call AppSceneManager.changeScene 4", "wait 5", "press StageButtonCtrl(Clone)#1", "wait 2", "press _btnAccept");
         return ToTheButtons();
     }
 
@@ -81,9 +81,9 @@ public class ResultTests
     public void AStageWithATreasureBoxShowsTheBagsAndTheBoxPicked()
     {
         m_Game.Home();
-        m_Game.Play("call AppSceneManager.changeScene 7", "wait 5");
+        m_Game.Play("call AppSceneManager.changeScene 4", "wait 5");
         StageInfo._stageId = 4;     // as stage select hands it over
-        m_Game.Play("call AppSceneManager.changeScene 8");
+        m_Game.Play("call AppSceneManager.changeScene 6");
         var panels = ToTheButtons();
         Assert.Contains("x01", panels[0].Split('|'));
         Assert.Contains("銅の宝箱を手に入れた！\nホームで開けよう", panels[1].Split('|'));

@@ -15,10 +15,10 @@ public class StageTests
     Sc11Stage Enter(int stageId)
     {
         m_Game.Home();
-        m_Game.Play("call AppSceneManager.changeScene 7", "wait 5");
+        m_Game.Play("call AppSceneManager.changeScene 4", "wait 5");
         m_Game.Faults.Clear();
         StageInfo._stageId = stageId;
-        m_Game.Play("call AppSceneManager.changeScene 8", "wait 1");
+        m_Game.Play("call AppSceneManager.changeScene 6", "wait 1");
         var stage = Object.FindObjectOfType<Sc11Stage>();
         for (int i = 0; i < 300 && stage._playState != PlayState.Play; i++) m_Game.Play("frames 1");
         Assert.Equal(PlayState.Play, stage._playState);    // the opening played: the player starts to run
