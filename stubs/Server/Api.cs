@@ -161,6 +161,11 @@ namespace GameServer
             return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
         }
 
+        private static string Today()
+        {
+            return DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+        }
+
         private static Func<Req, Obj> Lists(params string[] iKeys)
         {
             return r => r.Reply(iKeys.SelectMany(k => new object[] { k, r.Get(k) }).ToArray());
@@ -325,7 +330,7 @@ namespace GameServer
         {
             var user = r.U;
             var rows = r.Mine("TUserLoginBonusVEntity");
-            var today = DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+            var today = Today();
             Obj due = null;
             if (!r.State.ContainsKey("login_day") || Json.S(r.State["login_day"]) != today)
             {
@@ -572,10 +577,7 @@ namespace GameServer
             var stages = Json.A(r.Get("MStageVEntity")).OfType<Obj>().Where(s => Json.I(s["area_id"]) == areaId).OrderBy(s => Json.I(s["stage_no"])).ToList();
             if (area == null || stages.Count == 0 || Json.S(area["area_lock_state"]) == "0" || Json.S(stages.Last()["area_lock_type"]) == "9"
                 || stages.Any(s => Json.I((Json.Find(r.Mine("TUserStageVEntity"), "stage_id", s["stage_id"]) ?? new Obj { { "clear_star_num", 0 } })["clear_star_num"]) < 3)) return false;
-            area["area_lock_state"] = "0";
-            var next = Json.A(r.Get("MStageVEntity")).OfType<Obj>().OrderBy(s => Json.I(s["area_id"])).ThenBy(s => Json.I(s["stage_no"]))
-                .FirstOrDefault(s => Json.I(s["area_id"]) > areaId);
-            if (next != null) r.OpenStage(Json.I(next["stage_id"]));
+            OpenArea(r, area);
             foreach (var recipe in Json.Where(r.Mine("TUserRecipeVEntity"), "area_id", areaId).Where(x => Json.S(x["possess_flg"]) != "1").Take(1))
                 iIncentives.Add(new Obj { { "incentive_cd", recipe["recipe_cd"] }, { "incentive_name", recipe["recipe_name"] },
                     { "incentive_num", 1 }, { "incentive_description", recipe["recipe_description"] } });
@@ -602,16 +604,23 @@ namespace GameServer
         /// </summary>
         private static Obj UnlockArea(Req r, string iPaidWith, int iCost)
         {
-            var stages = Json.A(r.Get("MStageVEntity")).OfType<Obj>().OrderBy(s => Json.I(s["area_id"])).ThenBy(s => Json.I(s["stage_no"])).ToList();
+            var stages = Json.A(r.Get("MStageVEntity")).OfType<Obj>();
             var area = r.Mine("TUserAreaVEntity").OfType<Obj>().OrderBy(a => Json.I(a["area_id"]))
                 .FirstOrDefault(a => Json.S(a["area_lock_state"]) != "0" && stages.Any(s => Json.I(s["area_id"]) == Json.I(a["area_id"])));
             if (area == null) return r.Fail(1);
             if (iPaidWith == "gold" ? !Spend(r.U, "gold", iCost) : Json.I(r.U[iPaidWith]) < iCost) return r.Fail(1);
             if (iPaidWith != "gold") r.U[iPaidWith] = Json.I(r.U[iPaidWith]) - iCost;
-            area["area_lock_state"] = "0";
-            var next = stages.FirstOrDefault(s => Json.I(s["area_id"]) > Json.I(area["area_id"]));
-            if (next != null) r.OpenStage(Json.I(next["stage_id"]));
+            OpenArea(r, area);
             return r.Reply("TUserVEntity", r.U);
+        }
+
+        /// <summary>Opens the user's area (area_lock_state "0") and the first stage of the next area, on the same map or the next one.</summary>
+        private static void OpenArea(Req r, Obj iArea)
+        {
+            iArea["area_lock_state"] = "0";
+            var next = Json.A(r.Get("MStageVEntity")).OfType<Obj>().OrderBy(s => Json.I(s["area_id"])).ThenBy(s => Json.I(s["stage_no"]))
+                .FirstOrDefault(s => Json.I(s["area_id"]) > Json.I(iArea["area_id"]));
+            if (next != null) r.OpenStage(Json.I(next["stage_id"]));
         }
 
         /// <summary>Cooking a recipe counts it and gives the recipe's avatar (NewFlg "1" the first time).</summary>
@@ -693,7 +702,7 @@ namespace GameServer
         {
             object sent;
             return iState.TryGetValue("life_sent", out sent) && Json.O(sent).TryGetValue(Id(iOther).ToString(), out sent)
-                && Json.S(sent) == DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+                && Json.S(sent) == Today();
         }
 
         /// <summary>A life sent to a friend, once a day each (1, already sent, for a second one); it earns a friend stamp up to the limit.</summary>
@@ -703,7 +712,7 @@ namespace GameServer
             var other = m_Store.FindUser(r.ArgInt("friend_user_id"));
             if (other == null || other == r.State || SentToday(r.State, other)) return r.Fail(1);
             if (!r.State.ContainsKey("life_sent")) r.State["life_sent"] = new Obj();
-            Json.O(r.State["life_sent"])[Id(other).ToString()] = DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+            Json.O(r.State["life_sent"])[Id(other).ToString()] = Today();
             user["friend_stamp_num"] = Math.Min(Json.I(user["friend_stamp_num"]) + 1, Json.I(m_Store.Settings["friend_stamp_max"]));
             return r.Reply("TUserVEntity", user);
         }
