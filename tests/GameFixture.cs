@@ -87,6 +87,9 @@ public sealed class GameFixture : IDisposable
         Assert.Equal("Sc06Home", Screen);
     }
 
+    /// <summary>The user as the client keeps it.</summary>
+    public static TUserVEntity User { get { return new UserDataCtrl().getUser(); } }
+
     /// <summary>The texts of the active Text objects of that name, in the order `show` prints them.</summary>
     public static string[] Texts(string name)
     {

@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameFixture;
 
 [Collection("Game")]
 public class ResultTests
@@ -11,8 +12,6 @@ public class ResultTests
     readonly GameFixture m_Game;
 
     public ResultTests(GameFixture game) { m_Game = game; }
-
-    static TUserVEntity User { get { return new UserDataCtrl().getUser(); } }
 
     // The digits of a counted-up number as laid out, highest first.
     static string Digits(string group)

@@ -14,8 +14,6 @@ public class SelectTests
 
     public SelectTests(GameFixture game) { m_Game = game; }
 
-    static TUserVEntity User { get { return new UserDataCtrl().getUser(); } }
-
     // The stage buttons shown: "number:tappable".
     static string[] StageButtons()
     {

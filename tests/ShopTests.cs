@@ -13,8 +13,6 @@ public class ShopTests
 
     public ShopTests(GameFixture game) { m_Game = game; }
 
-    static TUserVEntity User { get { return new UserDataCtrl().getUser(); } }
-
     static bool Interactable(string name)
     {
         return Object.FindObjectsOfType<Button>().Last(b => b.name == name && b.gameObject.activeInHierarchy).interactable;

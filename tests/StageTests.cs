@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameFixture;
 
 [Collection("Game")]
 public class StageTests
@@ -23,11 +24,6 @@ public class StageTests
         for (int i = 0; i < 300 && stage._playState != PlayState.Play; i++) m_Game.Play("frames 1");
         Assert.Equal(PlayState.Play, stage._playState);    // the opening played: the player starts to run
         return stage;
-    }
-
-    static string Text(string name)
-    {
-        return Object.FindObjectsOfType<Text>().Last(t => t.name == name && t.gameObject.activeInHierarchy).text;
     }
 
     [Fact]
@@ -91,7 +87,7 @@ public class StageTests
         Assert.Equal("0", Object.FindObjectOfType<UITimerCtrl>().GetComponentInChildren<Text>().text);
         Random.InitState(1);    // a draw over 0.2: no rewarded movie offered in place of gold
         m_Game.Play("wait 3");
-        Assert.Equal("はい", Text("_txtAccept"));
+        Assert.Equal("はい", TextOf("_txtAccept"));
 
         var user = new UserDataCtrl().getUser();
         Assert.True(user.money + user.money_free < AppDefine.instance._nums._continueStage);
@@ -115,7 +111,7 @@ public class StageTests
         m_Game.Play("wait 1.5");
         Assert.True(GoalOpen());
         m_Game.Play("wait 3");
-        Assert.Equal("x01", Text("m_Item1"));
+        Assert.Equal("x01", TextOf("m_Item1"));
         Assert.True(Object.FindObjectOfType<UITreasureCtrl>() != null);
         for (int i = 0; i < 600 && m_Game.Screen != "Sc12StageResult"; i++) m_Game.Play("frames 1");
         Assert.Equal("Sc12StageResult", m_Game.Screen);
@@ -137,12 +133,12 @@ public class StageTests
     public void OnALifeStageEachHitCostsALifeAndTheLastOneFails()
     {
         var stage = Enter(3);   // three lives, an enemy coming, the goal out of reach without jumps
-        Assert.Equal("x3", Text("m_Life"));
+        Assert.Equal("x3", TextOf("m_Life"));
         m_Game.Play("wait 3");
-        Assert.Equal("x2", Text("m_Life"));
+        Assert.Equal("x2", TextOf("m_Life"));
         for (int i = 0; i < 900 && stage._playState == PlayState.Play; i++) m_Game.Play("frames 1");
         Assert.Equal(PlayState.Finished, stage._playState);
-        Assert.Equal("x0", Text("m_Life"));
+        Assert.Equal("x0", TextOf("m_Life"));
         Assert.Empty(m_Game.Faults);
     }
 
