@@ -34,7 +34,9 @@ public class CollectionTests
 
         // Back on the ID tab, Witch (#6) is owned: the detail, paged back to Sleepy, worn,
         // then back to the first, Egg, worn again.
-        m_Game.Play("press ToggleEvent", "press ToggleID", "press ToggleID", "press m_Button#6", "wait 4");
+        m_Game.Play("press ToggleID", "wait 1");
+        Assert.False(GameObject.Find("ToggleEvent").GetComponent<Toggle>().isOn);
+        m_Game.Play("press m_Button#6", "wait 4");
         Assert.Equal("Sc21CollectionDetail", m_Game.Screen);
         Assert.Equal("Witch", TextOf("_nameTxt"));
         Assert.Equal("Speed", TextOf("_skillTxt"));
@@ -70,6 +72,13 @@ public class CollectionTests
         m_Game.Play("call Sc31CockingResult.onClickBtnToCocking", "wait 4");
         Assert.Equal("Sc30Cocking", m_Game.Screen);
         Assert.Equal(cooked + 1, UserRecipeDataCtrl.Instance.getRecipe("RCP001").coock_num);
+
+        // One press changes tab, back to the area map too.
+        m_Game.Play("press m_RENMToggle", "wait 2");
+        Assert.True(Shown("m_RENMparent"));
+        m_Game.Play("press m_REARToggle", "wait 2");
+        Assert.True(Shown("m_REARparent"));
+        Assert.False(GameObject.Find("m_RENMToggle").GetComponent<Toggle>().isOn);
         Assert.Empty(m_Game.Faults);
     }
 

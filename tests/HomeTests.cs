@@ -70,10 +70,13 @@ public class HomeTests
         m_Game.Home();
         m_Game.Play("call Sc06Home.onClickBtnToMission", "wait 3");
         Assert.Equal("Sc07Mission", m_Game.Screen);
-        foreach (var tab in new[] { "m_MNSEToggle", "m_MNPYToggle", "m_MNORToggle", "m_MNARToggle" })
+        var tabs = new[] { "m_MNSEToggle", "m_MNPYToggle", "m_MNORToggle", "m_MNARToggle" };
+        foreach (var tab in tabs)
         {
             m_Game.Play("press " + tab, "wait 1");
             Assert.Equal(2, Live<MNButtonCtrl>());
+            Assert.True(Shown(tab.Replace("Toggle", "parent")));
+            Assert.Equal(new[] { tab }, tabs.Where(t => GameObject.Find(t).GetComponent<Toggle>().isOn));
         }
         // The avatar tab: the uncleared mission (listed first) does nothing; the cleared one is claimed.
         m_Game.Play("press m_Button#1", "wait 1");

@@ -2,7 +2,7 @@
 // (and a component never attached to a GameObject, e.g. `new SomeMonoBehaviour()`) compares equal to
 // null and converts to false; Instantiate deep-copies an object tree and its serialized fields
 // (Cloner below); Destroy happens at the end of the frame (EngineLoop); FindObject(s)OfType looks
-// at the live, active objects of the scene.
+// at the live, active objects of the scene (FindObjectOfType the newest first).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -94,15 +94,17 @@ namespace UnityEngine
         }
 
         // ---- Find ----
-        public static Object FindObjectOfType(Type type) { return FindAll(type).FirstOrDefault(); }
+        public static Object FindObjectOfType(Type type) { return FindAll(type, true).FirstOrDefault(); }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static T[] FindObjectsOfType<T>() where T : Object { return FindAll(typeof(T)).Cast<T>().ToArray(); }
 
         // Live, active GameObjects of the scene (templates loaded from Resources are not in it) and
-        // their components.
-        internal static IEnumerable<Object> FindAll(Type type)
+        // their components, in creation order or the newest first.
+        internal static IEnumerable<Object> FindAll(Type type, bool newestFirst = false)
         {
-            foreach (var go in GameObject.s_All.ToArray())
+            var all = GameObject.s_All.ToArray();
+            if (newestFirst) Array.Reverse(all);
+            foreach (var go in all)
             {
                 if (!go.IsAlive || !go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) yield return go;

@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.UI (uGUI): Graphic, Image, RawImage, Text, Selectable, Button, Toggle,
 // Slider, InputField, ScrollRect, Scrollbar. Nothing is drawn: they hold their values, and their
 // events fire as in Unity (Toggle.isOn and Slider.value raise onValueChanged when the value
-// changes; Button.onClick and InputField.onEndEdit are raised by whoever presses or types).
+// changes, one toggle of a group is on; Button.onClick and InputField.onEndEdit are raised by
+// whoever presses or types).
 // Serialized fields keep Unity's names (m_Text, m_Value, ...).
 using System;
 using UnityEngine.Events;
@@ -101,14 +102,24 @@ namespace UnityEngine.UI
 
         public ToggleEvent onValueChanged = new ToggleEvent();
         [SerializeField] bool m_IsOn;
+        // The object holding the group the view puts the toggle in (Unity's ToggleGroup, which no
+        // script names); not marked serialized, so a toggle the view puts in no group stays loose.
+        GameObject m_Group;
 
+        // In a group (while active) one toggle is on: turning one on turns the others off first,
+        // and the one on stays on.
         public bool isOn
         {
             get { return m_IsOn; }
             set
             {
                 if (m_IsOn == value) return;
+                bool grouped = m_Group != null && isActiveAndEnabled;
+                if (grouped && !value) return;
                 m_IsOn = value;
+                if (grouped)
+                    foreach (var t in FindObjectsOfType<Toggle>())
+                        if (t != this && t.m_Group == m_Group && t.m_IsOn) { t.m_IsOn = false; t.onValueChanged.Invoke(false); }
                 onValueChanged.Invoke(value);
             }
         }
