@@ -54,7 +54,7 @@ public class DeviceTests
     }
 
     [Fact]
-    public void TheOptionsTurnTheBgmOffAndOnAndKeepIt()
+    public void TheOptionsTurnTheBgmOffAndOnAndKeepItAndThePushToggleShowsTheDevicesPermission()
     {
         m_Game.Home();
         m_Game.Play("press m_BtnToMenu", "wait 3", "call Sc70Menu.onClickBtnToOptionSetting", "wait 3");
@@ -66,6 +66,14 @@ public class DeviceTests
         Assert.Equal(!before, GameObject.Find("ToggleBGM").GetComponent<Toggle>().isOn);
         m_Game.Play("press ToggleBGM", "call Sc77OptionSetting.onClickBtnToBGM ToggleBGM");
         Assert.Equal(before, SaveData.GetInstance().get(title._prefix, title._keyB, false));
+
+        // The push toggle opens the device's settings, where the user flips the permission; back in the app it shows it.
+        var push = GameObject.Find("TogglePush").GetComponent<Toggle>();
+        bool on = push.isOn;
+        m_Game.Play("press TogglePush", "call Sc77OptionSetting.onClickBtnToPushNotification TogglePush", "pause", "resume");
+        Assert.Equal(!on, push.isOn);
+        m_Game.Play("press TogglePush", "call Sc77OptionSetting.onClickBtnToPushNotification TogglePush", "pause", "resume");
+        Assert.Equal(on, push.isOn);
         Assert.Empty(m_Game.Faults);
     }
 

@@ -61,7 +61,7 @@ public class ShopTests
         m_Game.Play("call AgeVerifyPopupCtrl.checkMonthValidation 5", "call AgeVerifyPopupCtrl.checkYearValidation " + (System.DateTime.Now.Year + 1), "press _btnOK", "wait 1");
         Assert.StartsWith("生年月に不備があります。", TextOf("_message"));
         Assert.Equal("0", User.age_type);
-        m_Game.Play("press _btnOK", "call AgeVerifyPopupCtrl.checkYearValidation 2000", "press _btnOK", "wait 2");
+        m_Game.Play("press _btnOK", "wait 1", "call AgeVerifyPopupCtrl.checkYearValidation 2000", "press _btnOK", "wait 2");
         Assert.Equal("1", User.age_type);
 
         // The billing stand-in answers unpaid; a paid answer (this test's switch) brings the gold.

@@ -2,7 +2,9 @@
 // The app runs as a desktop player, so there is no Java VM. The bridge answers only the calls that
 // copy text to the clipboard (the activity, runOnUiThread running its runnable at once,
 // getSystemService("clipboard"), ClipData.newPlainText, setPrimaryClip), keeping the copied text in
-// Clipboard and logging it; other calls log a warning and return default values.
+// Clipboard and logging it, and the LocalPush plugin's notification permission (on at first):
+// openNotificationConfiguration flips it, as the user would in the OS settings it opens, and
+// getNotificationConfiguration answers it, both logged; other calls log a warning and return default values.
 using System;
 
 namespace UnityEngine
@@ -13,6 +15,8 @@ namespace UnityEngine
     {
         // The text last copied to the clipboard (setPrimaryClip).
         internal static string Clipboard;
+        // The device's notification permission for the app.
+        internal static bool Notifications = true;
 
         private readonly string m_ClassName;
         private string m_Text;   // a ClipData's text
@@ -48,6 +52,12 @@ namespace UnityEngine
                 Clipboard = ((AndroidJavaObject)args[0]).m_Text;
                 Application.CallLog("[Clipboard] " + Clipboard, "", LogType.Log);
                 return null;
+            }
+            if (call == "dev.rue.co.jp.notify.LocalPush.openNotificationConfiguration" || call == "dev.rue.co.jp.notify.LocalPush.getNotificationConfiguration")
+            {
+                if (member == "openNotificationConfiguration") Notifications = !Notifications;
+                Application.CallLog("[LocalPush] " + member + ": notifications " + (Notifications ? "on" : "off"), "", LogType.Log);
+                return Notifications;
             }
             Application.CallLog("AndroidJavaObject(" + m_ClassName + ")." + what + "(\"" + member + "\"): no Java VM on this platform; returns the default value.",
                 "", LogType.Warning);
