@@ -17,7 +17,8 @@
 //   pause / resume        OnApplicationPause(true / false) to every live behaviour (the app goes to
 //                         the background and comes back)
 //   menu TYPE ITEM        the Unity editor's context menu ITEM: the method marked [ContextMenu("ITEM")]
-//                         runs on the live TYPE, or on a new object carrying it
+//                         runs on the live TYPE, or on a new object carrying it; for a ScriptableObject
+//                         TYPE on the asset the game uses (the one its class loads and keeps)
 //   show                  the active scene and the active objects (indented) with their Text
 //   quit                  (also the end of the input); empty lines and "# ..." lines are skipped
 // Each command is echoed ("> ..."), a change of screen (the game's SceneBase) is printed as
@@ -226,10 +227,10 @@ namespace Player
             Input.Tap(new Vector3(Number(xy[0]), Number(xy[1]), 0f));
         }
 
-        static Type ComponentType(string name)
+        static Type ComponentType(string name, Type kind = null)
         {
             return AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
-                .FirstOrDefault(t => (t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t));
+                .FirstOrDefault(t => (t.Name == name || t.FullName == name) && (kind ?? typeof(Component)).IsAssignableFrom(t));
         }
 
         static void Call(string text)
@@ -269,11 +270,21 @@ namespace Player
         static void Menu(string text)
         {
             var parts = text.Split(new[] { ' ' }, 2);
-            var type = ComponentType(parts[0]);
+            var type = ComponentType(parts[0]) ?? ComponentType(parts[0], typeof(ScriptableObject));
             if (type == null || parts.Length < 2) throw new Unreadable("menu TYPE ITEM");
             var m = type.GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
                 .FirstOrDefault(x => x.GetCustomAttributes(typeof(ContextMenu), true).Cast<ContextMenu>().Any(a => a.menuItem == parts[1]));
             if (m == null) throw new Unreadable("no context menu item \"" + parts[1] + "\" on " + parts[0]);
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                // The asset its class's static accessor loads (Resources.Load) and keeps.
+                var accessor = type.GetProperties(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+                    .FirstOrDefault(x => x.PropertyType == type);
+                var asset = accessor == null ? null : accessor.GetValue(null, null);
+                if (asset == null) throw new Unreadable("no asset " + parts[0] + " the game loads");
+                m.Invoke(asset, null);
+                return;
+            }
             var target = UnityEngine.Object.FindObjectOfType(type) as Component;
             if (target == null)
             {
