@@ -57,6 +57,7 @@ public class CollectionTests
         m_Game.Home();
         m_Game.Play("call Sc06Home.onClickBtnToCocking", "wait 4");
         int cooked = UserRecipeDataCtrl.Instance.getRecipe("RCP001").coock_num;
+        var left = UserRecipeDataCtrl.Instance.getRecipeIngredientsList("RCP001").Select(i => i.possess_num - i.ingredient_num).ToArray();
 
         // Recipe 2 lacks two of Ingredient 3: 2 x MoneyToIngredients (10) gold, more than the user has.
         m_Game.Play("press m_Button#2", "wait 1");
@@ -72,6 +73,7 @@ public class CollectionTests
         m_Game.Play("call Sc31CockingResult.onClickBtnToCocking", "wait 4");
         Assert.Equal("Sc30Cocking", m_Game.Screen);
         Assert.Equal(cooked + 1, UserRecipeDataCtrl.Instance.getRecipe("RCP001").coock_num);
+        Assert.Equal(left, UserRecipeDataCtrl.Instance.getRecipeIngredientsList("RCP001").Select(i => i.possess_num));
 
         // One press changes tab, back to the area map too.
         m_Game.Play("press m_RENMToggle", "wait 2");

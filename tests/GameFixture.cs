@@ -18,6 +18,8 @@ public sealed class GameFixture : IDisposable
     public readonly ServerFixture Server = new ServerFixture();
     public readonly List<string> Faults = new List<string>();
     readonly string m_UserData;
+    /// <summary>The coins the day's login bonus (Day 1, accepted on the first start) gave.</summary>
+    public readonly int DayOneCoins;
 
     public GameFixture()
     {
@@ -34,7 +36,9 @@ public sealed class GameFixture : IDisposable
         // The tutorial goes on on the stage screens: the registered user finishes it, and home opens
         // again with the day's login bonus, accepted.
         Harness.Run(new TutorialDataCtrl().sendTutorialLogAsync("TT999"));
+        int coin = User.coin;
         Play("call AppSceneManager.changeScene 7", "wait 5", "press _btnOK", "wait 2");
+        DayOneCoins = User.coin - coin;
         Assert.Equal("Sc06Home", Screen);
         PlayerPrefs.Save();
     }
@@ -89,6 +93,9 @@ public sealed class GameFixture : IDisposable
 
     /// <summary>The user as the client keeps it.</summary>
     public static TUserVEntity User { get { return new UserDataCtrl().getUser(); } }
+
+    /// <summary>The user's AP back to full (5), as an AP recovery gives it.</summary>
+    public static void FullAP() { Harness.Run(new UserDataCtrl().recoveryAPAsync(User.user_id, "ja", 5 - User.ap, true)); }
 
     /// <summary>The texts of the active Text objects of that name, in the order `show` prints them.</summary>
     public static string[] Texts(string name)

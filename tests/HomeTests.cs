@@ -34,7 +34,8 @@ public class HomeTests
         Assert.Equal("This game talks to a local stand-in server.", TextOf("_webviewIF"));
         Assert.Equal("1", InformationDataCtrl.Instance.getInfomationList().Single(i => i.info_id == 1).read_flg);
 
-        // Presents: receive one, then all the others.
+        // Presents: receive one, then all the others (100 coins, a gold egg, a soy sauce, a boost), given.
+        var u = User;
         m_Game.Play("press _btnOK", "wait 1", "call IFPTViewPopupCtrl.onClickBtnToPT", "wait 1");
         int before = Unreceived();
         Assert.Equal(before, Live<PTButtonCtrl>());
@@ -43,21 +44,26 @@ public class HomeTests
         m_Game.Play("press _btnOK", "wait 1", "call IFPTViewPopupCtrl.onClickBtnToAllPresent", "wait 2");
         Assert.Equal("一括受け取り：" + (before - 1) + "件", TextOf("m_PTNumTxt"));
         Assert.Equal(0, Unreceived());
+        Assert.Equal(new[] { u.coin + 100, u.money_free + 1, u.ap + 1 }, new[] { User.coin, User.money_free, User.ap });
         m_Game.Play("press _btnOK", "wait 1", "press _btnOK", "wait 1");
+        u = User;
 
-        // A movie reward: the day's count goes down and the reward shows.
+        // A movie reward: the day's count goes down and the reward shows, given.
         int movies = new UserDataCtrl().getUser().ads_home_cnt;
         m_Game.Play("press BtnMovie", "wait 1", "press _btnOK", "wait 2");
         Assert.Equal(movies - 1, new UserDataCtrl().getUser().ads_home_cnt);
         Assert.Equal("Soy sauce × 1", TextOf("m_CommonRewardCount"));
+        Assert.Equal(u.ap + 1, User.ap);
         m_Game.Play("press _btnOK", "wait 1");
+        u = User;
 
-        // The chest (after its three tutorial pages): the unlocked box opens with its rewards; the
+        // The chest (after its three tutorial pages): the unlocked box opens with its rewards, given; the
         // locked one starts unlocking, and saving its time with too little gold offers the store.
         m_Game.Play("press BtnChest", "wait 2", "press _btnOK#2", "wait 1", "press _btnOK#2", "wait 1", "press _btnOK#2", "wait 1",
             "press _buttonTreasure#1", "wait 3");
         Assert.Equal(new[] { "Coin", "Ingredient 1" }, new[] { "Item1/Name", "Item2/Name" }
             .Select(p => Object.FindObjectOfType<TreasureChestOpenDetailCtrl>().transform.Find(p).GetComponent<Text>().text));
+        Assert.Equal(new[] { u.coin + 100, u.ingredient_num + 2 }, new[] { User.coin, User.ingredient_num });
         m_Game.Play("press _btnOK#2", "wait 2", "press _buttonTreasure#1", "wait 2", "press _buttonTreasure#1", "wait 1",
             "press _btnOK#2", "wait 1");
         Assert.Contains("不足", TextOf("_textDescription"));
@@ -82,8 +88,10 @@ public class HomeTests
         m_Game.Play("press m_Button#1", "wait 1");
         Assert.Null(GameObject.Find("MSDetailPopup"));
         Assert.Equal(1, UserMissionDataCtrl.Instance.getAvatarNum());
+        int coin = User.coin;
         m_Game.Play("press m_Button#2", "wait 2");
         Assert.Equal("Coin × 100", TextOf("m_ItemTxt"));
+        Assert.Equal(coin + 100, User.coin);
         Assert.Equal(0, UserMissionDataCtrl.Instance.getAvatarNum());
         Assert.Empty(m_Game.Faults);
     }
@@ -91,7 +99,8 @@ public class HomeTests
     [Fact]
     public void TheLoginBonusIsDueOnTheDaysFirstArrivalOnlyAndTheDaysMovieRewardsRunOut()
     {
-        // The first start (the fixture's) received day 1; this return home the same day shows none.
+        // The first start (the fixture's) received day 1, its 100 coins; this return home the same day shows none.
+        Assert.Equal(100, m_Game.DayOneCoins);
         m_Game.Home();
         Assert.Null(GameObject.Find("LoginBonusPopup"));
         var days = LoginBonusDataCtrl.Instance.getUserLoginBonusBoxList().OrderBy(d => d.login_bonus_sort).Select(d => d.receipt_flg);

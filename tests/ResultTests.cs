@@ -28,7 +28,7 @@ public class ResultTests
     List<string> ClearStage1()
     {
         m_Game.Home();
-        Harness.Run(new UserDataCtrl().buyAPAsync(() => { }, null));
+        FullAP();
         m_Game.Play("call AppSceneManager.changeScene 4", "wait 5", "press StageButtonCtrl(Clone)#1", "wait 2", "press _btnAccept");
         return ToTheButtons();
     }
@@ -99,7 +99,7 @@ public class ResultTests
         Assert.Equal("Sc11Stage", m_Game.Screen);
         Assert.Equal(ap - 1, User.ap);
         Assert.Empty(m_Game.Faults);
-        Harness.Run(new UserDataCtrl().buyAPAsync(() => { }, null));
+        FullAP();
     }
 }
 

@@ -29,11 +29,11 @@ public class SelectTests
         Assert.Equal("Sc14SelectMap", m_Game.Screen);
     }
 
-    // The first map's stages, chosen from the map list and its globe; AP full as the buy path leaves it.
+    // The first map's stages, chosen from the map list and its globe; AP full.
     void ToStageSelect()
     {
         ToMapSelect();
-        Harness.Run(new UserDataCtrl().buyAPAsync(() => { }, null));
+        FullAP();
         m_Game.Play("press m_BtnOpenMapList", "wait 1", "press m_Button#1", "wait 2", "tap 375 667", "press m_TouchMapArea", "wait 5");
         Assert.Equal("Sc10SelectStage", m_Game.Screen);
     }
@@ -95,8 +95,13 @@ public class SelectTests
         Assert.Equal("Sc10SelectStage", m_Game.Screen);
         Assert.Equal("しょう油回復", TextOf("_title"));
         Assert.Equal("ぐでたまゴールドが足りません。", TextOf("m_BuyMessage"));
+        // Short of gold the buy is refused; with 10 gold more (a paid store purchase) it takes them for full AP.
+        int gold = User.money + User.money_free;
         Harness.Run(new UserDataCtrl().buyAPAsync(() => { }, null));
-        Assert.Equal(5, User.ap);
+        Assert.Equal(0, User.ap);
+        Harness.Run(new DataCtrl().POSTAsync("s/ssmp", new Dictionary<string, object> { { "store_product_id", 1 } }));
+        Harness.Run(new UserDataCtrl().buyAPAsync(() => { }, null));
+        Assert.Equal(new[] { 5, gold }, new[] { User.ap, User.money + User.money_free });
     }
 
     [Fact]

@@ -31,7 +31,7 @@ public class StageTests
     {
         // Home, the first map's globe, stage 1's button and its start (AP full first).
         m_Game.Home();
-        Harness.Run(new UserDataCtrl().buyAPAsync(() => { }, null));
+        FullAP();
         m_Game.Play("call Sc06Home.onClickBtnToSelectStage", "wait 5", "press m_BtnOpenMapList", "wait 1", "press m_Button#1", "wait 2",
             "tap 375 667", "press m_TouchMapArea", "wait 5", "press StageButtonCtrl(Clone)#1", "wait 2", "press _btnAccept", "wait 3");
         Assert.Equal("Sc11Stage", m_Game.Screen);

@@ -58,7 +58,7 @@ namespace GameServer
                 ["i/gil"] = Lists("MInfomationVEntity"),
                 ["s/gpl"] = Lists("MShopBoostItemVEntity", "MShopRoomItemVEntity"),
                 ["s/gsbl"] = Lists("MShopBoostItemVEntity"),
-                ["c/grl"] = Lists("TUserRecipeVEntity", "TUserRecipeIngredientsVEntity", "MAreaIdNameVEntity", "MRecipeTypeVEntity", "TUserItemVEntity"),
+                ["c/grl"] = r => { RecipeIngredients(r); return Lists("TUserRecipeVEntity", "TUserRecipeIngredientsVEntity", "MAreaIdNameVEntity", "MRecipeTypeVEntity", "TUserItemVEntity")(r); },
                 ["tb/gutbl"] = r => r.Reply("TUserTreasureBoxList", r.Get("TUserTreasureBoxList"), "SvCurrentTime", Now()),
                 ["s/gspl"] = r => r.Reply("MStoreItemVEntity", r.Get("MStoreItemVEntity"), "AgeType", Json.I(r.U["age_type"])),
                 ["st/geml"] = r => r.Reply("MStageVEntity", r.Get("MStageVEntity.event")),
@@ -77,7 +77,7 @@ namespace GameServer
                 ["u/suav"] = SetOwnAvatar,
                 ["u/sua"] = r => Json.I(r.U["ap"]) <= 0 ? r.Fail(1) : ChangeAp(r, Json.I(r.U["ap"]) - 1),   // no AP: refused
                 ["u/saa"] = r => ChangeAp(r, Json.I(r.U["ap"]) + r.ArgInt("ap_num")),
-                ["u/saam"] = r => ChangeAp(r, Math.Max(Json.I(r.U["ap"]), Json.I(m_Store.Settings["ap_max"]))),
+                ["u/saam"] = r => !Spend(r.U, "gold", Json.I(m_Store.Settings["buy_ap_gg"])) ? r.Fail(1) : ChangeAp(r, Math.Max(Json.I(r.U["ap"]), Json.I(m_Store.Settings["ap_max"]))),   // short of gold: refused
                 ["u/sar"] = SetAge,
                 ["p/subr"] = r => { r.U["ap_auto_return"] = Json.S(r.U["ap_auto_return"]) == "1" ? "0" : "1"; return r.Reply("TUserVEntity", r.U); },
                 ["log/stl"] = Tutorial,
@@ -309,7 +309,7 @@ namespace GameServer
             return r.Reply("TUserVEntity", r.U, iKey, r.Mine(iKey));
         }
 
-        /// <summary>A mission's reward is taken: receipt_flg 1 (can take) becomes 2 (taken).</summary>
+        /// <summary>A mission's reward is taken: receipt_flg 1 (can take) becomes 2 (taken), and its incentive is given.</summary>
         private static Func<Req, Obj> Claim(string iKey)
         {
             return r =>
@@ -317,14 +317,15 @@ namespace GameServer
                 var row = Json.Find(r.Mine(iKey), "mission_cd", r.Arg("mission_cd"));
                 if (row == null || Json.S(row["receipt_flg"]) != "1") return r.Fail(1);
                 row["receipt_flg"] = "2";
+                Give(r, row);
                 return r.Reply("TUserVEntity", r.U, iKey, r.Mine(iKey));
             };
         }
 
         /// <summary>
         /// The first call of a day (each arrival at home calls it) makes the next day's bonus due
-        /// (receipt_flg "1") and gives the day's movie rewards again; once answered it counts as
-        /// received ("2"), so the bonus shows once a day.
+        /// (receipt_flg "1") and gives it, and gives the day's movie rewards again; once answered it
+        /// counts as received ("2"), so the bonus shows once a day.
         /// </summary>
         private Obj LoginBonus(Req r)
         {
@@ -337,7 +338,7 @@ namespace GameServer
                 r.State["login_day"] = today;
                 user["ads_home_cnt"] = m_Store.Settings["ads_home_cnt"];
                 due = rows.OfType<Obj>().OrderBy(x => Json.I(x["login_bonus_sort"])).FirstOrDefault(x => Json.S(x["receipt_flg"]) == "0");
-                if (due != null) due["receipt_flg"] = "1";
+                if (due != null) { due["receipt_flg"] = "1"; Give(r, due); }
             }
             var reply = r.Reply("TUserVEntity", user, "MLoginBonusVEntity", r.Get("MLoginBonusVEntity"), "TUserLoginBonusVEntity", Json.Clone(rows));
             if (due != null) due["receipt_flg"] = "2";
@@ -350,16 +351,16 @@ namespace GameServer
             return Json.Where(r.Mine("TUserPresentBoxVEntity"), "receipt_flg", "0").Cast<object>().ToList();
         }
 
-        /// <summary>Receives the present of present_box_id (all for a null field); answers those left.</summary>
+        /// <summary>Receives the present of present_box_id (all for a null field), giving each; answers those left.</summary>
         private static Obj ReceivePresents(Req r, string iField)
         {
             var rows = Unreceived(r).OfType<Obj>().Where(x => iField == null || Json.S(x[iField]) == r.Arg(iField)).ToList();
             if (rows.Count == 0) return r.Fail(1);
-            foreach (var row in rows) row["receipt_flg"] = "1";
+            foreach (var row in rows) { row["receipt_flg"] = "1"; Give(r, row, "present_cd", "present_num"); }
             return r.Reply("TUserVEntity", r.U, "TUserPresentBoxVEntity", Unreceived(r));
         }
 
-        /// <summary>A movie reward of the ads_key's row; home's ("Home") while the day's count (ads_home_cnt) lasts.</summary>
+        /// <summary>A movie reward of the ads_key's row, given; home's ("Home") while the day's count (ads_home_cnt) lasts.</summary>
         private static Obj MovieReward(Req r)
         {
             var user = r.U;
@@ -369,7 +370,9 @@ namespace GameServer
                 user["ads_home_cnt"] = Json.I(user["ads_home_cnt"]) - 1;
             }
             var rows = Json.A(r.Get("MAdsIncentiveVEntity"));
-            return r.Reply("TUserVEntity", user, "MAdsIncentiveVEntity", Json.Find(rows, "ads_key", r.Arg("ads_key")) ?? rows.FirstOrDefault());
+            var row = Json.Find(rows, "ads_key", r.Arg("ads_key")) ?? Json.O(rows.FirstOrDefault());
+            if (row != null) Give(r, row);
+            return r.Reply("TUserVEntity", user, "MAdsIncentiveVEntity", row);
         }
 
         /// <summary>Treasure box state: "2" unlocking, "3" unlocked; null takes the box out.</summary>
@@ -385,8 +388,9 @@ namespace GameServer
                 if (iState == "2") box["open_start_at"] = Now();
             }
             // An opened box gives the rewards of its treasure_cd (master data).
-            return r.Reply("TUserVEntity", r.U, "TUserTreasureBoxList", boxes, "TIncentiveItemVEntity",
-                iState == null ? r.Rows("TIncentiveItemVEntity", "treasure_cd", box["treasure_cd"]) : new Arr());
+            var rewards = iState == null ? r.Rows("TIncentiveItemVEntity", "treasure_cd", box["treasure_cd"]) : new Arr();
+            foreach (var reward in rewards.OfType<Obj>()) Give(r, reward, "incentive_item_cd");
+            return r.Reply("TUserVEntity", r.U, "TUserTreasureBoxList", boxes, "TIncentiveItemVEntity", rewards);
         }
 
         /// <summary>boost_selected_cd_list is JSON text: [{"item_cd": ...}, ...], the boosts now selected.</summary>
@@ -400,15 +404,12 @@ namespace GameServer
 
         private Obj SellIngredient(Req r)
         {
-            var rows = r.Mine("TUserIngredientsVEntity");
-            var row = Json.Find(rows, "ingredient_cd", r.Arg("ingredient_cd"));
+            var row = Json.Find(r.Mine("TUserIngredientsVEntity"), "ingredient_cd", r.Arg("ingredient_cd"));
             int num = Math.Min(r.ArgInt("sell_num"), row == null ? 0 : Json.I(row["ingredient_num"]));
             if (row == null || num <= 0) return r.Fail(1);
-            row["ingredient_num"] = Json.I(row["ingredient_num"]) - num;
-            if (Json.I(row["ingredient_num"]) == 0) rows.Remove(row);
+            AddIngredient(r, r.Arg("ingredient_cd"), -num);
             r.U["coin"] = Json.I(r.U["coin"]) + num * Json.I(r.ReplyValue("IngredientsToCoin"));
-            r.U["ingredient_num"] = rows.OfType<Obj>().Sum(x => Json.I(x["ingredient_num"]));
-            return r.Reply("TUserVEntity", r.U, "TUserIngredientsVEntity", rows, "ExtBoxUpNum", RaisesLeft(r));
+            return r.Reply("TUserVEntity", r.U, "TUserIngredientsVEntity", r.Mine("TUserIngredientsVEntity"), "ExtBoxUpNum", RaisesLeft(r));
         }
 
         /// <summary>How many more times the ingredient box can be raised (settings: the step, AppDefine's, and the maximum).</summary>
@@ -534,7 +535,7 @@ namespace GameServer
             return digits == "" ? 0 : int.Parse(digits);
         }
 
-        /// <summary>Adds to the user's ingredient (named as the recipes name it); the row given as the reply lists it.</summary>
+        /// <summary>Adds to the user's ingredient (named as the recipes name it; none left takes the row out); the row given as the reply lists it.</summary>
         private static Obj AddIngredient(Req r, string iCd, int iNum)
         {
             var rows = r.Mine("TUserIngredientsVEntity");
@@ -548,6 +549,7 @@ namespace GameServer
                 rows.Add(row);
             }
             row["ingredient_num"] = Json.I(row["ingredient_num"]) + iNum;
+            if (Json.I(row["ingredient_num"]) == 0) rows.Remove(row);
             r.U["ingredient_num"] = rows.OfType<Obj>().Sum(x => Json.I(x["ingredient_num"]));
             var got = (Obj)Json.Clone(row);
             got["ingredient_num"] = iNum;
@@ -584,16 +586,19 @@ namespace GameServer
             return true;
         }
 
-        /// <summary>An incentive to the user: coins, gold, a boost or a recipe, by its code.</summary>
-        private static void Give(Req r, Obj iIncentive)
+        /// <summary>A row's incentive to the user, by its code and count (the row's fields named): coins, free
+        /// gold (MONEY, MONEY0), AP (ACTPT), an ingredient (IGD), a boost or ticket, or a recipe.</summary>
+        private static void Give(Req r, Obj iRow, string iCdField = "incentive_cd", string iNumField = "incentive_num")
         {
-            var cd = Json.S(iIncentive["incentive_cd"]);
-            int num = Json.I(iIncentive["incentive_num"]);
-            var boost = Json.Find(r.Mine("TUserItemBoostVEntity"), "item_cd", cd);
+            var cd = Json.S(iRow[iCdField]);
+            int num = Json.I(iRow[iNumField]);
+            var item = Json.Find(r.Mine("TUserItemBoostVEntity"), "item_cd", cd) ?? Json.Find(r.Mine("TUserItemVEntity"), "item_cd", cd);
             var recipe = Json.Find(r.Mine("TUserRecipeVEntity"), "recipe_cd", cd);
             if (cd == "COIN") r.U["coin"] = Json.I(r.U["coin"]) + num;
-            else if (cd == "MONEY") r.U["money_free"] = Json.I(r.U["money_free"]) + num;
-            else if (boost != null) boost["item_num"] = Json.I(boost["item_num"]) + num;
+            else if (cd.StartsWith("MONEY")) r.U["money_free"] = Json.I(r.U["money_free"]) + num;
+            else if (cd == "ACTPT") r.U["ap"] = Json.I(r.U["ap"]) + num;
+            else if (cd.StartsWith("IGD")) AddIngredient(r, cd, num);
+            else if (item != null) item["item_num"] = Json.I(item["item_num"]) + num;
             else if (recipe != null) recipe["possess_flg"] = "1";
         }
 
@@ -623,11 +628,41 @@ namespace GameServer
             if (next != null) r.OpenStage(Json.I(next["stage_id"]));
         }
 
-        /// <summary>Cooking a recipe counts it and gives the recipe's avatar (NewFlg "1" the first time).</summary>
+        /// <summary>The recipes' ingredient rows with the user's: possess_num held, lack_flg "1" when fewer than the recipe's ingredient_num.</summary>
+        private static Arr RecipeIngredients(Req r)
+        {
+            var rows = r.Mine("TUserRecipeIngredientsVEntity");
+            foreach (var row in rows.OfType<Obj>())
+            {
+                var held = Json.Find(r.Mine("TUserIngredientsVEntity"), "ingredient_cd", row["ingredient_cd"]);
+                row["possess_num"] = held == null ? 0 : Json.I(held["ingredient_num"]);
+                row["lack_flg"] = Json.I(row["possess_num"]) < Json.I(row["ingredient_num"]) ? "1" : "0";
+            }
+            return rows;
+        }
+
+        /// <summary>
+        /// Cooking a recipe takes its price by cooking_type as Sc30Cocking offers it (1 when short): N the
+        /// recipe's ingredients the user holds and, for those lacking, their count × MoneyToIngredients gold
+        /// with lack_type 1 (nothing with 2, after a movie); CR and CSR the chef's or top chef's coins
+        /// (CookRequestChef, CookRequestTopChef); TR and TSR one ticket (TK001, TK002), as UserRecipeCtrl
+        /// counts them. It counts the recipe and gives the recipe's avatar (NewFlg "1" the first time).
+        /// </summary>
         private static Obj Cook(Req r)
         {
             var recipe = Json.Find(r.Mine("TUserRecipeVEntity"), "recipe_cd", r.Arg("recipe_cd"));
             if (recipe == null) return r.Fail(1);
+            string type = r.Arg("cooking_type"), lackType = r.Arg("lack_type");
+            var needs = Json.Where(RecipeIngredients(r), "recipe_cd", recipe["recipe_cd"]).ToList();
+            int lack = needs.Sum(x => Math.Max(0, Json.I(x["ingredient_num"]) - Json.I(x["possess_num"])));
+            var ticket = Json.Find(r.Mine("TUserItemVEntity"), "item_cd", type == "TSR" ? "TK002" : "TK001");
+            bool paid = type == "N" ? lack == 0 || lackType == "2" || lackType == "1" && Spend(r.U, "gold", lack * Json.I(r.ReplyValue("MoneyToIngredients", "c/grl")))
+                : type == "CR" || type == "CSR" ? Spend(r.U, "coin", Json.I(r.ReplyValue(type == "CR" ? "CookRequestChef" : "CookRequestTopChef", "c/grl")))
+                : ticket != null && Json.I(ticket["item_num"]) > 0;
+            if (!paid) return r.Fail(1);
+            if (type == "TR" || type == "TSR") ticket["item_num"] = Json.I(ticket["item_num"]) - 1;
+            foreach (var need in needs.Where(x => type == "N" && Json.I(x["possess_num"]) > 0))
+                AddIngredient(r, Json.S(need["ingredient_cd"]), -Math.Min(Json.I(need["possess_num"]), Json.I(need["ingredient_num"])));
             recipe["coock_num"] = Json.I(recipe["coock_num"]) + 1;
             var avatar = Json.Find(r.Mine("TUserAvatarListVEntity"), "avatar_cd", recipe["avatar_cd"]) ?? new Obj();
             bool isNew = Json.I(avatar.ContainsKey("avatar_num") ? avatar["avatar_num"] : null) == 0;
@@ -835,11 +870,11 @@ namespace GameServer
             }
         }
 
-        /// <summary>A constant of this path's reply (values.json "replies").</summary>
-        public object ReplyValue(string iKey)
+        /// <summary>A constant of this path's reply, or of another path's (values.json "replies").</summary>
+        public object ReplyValue(string iKey, string iPath = null)
         {
             object replies, value;
-            return m_Store.Replies.TryGetValue(Path, out replies) && Json.O(replies).TryGetValue(iKey, out value) ? value : null;
+            return m_Store.Replies.TryGetValue(iPath ?? Path, out replies) && Json.O(replies).TryGetValue(iKey, out value) ? value : null;
         }
 
         /// <summary>{"return_cd": 0}, this path's constants, then the given key/value pairs.</summary>
