@@ -429,13 +429,14 @@ namespace GameServer
             return r.Reply("TUserVEntity", r.U, "ExtBoxUpNum", RaisesLeft(r));
         }
 
-        /// <summary>Takes a price in "coin" or "gold" (free gold first, then paid); false if the user has too little.</summary>
+        /// <summary>Takes a price in "gold" (free gold first, then paid) or in another count of the user's
+        /// ("coin", "friend_stamp_num"); false if the user has too little.</summary>
         private static bool Spend(Obj iUser, string iCurrency, int iPrice)
         {
-            if (iCurrency == "coin")
+            if (iCurrency != "gold")
             {
-                if (Json.I(iUser["coin"]) < iPrice) return false;
-                iUser["coin"] = Json.I(iUser["coin"]) - iPrice;
+                if (Json.I(iUser[iCurrency]) < iPrice) return false;
+                iUser[iCurrency] = Json.I(iUser[iCurrency]) - iPrice;
                 return true;
             }
             int free = Json.I(iUser["money_free"]), paid = Json.I(iUser["money"]);
@@ -613,8 +614,7 @@ namespace GameServer
             var area = r.Mine("TUserAreaVEntity").OfType<Obj>().OrderBy(a => Json.I(a["area_id"]))
                 .FirstOrDefault(a => Json.S(a["area_lock_state"]) != "0" && stages.Any(s => Json.I(s["area_id"]) == Json.I(a["area_id"])));
             if (area == null) return r.Fail(1);
-            if (iPaidWith == "gold" ? !Spend(r.U, "gold", iCost) : Json.I(r.U[iPaidWith]) < iCost) return r.Fail(1);
-            if (iPaidWith != "gold") r.U[iPaidWith] = Json.I(r.U[iPaidWith]) - iCost;
+            if (!Spend(r.U, iPaidWith, iCost)) return r.Fail(1);
             OpenArea(r, area);
             return r.Reply("TUserVEntity", r.U);
         }
