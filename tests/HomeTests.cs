@@ -112,4 +112,16 @@ public class HomeTests
         Assert.Equal("本日分は再生済みです", TextOf("_message"));
         Assert.False(GameObject.Find("MovieRewardPopup").GetComponent<CommonDGPopupCtrl>()._btnOK.enabled);
     }
+
+    [Fact]
+    public void TheWebViewControlsEditorItemsOpenItsPageAndCloseIt()
+    {
+        m_Game.Home();
+        m_Game.Play("menu CommonWebViewCtrl Open", "wait 1");
+        Assert.Equal(new[] { 1, 1 }, new[] { Live<CommonWebViewCtrl>(), Live<WebViewObject>() });
+        Assert.Equal("利用規約", TextOf("_title"));
+        m_Game.Play("menu CommonWebViewCtrl Close", "wait 1");
+        Assert.Equal(new[] { 0, 0 }, new[] { Live<CommonWebViewCtrl>(), Live<WebViewObject>() });
+        Assert.Empty(m_Game.Faults);
+    }
 }

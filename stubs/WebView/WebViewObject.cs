@@ -1,8 +1,10 @@
 // Stand-in for unity-webview's WebViewObject (a native web view laid over the game screen): there
 // is no browser here. It keeps and logs what it is given (init options, margins, visibility, URLs,
-// scripts) and answers as a view whose pages load: the frame after LoadURL the "loaded" callback
-// gets the URL. Scripts are not run, so nothing calls back from JavaScript. Only the members
+// scripts) and fetches each page as WWW does (UNITY_WWW_REDIRECT sends http(s) to this machine): once
+// it is in, the "loaded" callback gets the URL, or on a failure the error callback gets the error.
+// Scripts are not run, so nothing calls back from JavaScript. Only the members
 // CommonWebViewCtrl, HEWebViewCtrl and WebViewCtrl use.
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -18,7 +20,6 @@ public class WebViewObject : MonoBehaviour
     internal int[] margins = new int[4];
     internal string url;
     internal readonly List<string> evaluatedScripts = new List<string>();
-    private readonly Queue<string> m_PendingLoads = new Queue<string>();
 
     public void Init(Callback cb = null, bool transparent = false, string ua = "", Callback err = null, Callback ld = null, bool enableWKWebView = false)
     {
@@ -33,7 +34,16 @@ public class WebViewObject : MonoBehaviour
     {
         this.url = url;
         Debug.Log("[WebViewObject] LoadURL " + url);
-        m_PendingLoads.Enqueue(url);
+        StartCoroutine(Load(url));
+    }
+
+    private IEnumerator Load(string url)
+    {
+        var www = new WWW(url);
+        yield return www;
+        Debug.Log("[WebViewObject] " + (www.error == null ? "loaded " : "error " + www.error + " ") + url);
+        var callback = www.error == null ? m_OnLoaded : m_OnError;
+        if (callback != null) callback(www.error ?? url);
     }
 
     public void SetMargins(int left, int top, int right, int bottom)
@@ -52,16 +62,5 @@ public class WebViewObject : MonoBehaviour
     {
         evaluatedScripts.Add(js);
         Debug.Log("[WebViewObject] EvaluateJS " + js);
-    }
-
-    // A page asked for in one frame has "loaded" by the next.
-    private void Update()
-    {
-        while (m_PendingLoads.Count > 0)
-        {
-            string loaded = m_PendingLoads.Dequeue();
-            Debug.Log("[WebViewObject] loaded " + loaded);
-            if (m_OnLoaded != null) m_OnLoaded(loaded);
-        }
     }
 }
