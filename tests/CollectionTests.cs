@@ -56,7 +56,7 @@ public class CollectionTests
     {
         m_Game.Home();
         m_Game.Play("call Sc06Home.onClickBtnToCocking", "wait 4");
-        int cooked = UserRecipeDataCtrl.Instance.getRecipe("RCP001").coock_num;
+        int cooked = UserRecipeDataCtrl.Instance.getRecipe("RCP001").coock_num, coin = User.coin;
         var left = UserRecipeDataCtrl.Instance.getRecipeIngredientsList("RCP001").Select(i => i.possess_num - i.ingredient_num).ToArray();
 
         // Recipe 2 lacks two of Ingredient 3: 2 x MoneyToIngredients (10) gold, more than the user has.
@@ -67,13 +67,15 @@ public class CollectionTests
         m_Game.Play("press _btngudeG", "wait 1");
         Assert.True(Shown("_gudeGLack") || Shown("_movieView"));
 
-        m_Game.Play("press m_Button#1", "wait 1", "press BtnCook", "wait 4");
+        // The top chef cooks Recipe 1: its ingredients and the top chef's coin (CookRequestTopChef, 1).
+        m_Game.Play("press m_Button#1", "wait 1", "press BtnTopChef", "wait 4");
         Assert.Equal("Sc31CockingResult", m_Game.Screen);
         Assert.Equal("Chef", TextOf("m_REName"));
         m_Game.Play("call Sc31CockingResult.onClickBtnToCocking", "wait 4");
         Assert.Equal("Sc30Cocking", m_Game.Screen);
         Assert.Equal(cooked + 1, UserRecipeDataCtrl.Instance.getRecipe("RCP001").coock_num);
         Assert.Equal(left, UserRecipeDataCtrl.Instance.getRecipeIngredientsList("RCP001").Select(i => i.possess_num));
+        Assert.Equal(coin - 1, User.coin);
 
         // One press changes tab, back to the area map too.
         m_Game.Play("press m_RENMToggle", "wait 2");

@@ -97,6 +97,13 @@ public sealed class GameFixture : IDisposable
     /// <summary>The user's AP back to full (5), as an AP recovery gives it.</summary>
     public static void FullAP() { Harness.Run(new UserDataCtrl().recoveryAPAsync(User.user_id, "ja", 5 - User.ap, true)); }
 
+    /// <summary>That much gold more (tens of paid store purchases, Gold x10), the user then as the server keeps it.</summary>
+    public static void BuyGold(int gold)
+    {
+        for (int i = 0; i < gold / 10; i++) Harness.Run(new DataCtrl().POSTAsync("s/ssmp", new Dictionary<string, object> { { "store_product_id", 1 } }));
+        new UserDataCtrl().replaceUser((TUserVEntity)Harness.Run(new UserDataCtrl().getUserInfoAsync(User.user_id)));
+    }
+
     /// <summary>The texts of the active Text objects of that name, in the order `show` prints them.</summary>
     public static string[] Texts(string name)
     {

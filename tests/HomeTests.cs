@@ -67,6 +67,11 @@ public class HomeTests
         m_Game.Play("press _btnOK#2", "wait 2", "press _buttonTreasure#1", "wait 2", "press _buttonTreasure#1", "wait 1",
             "press _btnOK#2", "wait 1");
         Assert.Contains("不足", TextOf("_textDescription"));
+        // With the gold it shows bought, the speed-up takes it, free gold first.
+        int gold = User.money + User.money_free;
+        BuyGold(int.Parse(TextOf("_textNecessaryGold")));
+        m_Game.Play("press _btnReject", "wait 1", "press _buttonTreasure#1", "wait 1", "press _btnOK#2", "wait 2");
+        Assert.Equal(new[] { 0, gold }, new[] { User.money_free, User.money + User.money_free });
         Assert.Empty(m_Game.Faults);
     }
 

@@ -70,10 +70,15 @@ public class SelectTests
         Assert.Equal(new[] { "BST001" }, Object.FindObjectOfType<SelectBoostPanelCtrl>().getSelectedBoosts().Select(b => b.item_cd));
         m_Game.Play("press SelectBoostButtonCtrl(Clone)#2", "wait 1");
         Assert.Contains("Barrier x1", Texts("_title"));
+        // With the gold it shows bought, the offer takes that gold for the barrier; coins stay.
+        var u = User;
+        BuyGold(int.Parse(TextOf("_priceText")));
+        m_Game.Play("press _btnCansel", "wait 1", "press SelectBoostButtonCtrl(Clone)#2", "wait 1", "press _btnAccept#2", "wait 3");
+        Assert.Equal(new[] { u.coin, u.money + u.money_free }, new[] { User.coin, User.money + User.money_free });
 
         int ap = User.ap;
         Application.logMessageReceived += onLog;
-        m_Game.Play("press _btnCansel", "wait 1", "press _btnAccept", "wait 5");
+        m_Game.Play("press _btnAccept", "wait 5");
         Application.logMessageReceived -= onLog;
         Assert.Equal("Sc11Stage", m_Game.Screen);
         Assert.Equal(ap - 1, User.ap);

@@ -375,12 +375,13 @@ namespace GameServer
             return r.Reply("TUserVEntity", user, "MAdsIncentiveVEntity", row);
         }
 
-        /// <summary>Treasure box state: "2" unlocking, "3" unlocked; null takes the box out.</summary>
+        /// <summary>Treasure box state: "2" unlocking, "3" unlocked (a speed-up takes its unlock_money gold, 1 when
+        /// short); null takes the box out.</summary>
         private static Obj Treasure(Req r, string iState)
         {
             var boxes = r.Mine("TUserTreasureBoxList");
             var box = Json.Find(boxes, "treasure_box_id", r.Arg("treasure_box_id"));
-            if (box == null) return r.Fail(1);
+            if (box == null || !Spend(r.U, "gold", r.ArgInt("unlock_money"))) return r.Fail(1);
             if (iState == null) boxes.Remove(box);
             else
             {
@@ -642,11 +643,12 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Cooking a recipe takes its price by cooking_type as Sc30Cocking offers it (1 when short): N the
-        /// recipe's ingredients the user holds and, for those lacking, their count × MoneyToIngredients gold
-        /// with lack_type 1 (nothing with 2, after a movie); CR and CSR the chef's or top chef's coins
-        /// (CookRequestChef, CookRequestTopChef); TR and TSR one ticket (TK001, TK002), as UserRecipeCtrl
-        /// counts them. It counts the recipe and gives the recipe's avatar (NewFlg "1" the first time).
+        /// Cooking a recipe takes its price as Sc30Cocking offers it (1 when any part is short): for every
+        /// cooking_type the recipe's ingredients the user holds and, for those lacking, their count ×
+        /// MoneyToIngredients gold with lack_type 1 (nothing with 2, after a movie); on top, CR and CSR the
+        /// chef's or top chef's coins (CookRequestChef, CookRequestTopChef), TR and TSR one ticket (TK001,
+        /// TK002), as UserRecipeCtrl counts them. It counts the recipe and gives the recipe's avatar (NewFlg
+        /// "1" the first time).
         /// </summary>
         private static Obj Cook(Req r)
         {
@@ -656,12 +658,13 @@ namespace GameServer
             var needs = Json.Where(RecipeIngredients(r), "recipe_cd", recipe["recipe_cd"]).ToList();
             int lack = needs.Sum(x => Math.Max(0, Json.I(x["ingredient_num"]) - Json.I(x["possess_num"])));
             var ticket = Json.Find(r.Mine("TUserItemVEntity"), "item_cd", type == "TSR" ? "TK002" : "TK001");
-            bool paid = type == "N" ? lack == 0 || lackType == "2" || lackType == "1" && Spend(r.U, "gold", lack * Json.I(r.ReplyValue("MoneyToIngredients", "c/grl")))
-                : type == "CR" || type == "CSR" ? Spend(r.U, "coin", Json.I(r.ReplyValue(type == "CR" ? "CookRequestChef" : "CookRequestTopChef", "c/grl")))
-                : ticket != null && Json.I(ticket["item_num"]) > 0;
-            if (!paid) return r.Fail(1);
-            if (type == "TR" || type == "TSR") ticket["item_num"] = Json.I(ticket["item_num"]) - 1;
-            foreach (var need in needs.Where(x => type == "N" && Json.I(x["possess_num"]) > 0))
+            bool ticketed = type == "TR" || type == "TSR";
+            int coins = type == "CR" || type == "CSR" ? Json.I(r.ReplyValue(type == "CR" ? "CookRequestChef" : "CookRequestTopChef", "c/grl")) : 0;
+            if (ticketed && (ticket == null || Json.I(ticket["item_num"]) <= 0) || Json.I(r.U["coin"]) < coins || lack > 0 && lackType != "2"
+                && !(lackType == "1" && Spend(r.U, "gold", lack * Json.I(r.ReplyValue("MoneyToIngredients", "c/grl"))))) return r.Fail(1);
+            Spend(r.U, "coin", coins);
+            if (ticketed) ticket["item_num"] = Json.I(ticket["item_num"]) - 1;
+            foreach (var need in needs.Where(x => Json.I(x["possess_num"]) > 0))
                 AddIngredient(r, Json.S(need["ingredient_cd"]), -Math.Min(Json.I(need["possess_num"]), Json.I(need["ingredient_num"])));
             recipe["coock_num"] = Json.I(recipe["coock_num"]) + 1;
             var avatar = Json.Find(r.Mine("TUserAvatarListVEntity"), "avatar_cd", recipe["avatar_cd"]) ?? new Obj();
