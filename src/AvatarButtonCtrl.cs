@@ -91,12 +91,12 @@ public class AvatarButtonCtrl : MonoBehaviour
     // リアトのアバターは常に光らせる
     void setImage(string iCd, string iNo, string iName, int iNum, bool iRead)
     {
-        // Matches the raw iNo string, so "01" does not hit the "1" case.
+        // Matches the zero-padded avatar_no string, such as "001".
         switch (iNo)
         {
-            case "1":
-            case "41":
-            case "42":
+            case "001":
+            case "041":
+            case "042":
                 // These numbers are always shown and treated as owned, whatever was passed in.
                 m_lock_flg = true;
                 iNum = 1;

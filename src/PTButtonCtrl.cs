@@ -140,9 +140,6 @@ public class PTButtonCtrl : MonoBehaviour
                 break;
             case PresentType.Ingredients:
                 StartCoroutine(setSprite(ResourcePath.commonTexture._ingredientsRoot, iCD));
-                // Both loads write the same image, and whichever finishes last is the one that
-                // stays.
-                StartCoroutine(setPresentItem("GoldEgg_M"));
                 m_Balloon.gameObject.SetActive(false);
                 break;
             case PresentType.SoySauce:

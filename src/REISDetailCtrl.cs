@@ -160,9 +160,9 @@ public class REISDetailCtrl : MonoBehaviour {
 	{
 		// CookList must not be empty, since the first entry is read before the loop.
 		var REISData = _userRecipeDataCtrl.CookList ();
-		// Starting with this code means a first entry with the same code reuses the button made
-		// above instead of making another.
-		string REISImg = "IGD001";
+		// Starting with the first entry's code means it reuses the button made above instead of
+		// making another.
+		string REISImg = REISData[0].ingredient_cd;
 
 		GameObject newButton = Instantiate(iObject);
 		yield return newButton;

@@ -1210,8 +1210,8 @@ public class Sc10SelectStage : SceneBase {
     private IEnumerator changeToStageAsync(MStageVEntity iStage, TUserItemBoostVEntity[] iBoostIDs) {
         sceneCtrl._sharedUI._popupCtrl.deleteList();
         sceneCtrl.startLoading();        
-        // Stage number 9 does not save the selected boosts.
-        if (iStage.stage_no != 9) {
+        // Area 1's stage 9, with its fixed boost, does not save the selected boosts.
+        if (!(iStage.area_id == 1 && iStage.stage_no == 9)) {
             // 一部 UI など使いたいので非表示にはしない
             yield return new SelectStageDataCtrl().updateSelectedBoostAsync(iBoostIDs.Select(arg => arg.item_cd).ToArray());
         }

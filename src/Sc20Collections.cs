@@ -120,13 +120,6 @@ public class Sc20Collections : SceneBase
 		yield return request;
 		m_ResBtnRecipe = request.asset as GameObject;
 
-		// The toggle listeners are added before isOn is set below, so setting the initial tab can
-		// also fire a handler that loads the same category.
-		m_UAToggle[0].onValueChanged.AddListener(new UnityAction<bool>(this.onClickBtnToID));
-		m_UAToggle[1].onValueChanged.AddListener(new UnityAction<bool>(this.onClickBtnToRecipe));
-		m_UAToggle[2].onValueChanged.AddListener(new UnityAction<bool>(this.onClickBtnToSkill));
-		m_UAToggle[3].onValueChanged.AddListener(new UnityAction<bool>(this.onClickBtnToEvent));
-
 		// An unknown or null recipe type falls back to the ID tab.
 		switch (RecipeData.Instance.recipeType)
 		{
@@ -156,6 +149,10 @@ public class Sc20Collections : SceneBase
 			yield return m_avaterCtrl.loadID ();
 			break;
 		}
+		m_UAToggle[0].onValueChanged.AddListener(new UnityAction<bool>(this.onClickBtnToID));
+		m_UAToggle[1].onValueChanged.AddListener(new UnityAction<bool>(this.onClickBtnToRecipe));
+		m_UAToggle[2].onValueChanged.AddListener(new UnityAction<bool>(this.onClickBtnToSkill));
+		m_UAToggle[3].onValueChanged.AddListener(new UnityAction<bool>(this.onClickBtnToEvent));
 		// The requested tab is used once and then cleared, so later visits open on the default
 		// tab.
 		RecipeData.Instance.recipeType = null;

@@ -726,9 +726,7 @@ public class Sc30Cocking : SceneBase
 
         if (iPanelType == "gudeG")
         {
-            // This comparison is strict. Gold equal to the price counts as a lack: holding 60 gold
-            // against a price of 60 shows the Lack panel.
-            if (m_UserGold > iGoldEgg)
+            if (m_UserGold >= iGoldEgg)
             {
                 m_REISDetailCtrl.setGudeGType(REISDetailCtrl.gudeGType.gudeG);
             }

@@ -406,9 +406,7 @@ public class StorePopupCtrl : PopupBase,  IStoreListener
                     m_ResAgeVerifyPopup.open();
                     break;
                 case (int)AgeType.Adult:
-                    // The limit blocks a purchase whose price equals the remaining amount: with
-                    // 500 remaining, a 500 pack is refused and a 499 pack is allowed.
-                    if (m_RemainingMoney <= iEntity.price)
+                    if (m_RemainingMoney < iEntity.price)
                     {
                         createResaultPopup((int)AppDefine.ResaultType.ExcessOf, string.Empty, string.Empty);
                         m_ResultPopup.open();
@@ -419,7 +417,7 @@ public class StorePopupCtrl : PopupBase,  IStoreListener
                     }
                     break;
                 case (int)AgeType.Under18:
-                    if (m_RemainingMoney <= iEntity.price)
+                    if (m_RemainingMoney < iEntity.price)
                     {
                         createResaultPopup((int)AppDefine.ResaultType.ExcessOf, string.Empty, string.Empty);
                         m_ResultPopup.open();

@@ -645,12 +645,11 @@ public class TreasureChestCtrl : TimeCtrl {
     int aPastTime = 0;
     bool aTimeOutFlag = true;
 
-    // Only the Hours and Minutes parts of the elapsed span count toward aPastTime; the Days part
-    // is not added. For example, 1 h 25 min 40 s elapsed gives 85 minutes.
+    // Whole minutes elapsed, days included. For example, 1 day 1 h 25 min 40 s elapsed gives 1525 minutes.
     DateTime aOldTime = DateTime.Parse(iOpenStartAt);
     DateTime aNowTime = DateTime.Now;
     TimeSpan aElapsedTime = aNowTime - aOldTime;
-    aPastTime = (aElapsedTime.Hours * ONEHOUR) + aElapsedTime.Minutes;
+    aPastTime = (aElapsedTime.Days * 24 * ONEHOUR) + (aElapsedTime.Hours * ONEHOUR) + aElapsedTime.Minutes;
     m_TotalTime = iLockTime - aPastTime;
 
     if (m_TotalTime <= 0) {

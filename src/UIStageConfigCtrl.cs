@@ -65,6 +65,25 @@ public class UIStageConfigCtrl : MonoBehaviour
 	/// </summary>
 	private void Start()
 	{
+		this._avatarCdDoneButton.onClick.AddListener(() =>
+		{
+
+			TUserAvatarListVEntity.load();
+			var list = TUserAvatarListVEntity.s_DataList;
+
+			// The swap is applied only when the typed code matches an avatar_cd in the freshly
+			// loaded avatar list; any other text, including empty, is ignored without feedback.
+			if( list.Select(arg => arg.avatar_cd).Contains(this._avatarCdInputField.text) == true){
+				TUserVEntity user = new UserDataCtrl().getUser();	// ユーザーデータ.
+				user.avatar_cd = this._avatarCdInputField.text;
+				new UserDataCtrl().replaceUser(user);
+				// The user record is saved before the avatar model is rebuilt, so the stored
+				// avatar_cd changes even if the rebuild coroutine stops early.
+				StartCoroutine(this.replaseAvatarAsync());
+
+			}
+		});
+
 		// 設定をロード.
 		this.load();
 
@@ -132,27 +151,6 @@ public class UIStageConfigCtrl : MonoBehaviour
 	/// </summary>
 	private void load()
 	{
-
-		// Listeners here are added on every load() call, and every reset long-press calls load()
-		// again, so after N reloads the done button runs the avatar swap N+1 times per click.
-		this._avatarCdDoneButton.onClick.AddListener(() =>
-		{
-
-			TUserAvatarListVEntity.load();
-			var list = TUserAvatarListVEntity.s_DataList;
-
-			// The swap is applied only when the typed code matches an avatar_cd in the freshly
-			// loaded avatar list; any other text, including empty, is ignored without feedback.
-			if( list.Select(arg => arg.avatar_cd).Contains(this._avatarCdInputField.text) == true){
-				TUserVEntity user = new UserDataCtrl().getUser();	// ユーザーデータ.
-				user.avatar_cd = this._avatarCdInputField.text;
-				new UserDataCtrl().replaceUser(user);
-				// The user record is saved before the avatar model is rebuilt, so the stored
-				// avatar_cd changes even if the rebuild coroutine stops early.
-				StartCoroutine(this.replaseAvatarAsync());
-
-			}
-		});
 
 		// Shows the stored avatar code, so reopening the panel after a rejected entry shows the
 		// saved value again.

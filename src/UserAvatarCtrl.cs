@@ -121,6 +121,7 @@ public class UserAvatarCtrl : MonoBehaviour
 		// Resetting the cursor to 0 is required before each pass, because setAvatarID only moves
 		// it forward.
 		m_Count = 0;
+		m_AvaterNum = 0;
 	}
 	private void setEntryType(EntryType iEntryType)
 	{
@@ -252,8 +253,6 @@ public class UserAvatarCtrl : MonoBehaviour
 					StartCoroutine ("AvatarTransition", iPrefabInstance); // avatar3Dは残り続ける
 					m_sc20Collections.onClickBtnToCollectionDetail (); // Sc24
 				});
-				// This counter is never reset here, so building the list again adds to the earlier
-				// total.
 				m_AvaterNum++;
 			} else if (iUADataList [n].lock_state_flg.Equals ("1") && iUADataList [n].avatar_num == 0) {
 				buttonCtrl.setOnTappedEvent (delegate(AvatarButtonCtrl button){

@@ -195,10 +195,10 @@ public class UserRecipeDataCtrl : DataCtrl
 	public List<TUserRecipeVEntity> getRecipeAreaList()
 	{
 		// LINQ OrderBy is stable and the last OrderBy sets the main key, so this sorts by
-		// recipe_cd with area_id deciding only ties.
+		// area_id with recipe_cd deciding only ties.
 		var aRecipeTypeList = getRecipeList()
-				.OrderBy(arg => arg.area_id)
 				.OrderBy(arg => arg.recipe_cd)
+				.OrderBy(arg => arg.area_id)
 				.ToList();
 		return aRecipeTypeList;
 	}

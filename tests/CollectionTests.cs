@@ -32,6 +32,14 @@ public class CollectionTests
         m_Game.Play("press _btnCansel", "press ToggleEvent", "wait 1");
         Assert.Equal(2, Count("m_Button"));
 
+        // Back from Witch's detail (#2) the Event tab lists each avatar once, and the ID tab's count stays.
+        m_Game.Play("press m_Button#2", "wait 4", "press _backButton", "wait 4");
+        Assert.Equal("Sc20Collections", m_Game.Screen);
+        Assert.Equal(2, Count("m_Button"));
+        m_Game.Play("press ToggleID", "wait 1");
+        Assert.Equal(owned + " / 6", TextOf("m_CRTxt"));
+        m_Game.Play("press ToggleEvent", "wait 1");
+
         // Back on the ID tab, Witch (#6) is owned: the detail, paged back to Sleepy, worn,
         // then back to the first, Egg, worn again.
         m_Game.Play("press ToggleID", "wait 1");
@@ -71,6 +79,7 @@ public class CollectionTests
         m_Game.Play("press m_Button#1", "wait 1", "press BtnTopChef", "wait 4");
         Assert.Equal("Sc31CockingResult", m_Game.Screen);
         Assert.Equal("Chef", TextOf("m_REName"));
+        BuyGold(20 - User.money - User.money_free);
         m_Game.Play("call Sc31CockingResult.onClickBtnToCocking", "wait 4");
         Assert.Equal("Sc30Cocking", m_Game.Screen);
         Assert.Equal(cooked + 1, UserRecipeDataCtrl.Instance.getRecipe("RCP001").coock_num);
@@ -83,6 +92,14 @@ public class CollectionTests
         m_Game.Play("press m_REARToggle", "wait 2");
         Assert.True(Shown("m_REARparent"));
         Assert.False(GameObject.Find("m_RENMToggle").GetComponent<Toggle>().isOn);
+
+        // With exactly the 20 gold the panel shows, Recipe 3 (two of Ingredient 3 lacking) is cooked with gold.
+        Random.InitState(1);    // a draw over 0.2: the gold panel, not a rewarded movie
+        m_Game.Play("press m_Button#3", "wait 1", "press _btngudeG", "wait 1");
+        Assert.True(Shown("_gudeG"));
+        m_Game.Play("press BtnCook", "wait 4");
+        Assert.Equal("Sleepy", TextOf("m_REName"));
+        Assert.Equal(0, User.money + User.money_free);
         Assert.Empty(m_Game.Faults);
     }
 

@@ -44,7 +44,7 @@ public class HomeTests
         m_Game.Play("press _btnOK", "wait 1", "call IFPTViewPopupCtrl.onClickBtnToAllPresent", "wait 2");
         Assert.Equal("一括受け取り：" + (before - 1) + "件", TextOf("m_PTNumTxt"));
         Assert.Equal(0, Unreceived());
-        Assert.Equal(new[] { u.coin + 100, u.money_free + 1, u.ap + 1 }, new[] { User.coin, User.money_free, User.ap });
+        Assert.Equal(new[] { u.coin + 100, u.money_free + 10, u.ap + 1 }, new[] { User.coin, User.money_free, User.ap });
         m_Game.Play("press _btnOK", "wait 1", "press _btnOK", "wait 1");
         u = User;
 
@@ -67,11 +67,10 @@ public class HomeTests
         m_Game.Play("press _btnOK#2", "wait 2", "press _buttonTreasure#1", "wait 2", "press _buttonTreasure#1", "wait 1",
             "press _btnOK#2", "wait 1");
         Assert.Contains("不足", TextOf("_textDescription"));
-        // With the gold it shows bought, the speed-up takes it, free gold first.
-        int gold = User.money + User.money_free;
-        BuyGold(int.Parse(TextOf("_textNecessaryGold")));
+        // With the gold it lacks bought, the speed-up takes it all, free gold first.
+        BuyGold(int.Parse(TextOf("_textNecessaryGold")) - User.money - User.money_free);
         m_Game.Play("press _btnReject", "wait 1", "press _buttonTreasure#1", "wait 1", "press _btnOK#2", "wait 2");
-        Assert.Equal(new[] { 0, gold }, new[] { User.money_free, User.money + User.money_free });
+        Assert.Equal(new[] { 0, 0 }, new[] { User.money_free, User.money });
         Assert.Empty(m_Game.Faults);
     }
 
