@@ -104,7 +104,7 @@ public class SelectTests
         int gold = User.money + User.money_free;
         Harness.Run(new UserDataCtrl().buyAPAsync(() => { }, null));
         Assert.Equal(0, User.ap);
-        Harness.Run(new DataCtrl().POSTAsync("s/ssmp", new Dictionary<string, object> { { "store_product_id", 1 } }));
+        BuyGold(10);
         Harness.Run(new UserDataCtrl().buyAPAsync(() => { }, null));
         Assert.Equal(new[] { 5, gold }, new[] { User.ap, User.money + User.money_free });
     }
