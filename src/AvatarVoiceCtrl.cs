@@ -120,20 +120,24 @@ public class AvatarVoiceCtrl : MonoBehaviour {
 
     public IEnumerator setAvatarVoiceTxt(){
 
-        // With int bounds the maximum is excluded, so range is 0, 1 or 2.
-        int range = UnityEngine.Random.Range(0, 3);
+        int loaded = 0;
+        while (loaded < m_avatarSound.Length && m_avatarSound[loaded] != null) loaded++;
+        if (loaded == 0) yield break;
+
+        // With int bounds the maximum is excluded, so range is below the number of loaded slots.
+        int range = UnityEngine.Random.Range(0, loaded);
 
         //初回の時に処理する.
         if(m_soundFirstCnt == -1){
             // Recording the first roll makes the loop below reroll on the first call too, so every
-            // line, including the first, differs from the previous index.
+            // line, including the first, differs from the previous index when more than one is loaded.
             m_soundFirstCnt = range;
         }
 
         //数字が同じ場合再度ランダム処理を行う.
-        while (m_soundFirstCnt == range)
+        while (loaded > 1 && m_soundFirstCnt == range)
         {
-            range = UnityEngine.Random.Range(0, 3);
+            range = UnityEngine.Random.Range(0, loaded);
         }
 
         m_voiceText.text = m_avatarSoundTxt[range];
