@@ -258,8 +258,8 @@ public class DataCtrl
         data = iterator.Current.ToString();
         var json = (Dictionary<string, object>)Json.Deserialize(data);
 
-        // Unparsable text yields null and stops, so nothing is stored.
-        if (json == null)
+        // Unparsable text, or a reply without the entity key, yields null and stops, so nothing is stored.
+        if (json == null || !json.ContainsKey(BaseVEntity<T>.s_SaveKey))
         {
             yield return null;
             yield break;
