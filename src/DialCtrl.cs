@@ -143,6 +143,10 @@ public class DialCtrl : MonoBehaviour {
 				if(objCode.Equals("*")) {
 					continue;
 				}
+				if(requests.ContainsKey(objCode) && !m_AssetBundleInstances.ContainsKey(objCode)) {
+					Debug.LogWarning(string.Format("Asset for [{0:G}] was not loaded.", objCode));
+					continue;
+				}
 				// Both a matching prefix and a request key are needed. checkPrefix only matches
 				// prefix plus exactly three characters, so one-letter prefixes such as "G" or "E"
 				// can't take two-letter codes like "GS001" or "ES001". Codes with no match only
