@@ -269,9 +269,9 @@ public class DialsCtrl
                                                     OnDamaged onDamaged, OnHitPortal onHitPortal, UnityAction onJump)
     {
         yield return m_Player.setupAvatarAsync();
-        // The player starts on the first dial in m_Dials and on tower 0. Speed is read through a
+        // The player starts on the first dial of tower 0 in m_Dials. Speed is read through a
         // delegate, so later changes to StageInfo._playerSpeed take effect.
-        m_Player.initialize(m_Dials.ToArray()[0], null, m_Towers[0], _playState, () => StageInfo._playerSpeed);
+        m_Player.initialize(m_Dials.First(arg => arg._tower == m_Towers[0]), null, m_Towers[0], _playState, () => StageInfo._playerSpeed);
         m_Player.setOnGoalEvent(onGoal);
         m_Player.setOnGetStageItemEvent(onGetStageItem);
         m_Player.setOnDamagedEvent(onDamaged);
