@@ -162,7 +162,7 @@ public class EnemyCtrl : UnitBase
 
     protected override void bodyEnterEvent(Collider iCollider)
     {
-        base.bodyExitEvent(iCollider);
+        base.bodyEnterEvent(iCollider);
 
         var lCollider = iCollider.GetComponent<CollisionableObject>();
         if (lCollider != null && lCollider is BodyColliderCtrl)
