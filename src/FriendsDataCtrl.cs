@@ -181,11 +181,12 @@ public class FriendsDataCtrl : DataCtrl
 
         aData = aIterator.Current.ToString();
 
-        // Only logs; parsing below still runs on the error response.
+        // Logs and stops; the error response is not parsed.
         if (isReturnedError(aData))
         {
 
             Debug.LogError("User data not returned.");
+            yield break;
         }
 
         //
@@ -274,8 +275,9 @@ public class FriendsDataCtrl : DataCtrl
     {
         TUserFriendListVEntity.load();
 
-        // Sorted by star_total_num, highest first; the cached order is left unchanged.
-        return TUserFriendListVEntity.s_DataList.OrderByDescending(arg => arg.star_total_num).ToList();
+        // Sorted by star_total_num, highest first; the cached order is left unchanged. With no list
+        // loaded yet (an error reply to the first load) it is empty.
+        return TUserFriendListVEntity.s_DataList == null ? new List<TUserFriendListVEntity>() : TUserFriendListVEntity.s_DataList.OrderByDescending(arg => arg.star_total_num).ToList();
     }
 
     public List<TUserPendingListVEntity> getFriendsPendingList()
