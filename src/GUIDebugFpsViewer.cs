@@ -77,9 +77,12 @@ public class GUIDebugFpsViewer : MonoBehaviour
             return;
         }
 
-        // OnGUI can run more than once per frame, so frameCount counts GUI calls rather than
-        // strictly frames.
-        calcurateTris();
+        // OnGUI can run more than once per frame, so only the repaint event is counted as a
+        // frame.
+        if ( Event.current.type == EventType.Repaint )
+        {
+            calcurateTris();
+        }
 
         int scrWidth = Screen.width; 
         int scrHeight = Screen.height;

@@ -1,5 +1,6 @@
 // Engine stand-in: Unity's immediate-mode GUI bits the project calls (GUI.Box/Label draw nothing here),
-// GUISkin, GUIStyle, GUIUtility.systemCopyBuffer (a clipboard kept in memory) and Gizmos (no-ops).
+// GUISkin, GUIStyle, Event (the current GUI event; nothing calls OnGUI here, so none is sent),
+// GUIUtility.systemCopyBuffer (a clipboard kept in memory) and Gizmos (no-ops).
 namespace UnityEngine
 {
     public class GUIStyle
@@ -25,6 +26,15 @@ namespace UnityEngine
 
         public static void Box(Rect position, Texture image) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
+    }
+
+    public enum EventType { Repaint }
+
+    public class Event
+    {
+        public static Event current { get; internal set; }
+
+        public EventType type { get; set; }
     }
 
     public static class GUIUtility
