@@ -212,6 +212,7 @@ public class IFPTViewPopupCtrl : PopupBase
         
 
         //プレゼントの受け取りチェックボックス
+        m_presentToggle.onValueChanged.RemoveListener(onClickBtnToToggle);
         m_presentToggle.onValueChanged.AddListener(onClickBtnToToggle);
 
         //リストを取得して表示する
