@@ -105,7 +105,7 @@ public class InformationDataCtrl : DataCtrl
     {
         MInfomationVEntity.load();
         // Ordered by info_end_at ascending, so the earliest-ending notice comes first.
-        return MInfomationVEntity.s_DataList.OrderBy(arg => arg.info_end_at).ToList();
+        return MInfomationVEntity.s_DataList == null ? new List<MInfomationVEntity>() : MInfomationVEntity.s_DataList.OrderBy(arg => arg.info_end_at).ToList();
     }
     #endregion
 
