@@ -116,6 +116,7 @@ public class ItemListDataCtrl : DataCtrl
         {
 
             Debug.LogError("User data not returned.");
+            yield break;
         }
 
         //
@@ -253,7 +254,11 @@ public class ItemListDataCtrl : DataCtrl
             = (Dictionary<string, object>)Json.Deserialize(aData);
 
         if (isReturnedError(aData))
+        {
             Debug.LogError("User data not returned.");
+            // A refused expansion (1 too few coins, 2 at the maximum) still goes to the callback, which shows it.
+            if (iSellOrExpansion || aJson == null || !aJson.ContainsKey("ExtBoxUpNum")) yield break;
+        }
         else
         {
             // ユーザーデータは必ず返る
