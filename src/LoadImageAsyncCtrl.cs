@@ -68,6 +68,8 @@ public class LoadImageAsyncCtrl : MonoBehaviour
     /// </summary>
     public IEnumerator loadAsync(string iResourcePath, bool iIsAssetBundle, UnityAction<Image> iOnFinished)
     {
+        m_Image = GetComponent<Image>();
+
         m_OnFinished = iOnFinished;
 
         // With this path the caller runs the iterator, because m_LoadIterator is not set and
@@ -81,6 +83,8 @@ public class LoadImageAsyncCtrl : MonoBehaviour
     /// <returns></returns>
     public void Abort()
     {
+        m_LoadIterator = null;
+
         // Restores the colour saved at load start, because the load hides the image while it runs.
         m_Image.color = m_ImageColor;
 
