@@ -6,10 +6,12 @@ public class LossyScaler : MonoBehaviour {
 
 	private void Update() {
 		Transform parent = transform.parent;
+		int siblingIndex = transform.GetSiblingIndex();
 		// Unparenting makes localScale equal world scale, and reparenting with true keeps that
 		// world scale.
 		transform.SetParent(null);
 		transform.localScale = _lossyScale;
 		transform.SetParent(parent, true);
+		transform.SetSiblingIndex(siblingIndex);
 	}
 }

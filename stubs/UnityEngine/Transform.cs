@@ -68,6 +68,15 @@ namespace UnityEngine
             m_Parent.children.Add(this);
         }
 
+        public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.children.IndexOf(this); }
+
+        public void SetSiblingIndex(int index)
+        {
+            if (m_Parent == null) return;
+            m_Parent.children.Remove(this);
+            m_Parent.children.Insert(Mathf.Clamp(index, 0, m_Parent.children.Count), this);
+        }
+
         internal void AttachTo(Transform p) { m_Parent = p; p.children.Add(this); }
         internal void Detach() { if (m_Parent != null) m_Parent.children.Remove(this); m_Parent = null; }
 
