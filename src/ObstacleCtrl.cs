@@ -131,7 +131,8 @@ public class ObstacleCtrl : CollisionableObject
         // Waits one frame so the animator can start its transition before the state is checked.
         yield return 0;
         // The object is hidden once the current or next state is "Finished".
-        while (!m_BrokenAnimator.GetCurrentAnimatorStateInfo(0).IsName("Finished") &&
+        while (m_BrokenAnimator != null &&
+               !m_BrokenAnimator.GetCurrentAnimatorStateInfo(0).IsName("Finished") &&
                !m_BrokenAnimator.GetNextAnimatorStateInfo(0).IsName("Finished"))
         {
             yield return 0;
