@@ -32,10 +32,12 @@ public class PitfallsCtrl : CollisionableObject
 
     void Update()
     {
-        // Pressing Space triggers the animation.
+#if UNITY_EDITOR
+        // In the editor, pressing Space triggers the animation.
         if (Input.GetKeyDown(KeyCode.Space))
         {
             playAnimation();
         }
+#endif
     }
 }
