@@ -196,7 +196,7 @@ public class PresentDataCtrl : DataCtrl
     public int getPresentNum()
     {
         BaseVEntity<TUserPresentBoxVEntity>.load();
-        // Throws when the cache holds no list, unlike the null checks in the other readers.
-        return BaseVEntity<TUserPresentBoxVEntity>.s_DataList.Count;
+        // Gives 0 when the cache holds no list, like the null checks in the other readers.
+        return BaseVEntity<TUserPresentBoxVEntity>.s_DataList == null ? 0 : BaseVEntity<TUserPresentBoxVEntity>.s_DataList.Count;
     }
 }
