@@ -79,7 +79,9 @@ public class RequestErrorCtrl
         }
 
         // Clears earlier choices so waiting callers block until the player presses a button again.
+        string error = s_Error;
         reset();
+        s_Error = error;
 
         // ダミーのポップアップの作成
         GameObject popupObj = Resources.Load<GameObject>(ResourcePath.popup._commonDG);
