@@ -22,6 +22,8 @@ public class ResultPanelCtrl : MonoBehaviour
     [SerializeField] private Text[] m_GunnyBagCounts;
 
     [SerializeField] private ResultPanelElementCtrl[] m_Ingredients;
+
+    private int m_IngredientCount;
     
     public static CommonDGPopupCtrl createInstance (
         GameObject iResPopup,
@@ -104,6 +106,7 @@ public class ResultPanelCtrl : MonoBehaviour
 
         // 食材
         var ingredients = iIngredients.ToList();
+        m_IngredientCount = ingredients.Count;
         // Dictionary order decides which ingredient goes in which slot. Ingredients beyond the
         // slot count are dropped, and unused slots keep their prefab image.
         for ( int i = 0; i < m_Ingredients.Length; i++ )
@@ -133,8 +136,8 @@ public class ResultPanelCtrl : MonoBehaviour
         // 食材表示
         for ( int i = 0; i < m_Ingredients.Length; i++ )
         {
-            // Slots with no sprite are skipped so they do not block the wait.
-            if ( !m_Ingredients[i]._hasImage )
+            // Unused slots and slots with no sprite are skipped so they do not block the wait.
+            if ( i >= m_IngredientCount || !m_Ingredients[i]._hasImage )
             {
                 continue;
             }
