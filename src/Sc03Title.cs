@@ -302,8 +302,8 @@ public class Sc03Title : SceneBase
                     // it again. The loop still moves on to the next bundle.
                     Debug.LogError("Download was timeout.");
                 } 
-                else{
-                    // The hash is recorded only after a finished download. This is what lets the
+                else if (string.IsNullOrEmpty(www.error)){
+                    // The hash is recorded only after a download without an error. This is what lets the
                     // skip check above treat the bundle as current.
                     PlayerPrefs.SetString(request.Key, request.Value.ToString());
                 }
