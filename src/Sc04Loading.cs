@@ -165,10 +165,14 @@ public class Sc04Loading : SceneBase
 				{
 					Debug.LogError("Download was timeout.");
 				}
+				else if (!string.IsNullOrEmpty(www.error))
+				{
+					Debug.LogError(www.error);
+				}
 				else
 				{
-					// The hash is stored only after a finished download, so a bundle that timed
-					// out is requested again on the next run.
+					// The hash is stored only after a successful download, so a bundle that timed
+					// out or failed is requested again on the next run.
 					PlayerPrefs.SetString(request.Key, request.Value.ToString());
 				}
 			}
