@@ -244,9 +244,8 @@ public class Sc12StageResult : SceneBase {
 			createDummyResult();
 		}
 
-		// This dereference throws if _stageResultData is still null, so a real result or the debug
-		// dummy is required before this scene wakes.
-		MStageVEntity iStage = StageInfo._stageResultData._stage;
+		// With no result data the stage name falls back to "Unknown".
+		MStageVEntity iStage = (StageInfo._stageResultData != null) ? StageInfo._stageResultData._stage : null;
 		if (iStage != null) {
 			m_StageName.text = iStage.stage_name;
 		} else {
