@@ -46,11 +46,11 @@ public abstract class SceneBase : MonoBehaviour
 
     #region public funcstions
     /// <summary>
-    /// By default a change is allowed only while initialize is running.
+    /// By default a change is allowed only in the usual state.
     /// </summary>
     public virtual bool canChangeScene()
     {
-        return isState(SceneState.INITILIZE);
+        return isState(SceneState.USUALLY);
     }
 
 
