@@ -329,7 +329,7 @@ public class SelectBoostPanelCtrl : MonoBehaviour
 
     for (int i = 0; i < m_Slots.Length; i++)
     {
-      m_Slots[i].setOnClickedEvent(arg0 => { if (m_IsActive) refreshCheckedBoosts(); });
+      m_Slots[i].setOnClickedEvent(arg0 => { if (m_IsActive && m_BoostButtonList != null) refreshCheckedBoosts(); });
     }
   }
   private void OnEnable()
