@@ -57,7 +57,7 @@ public class SelectBoostSlotCtrl : MonoBehaviour
     // A null sprite falls back to the empty image.
     _image.sprite = iImage != null ? iImage : m_EmptyImage;
     ImageSizeFitter.Fit(_image, 150.0f, 150.0f);
-    m_Amount.text = _entity.item_num.ToString();
+    if (_entity != null) m_Amount.text = _entity.item_num.ToString();
 
     updateButtonState();
   }
