@@ -22,19 +22,19 @@ public class StageInfo
     //=============================================
     // プロパティ.
     //=============================================
-    public static float      _playerSpeed   = _defaultPlayerSpeed;
-    public static float      _enemySpeed    = _defaultEnemySpeed;
+    public static float      _playerSpeed   = 1.5f;
+    public static float      _enemySpeed    = 0.6f;
     /// <summary>
     /// _dialsSpace is never loaded or saved, and reset does not change it.
     /// </summary>
     public static float      _dialsSpace    = -2.6f;
-    public static float      _cameraHeight  = _defaultCameraHeight;
-    public static float      _cameraZoom    = _defaultCameraZoom;
-    public static float      _jumpPower     = _defaultJumpPower;
-    public static float      _jumpTime      = _defaultJumpTime;
-    public static int        _enablePlayer  = _defaultEnablePlayer;
-    public static int        _forceWin      = _defaultForceWin;
-    public static int        _forceWinLevel = _defaultForceWinLevel;
+    public static float      _cameraHeight  = 0.15f;
+    public static float      _cameraZoom    = 5f;
+    public static float      _jumpPower     = 1f;
+    public static float      _jumpTime      = 30f;
+    public static int        _enablePlayer  = 1;
+    public static int        _forceWin      = 0;
+    public static int        _forceWinLevel = 3;
 
     public static readonly float    _defaultPlayerSpeed   = 1.5f;
     public static readonly float    _defaultEnemySpeed    = 0.6f;
