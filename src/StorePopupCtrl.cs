@@ -474,6 +474,7 @@ public class StorePopupCtrl : PopupBase,  IStoreListener
             new APILogger().LogFormat(LogType.Log, "購入完了:課金処理結果 iReturnCd:" + iReturnCd);
 
             setPossessionPassingNum();
+            createResaultPopup((int)AppDefine.ResaultType.Success, string.Empty, string.Empty);
         }
         else
         {
@@ -896,14 +897,19 @@ public class StorePopupCtrl : PopupBase,  IStoreListener
     }
 
     /// <summary>
-    /// Saving and reloading start in the same frame. When the reload finishes, finishStoreItemAPI
+    /// Saving runs first and reloading starts after it. When the reload finishes, finishStoreItemAPI
     /// sees the flag and closes the age dialog.
     /// </summary>
     private void executionAcceptAgeVerify(string iYear, string iMonth)
     {
         m_AgeVerifyPopupFlag = true;
-        StartCoroutine(saveData(iYear, iMonth));
-        StartCoroutine(loadData());
+        StartCoroutine(saveAndReload(iYear, iMonth));
+    }
+
+    private IEnumerator saveAndReload(string iYear, string iMonth)
+    {
+        yield return saveData(iYear, iMonth);
+        yield return loadData();
     }
 
     //破棄するタイミングで同時に閉じる
