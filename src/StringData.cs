@@ -163,7 +163,7 @@ public class StringData : ScriptableObject
     
     /// <summary>
     /// The file's first line is a header and is skipped. Reading stops at the first empty line, so
-    /// any rows after a blank line are dropped. A comma inside a value splits the field, and a line
+    /// any rows after a blank line are dropped. Only the first comma splits key from value, and a line
     /// with no comma throws on index 1.
     /// </summary>
     public void loadData(LanguageSet iLanguageSet, bool iAddData)
@@ -185,7 +185,7 @@ public class StringData : ScriptableObject
 
             while (!string.IsNullOrEmpty(line = sr.ReadLine()))
             {
-                string[] stringLine = line.Split(',');
+                string[] stringLine = line.Split(new char[] { ',' }, 2);
                 string aKey = stringLine[0];
                 string aValue = stringLine[1];
                 
