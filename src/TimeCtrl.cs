@@ -114,7 +114,7 @@ public class TimeCtrl : MonoBehaviour
 				return -1;
 			}
 
-			return time + (aReturnMinutes * (AppDefine.instance._nums._restAPMinutes * 60));
+			return time + (aReturnMinutes * (AppDefine.instance._nums._restAPMinutes * 60)) + ((MAXAPI - (iAP + aReturnMinutes + 1)) * (AppDefine.instance._nums._restAPMinutes * 60));
 
 		}
 		else //回復時間を超えていない
@@ -194,7 +194,7 @@ public class TimeCtrl : MonoBehaviour
 				// Ticks only when the whole-second part of the elapsed time changes.
 				if (aOldTime != (int)m_PushTCSecond)
 				{
-					aOldTime = Convert.ToInt32(m_PushTCSecond);
+					aOldTime = (int)m_PushTCSecond;
 					aTime--;
 					m_PushTCRemainingTime = aTime;
 				}
@@ -263,7 +263,7 @@ public class TimeCtrl : MonoBehaviour
 
 				if (aOldTime != (int)m_PushAPSecond)
 				{
-					aOldTime = Convert.ToInt32(m_PushAPSecond);
+					aOldTime = (int)m_PushAPSecond;
 					aTime--;
 					m_PushAPRemainingTime = aTime;
 				}
@@ -303,7 +303,7 @@ public class TimeCtrl : MonoBehaviour
 
 				if (aOldTime != (int)m_ApSecond)
 				{
-					aOldTime = Convert.ToInt32(m_ApSecond);
+					aOldTime = (int)m_ApSecond;
 					aTime--;
 
 
