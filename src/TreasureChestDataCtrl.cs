@@ -66,6 +66,7 @@ public class TreasureChestDataCtrl : DataCtrl
     if (isReturnedError(aData))
     {
       Debug.LogError("User data not returned.");
+      yield break;
     }
 
     var aJson = Json.Deserialize(aData) as Dictionary<string, object>;
@@ -179,6 +180,11 @@ public class TreasureChestDataCtrl : DataCtrl
     var aData = aIterator.Current.ToString();
 
     Dictionary<string, object> aJson = Json.Deserialize(aData) as Dictionary<string, object>;
+    if (aJson == null)
+    {
+      Debug.LogError("User data not returned.");
+      yield break;
+    }
     if (isReturnedError(aData))
     {
       Debug.LogError("User data not returned.");
@@ -225,8 +231,7 @@ public class TreasureChestDataCtrl : DataCtrl
       TUserTreasureBoxList.s_DataList = aEntities;
       TUserTreasureBoxList.save();
     }
-    // The callback runs even after an error, and then it reads return_cd from a dictionary that
-    // may be null.
+    // The callback runs even after an error reply, with its return_cd.
     iCallBack(iApiType, Convert.ToInt32(aJson["return_cd"]));
   }
 
