@@ -175,6 +175,7 @@ public class TutorialCtrl : MonoBehaviour
         // Set by the OK button or by pressing the cloned target. The popup stays up until one of
         // them fires.
         bool allowOK = false;
+        bool clonePlaced = false;
 
         //見やすさのためにポップアップ表示内容から非表示にする
         m_TutorialPopup.gameObject.SetActive(false);
@@ -246,6 +247,7 @@ public class TutorialCtrl : MonoBehaviour
                     };
 
                     setupPopupButtonAction(target, iOnOK);
+                    clonePlaced = true;
                 }
             }
             // 何も見つからなかったら
@@ -279,7 +281,7 @@ public class TutorialCtrl : MonoBehaviour
         }
 
         //ポップアップのOKでページ移動の場合
-        if (iTutorial.paging_type.Equals("1"))
+        if (iTutorial.paging_type.Equals("1") || !clonePlaced)
         {
             m_TutorialPopup.setButtonType(CommonDGPopupCtrl.ButtonType.Single);
             m_TutorialPopup.setOnOKEvent(() => { allowOK = true; });
@@ -369,9 +371,10 @@ public class TutorialCtrl : MonoBehaviour
         Button b = targetElement.GetComponent<Button>();
         if (b != null)
         {
-            // This shares the target's event object by reference, so the listener below is also
-            // added to the original button.
-            addedButton.onClick = b.onClick;
+            // The clone gets its own event that forwards to the target's listeners, so the listener
+            // below stays on the clone.
+            addedButton.onClick = new Button.ButtonClickedEvent();
+            addedButton.onClick.AddListener(() => b.onClick.Invoke());
         }
 
         addedButton.onClick.AddListener(() =>
