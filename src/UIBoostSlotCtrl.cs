@@ -58,8 +58,8 @@ public class UIBoostSlotCtrl : MonoBehaviour {
 	}
 	public void setEnable(bool iIsEnable) {
 		m_AmontBack.gameObject.SetActive (iIsEnable);
-		// The icon is hidden whether enabled is true or false.
-		m_BoostImage.enabled = false;
+		// The icon is shown only when the slot is enabled.
+		m_BoostImage.enabled = iIsEnable;
 		setInteractive (iIsEnable);
 	}
 
