@@ -250,10 +250,9 @@ public class UserDataCtrl : DataCtrl {
             mDataCtrl.replaceUser(mEntity);
             LoaclPushCtrl.Instance.setCountPushAP(mEntity);
         }
-        else
+        else if (aSaveTime != string.Empty)
         {
-            // Restores the AP time saved before addApRemainingTime. If that branch did not run,
-            // this writes whatever m_SaveBeforeTime held before, or null.
+            // Restores the AP time saved before addApRemainingTime, only when that branch ran.
             SaveData.GetInstance().set(TimeCtrl.Instance._prefix, TimeCtrl.Instance._keyAPTIME, m_SaveBeforeTime);
         }
     }
@@ -328,6 +327,13 @@ public class UserDataCtrl : DataCtrl {
         });
 
         yield return mIterator;
+        //エラー判定
+        if (isReturnedError(mIterator.Current.ToString()))
+        {
+            Debug.LogError("User data not returned.");
+            yield return null;
+            yield break;
+        }
         //JSON形式の情報を
         var mDeserialized = Json.Deserialize(mIterator.Current.ToString()) as Dictionary<string, object>;
 
