@@ -65,11 +65,11 @@ public class UserInfoChangeDetailCtrl : MonoBehaviour {
                 if (aChar == '\n')
                 {
                     aL++;
-                    // On a second line break the last character is dropped, keeping at most one
+                    // On a second line break the last break is dropped, keeping at most one
                     // break.
                     if (aL == 2)
                     {
-                        _textInput.text = _textInput.text.Substring(0, _textInput.text.Length - 1);
+                        _textInput.text = _textInput.text.Remove(_textInput.text.LastIndexOf('\n'), 1);
                     }
                 }
             }
@@ -123,6 +123,7 @@ public class UserInfoChangeDetailCtrl : MonoBehaviour {
                     {
                         aDeleteTargetNum = aNowLength - 15;
                         _textInput.text = _textInput.text.Remove(_textInput.text.Length - aDeleteTargetNum);
+                        aTextLength = _textInput.text.Length;
                     }
                 }
                 aL++;
