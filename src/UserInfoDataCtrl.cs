@@ -82,13 +82,19 @@ public class UserInfoDataCtrl : DataCtrl {
         aData = aIterator.Current.ToString();
 
         var aJson = Json.Deserialize(aData) as Dictionary<string, object>;
+        object aReturnCdValue;
+        int aReturnCd = -1;
+        if (aJson != null && aJson.TryGetValue("return_cd", out aReturnCdValue) && aReturnCdValue != null)
+        {
+            aReturnCd = Convert.ToInt32(aReturnCdValue);
+        }
 
         //例外処理
         if (isReturnedError(aData))
         {
             Debug.LogError("User data not returned.");
         }
-        else if(Convert.ToInt32(aJson["return_cd"] ) == 0)
+        else if(aReturnCd == 0)
         {
             TUserVEntity aEntity;
             aEntity = deserializeToEntity<TUserVEntity>(aJson[BaseVEntity<TUserVEntity>.s_SaveKey]);
@@ -103,7 +109,7 @@ public class UserInfoDataCtrl : DataCtrl {
             }
         }
 
-        // Runs on error too; aJson being null would throw here.
-        iCallback(iUserId, Convert.ToInt32(aJson["return_cd"]), iApiType);
+        // Runs on error too; -1 is passed when no result code was returned.
+        iCallback(iUserId, aReturnCd, iApiType);
     }
 }
