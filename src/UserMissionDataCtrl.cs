@@ -214,8 +214,9 @@ public class UserMissionDataCtrl : DataCtrl {
             iCallBack(true);
             yield break;
         }else{
-            // On failure iCallBack is never invoked, so callers waiting on it get no result.
+            // On failure iCallBack is invoked with false.
             Debug.LogWarning("Not MissionData");
+            iCallBack(false);
         }
     }
 
