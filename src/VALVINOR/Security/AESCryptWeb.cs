@@ -71,8 +71,9 @@ namespace VALVINOR.Security {
 			MemoryStream msDencrypt = new MemoryStream(newPlainToken);
 			CryptoStream csDencrypt = new CryptoStream(msDencrypt, dencryptor, CryptoStreamMode.Read);
 			//数値をbyte配列に取得
-			csDencrypt.Read(plainBuffer, 0, plainBuffer.Length);
-			return Encoding.UTF8.GetString(plainBuffer);
+			int total = 0, n;
+			while ((n = csDencrypt.Read(plainBuffer, total, plainBuffer.Length - total)) > 0) total += n;
+			return Encoding.UTF8.GetString(plainBuffer, 0, total);
 		}
 		
 		public static string generateIV(int iLength) {
