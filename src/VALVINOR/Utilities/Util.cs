@@ -16,7 +16,6 @@ namespace VALVINOR.Utilities {
 		}
 
 		static DateTime UNIX_EPOCH = new DateTime(1970,1,1,0,0,0,DateTimeKind.Utc);
-	    static TimeSpan utc_enc = DateTime.Now - DateTime.UtcNow;
 	 
 	    public static long ToUnixTime(DateTime dt) {
 	        return dt == DateTime.MinValue ? 0 : (long)dt.ToUniversalTime().Subtract(UNIX_EPOCH).TotalSeconds;
@@ -27,11 +26,11 @@ namespace VALVINOR.Utilities {
 	    }
 	 
 	    public static DateTime FromUnixTime(long unixTime) {
-	        return UNIX_EPOCH.AddSeconds(unixTime) + utc_enc;
+	        return UNIX_EPOCH.AddSeconds(unixTime).ToLocalTime();
 	    }
 	 
 	    public static DateTime FromUnixTime32(int unixTime) {
-	        return UNIX_EPOCH.AddSeconds((double)unixTime) + utc_enc;
+	        return UNIX_EPOCH.AddSeconds((double)unixTime).ToLocalTime();
 	    }
 
 		public static void DestroyChildren(Transform iParent) {
