@@ -59,10 +59,11 @@ public class WebViewDataCtrl : DataCtrl
 		yield return aIterator;
 		aData = aIterator.Current.ToString();
 
-		// An error response is only logged; parsing still goes on.
+		// An error response is logged and parsing stops.
 		if (isReturnedError(aData))
 		{
 			Debug.LogError("User data not returned.");
+			yield break;
 		}
 		var aJson = (Dictionary<string, object>)Json.Deserialize(aData);
 
