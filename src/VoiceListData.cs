@@ -119,7 +119,7 @@ public class VoiceListData : ScriptableObject
             // needs a second column.
             while (!string.IsNullOrEmpty(line = sr.ReadLine()))
             {
-                string[] stringLine = line.Split(',');
+                string[] stringLine = line.Split(new char[] { ',' }, 2);
                 string aKey = stringLine[0];
                 string aValue = stringLine[1];
                 
