@@ -37,10 +37,12 @@ public class SpringCtrl : CollisionableObject
 
 	private void Update()
 	{
-		// The space key triggers the spring directly from Update.
+#if UNITY_EDITOR
+		// In the editor, the space key triggers the spring directly from Update.
 		if(Input.GetKeyDown(KeyCode.Space))
 		{
 			this.playAnimation();
 		}
+#endif
 	}
 }
