@@ -200,9 +200,9 @@ public class Sc77OptionSetting : SceneBase
                 {
                     Debug.LogError("Download was timeout.");
                 }
-                else
+                else if (string.IsNullOrEmpty(www.error))
                 {
-                    // The hash is saved only after a completed download, so the next check skips
+                    // The hash is saved only after a download without an error, so the next check skips
                     // this bundle.
                     PlayerPrefs.SetString(request.Key, request.Value.ToString());
                 }
