@@ -48,6 +48,11 @@ public class HomeTests
         m_Game.Play("press _btnOK", "wait 1", "press _btnOK", "wait 1");
         u = User;
 
+        // Opened again, the presents' toggle turns the bulk receipt over once.
+        m_Game.Play("press BtnNews", "wait 1", "call IFPTViewPopupCtrl.onClickBtnToPT", "wait 1", "press m_presentToggle", "wait 1");
+        Assert.NotEqual(u.ap_auto_return, User.ap_auto_return);
+        m_Game.Play("press _btnOK", "wait 1");
+
         // A movie reward: the day's count goes down and the reward shows, given.
         int movies = new UserDataCtrl().getUser().ads_home_cnt;
         m_Game.Play("press BtnMovie", "wait 1", "press _btnOK", "wait 2");
