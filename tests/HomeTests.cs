@@ -45,6 +45,9 @@ public class HomeTests
         Assert.Equal("一括受け取り：" + (before - 1) + "件", TextOf("m_PTNumTxt"));
         Assert.Equal(0, Unreceived());
         Assert.Equal(new[] { u.coin + 100, u.money_free + 10, u.ap + 1 }, new[] { User.coin, User.money_free, User.ap });
+        // With none left, receiving all again is refused and nothing breaks.
+        m_Game.Play("call IFPTViewPopupCtrl.onClickBtnToAllPresent", "wait 2");
+        Assert.Empty(m_Game.Faults);
         m_Game.Play("press _btnOK", "wait 1", "press _btnOK", "wait 1");
         u = User;
 
