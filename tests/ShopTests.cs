@@ -70,6 +70,7 @@ public class ShopTests
         Assert.Equal(gold, User.money + User.money_free);
         BuyPaid("m_BuyButton#3");
         Assert.Equal((gold + 100).ToString(), TextOf("_txtPossessionPassingNum"));
+        Assert.Equal("ぐでたまゴールドを購入しました。", TextOf("_message"));
 
         // The ingredient box is raised by AppDefine's amount for its gold; without gold the next raise
         // leads to the store, whose gold raises it to its maximum, and no further (the gold bought is spent).
