@@ -101,7 +101,7 @@ public class SystemDataCtrl : DataCtrl
     {
         MBaseUrlListVEntity.load();
         // Only the first entry is used; null if nothing is cached.
-        return MBaseUrlListVEntity.s_DataList.FirstOrDefault();
+        return MBaseUrlListVEntity.s_DataList == null ? null : MBaseUrlListVEntity.s_DataList.FirstOrDefault();
     }
 
     /// <summary>
