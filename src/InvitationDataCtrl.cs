@@ -87,11 +87,12 @@ public class InvitationDataCtrl : DataCtrl
 
         aData = aIterator.Current.ToString();
 
-        // Only logs; the parse below still runs on the error response.
+        // Logs and stops; the error response is not parsed.
         if (isReturnedError(aData))
         {
 
             Debug.LogError("User data not returned.");
+            yield break;
         }
 
         //
