@@ -68,8 +68,8 @@ public class ShopItemDataCtrl : DataCtrl
 
         //受信データを格納
         aData = aIterator.Current.ToString();
-        // The error is only logged, so parsing continues and a missing key throws below.
-        if (isReturnedError(aData)) { UnityEngine.Debug.LogError("User data not returned."); }
+        // The error is logged and parsing stops, so the cached lists are kept.
+        if (isReturnedError(aData)) { UnityEngine.Debug.LogError("User data not returned."); yield break; }
 
         //受信データを文字列に変換
         Dictionary<string, object> json = (Dictionary<string, object>)BR.MiniJSON.Json.Deserialize(aData);
