@@ -2,29 +2,28 @@ using UnityEngine;
  
 public class LeanTweenCtrl : MonoBehaviour
 {
- 	public static void MoveLocalX (GameObject iGameObject, float[] iXposition, float[] iTimes)
+ 	public static void MoveLocalY (GameObject iGameObject, float[] iYposition, float[] iTimes)
     {
         // A length mismatch is only logged; moving on with fewer times than positions will throw
         // when indexing.
-        if( iXposition.Length != iTimes.Length)
+        if( iYposition.Length != iTimes.Length)
         {
             Debug.LogError("TweenLengthError!");
         }
-        CreateNextMoveLocalX(iGameObject, iXposition, iTimes);
+        CreateNextMoveLocalY(iGameObject, iYposition, iTimes);
     }
 
-    private static void CreateNextMoveLocalX(GameObject iGameObject, float[] iXposition, float[] iTimes)
+    private static void CreateNextMoveLocalY(GameObject iGameObject, float[] iYposition, float[] iTimes)
     {
-        // Despite the names, this tweens the local Y position.
-        LeanTween.moveLocalY( iGameObject, iXposition[0], iTimes[0] )
+        LeanTween.moveLocalY( iGameObject, iYposition[0], iTimes[0] )
         .setOnComplete( ()=>{
             // Each step rebuilds both arrays without their first element and chains the next tween
             // on completion.
-            float[] newPosition = RemoveIndices(iXposition, 0);
+            float[] newPosition = RemoveIndices(iYposition, 0);
             float[] newtimes = RemoveIndices(iTimes, 0);
             if(newPosition.Length > 0)
             {
-                CreateNextMoveLocalX(iGameObject, newPosition, newtimes);
+                CreateNextMoveLocalY(iGameObject, newPosition, newtimes);
             }
         });
     }

@@ -43,9 +43,9 @@ public class LoadingCtrl : MonoBehaviour {
 		}
 
 		// Each object rises to m_Height, holds for 0.1 seconds and comes back down.
-		float[] xs = new float[]{m_Height,0f,0f};
+		float[] ys = new float[]{m_Height,0f,0f};
 		float[] times = new float[]{m_UpTime,0.1f,m_DownTime};
-		LeanTweenCtrl.MoveLocalX(objs[counter], xs, times );
+		LeanTweenCtrl.MoveLocalY(objs[counter], ys, times );
 		counter++;
 		
 		// Starting by name lets StopCoroutine by name affect this chain; each step starts the
