@@ -92,7 +92,7 @@ public class LoginBonusCtrl : MonoBehaviour
 
         // The description is taken from the master entry with the matching id; if none matches, it
         // is null and reading its text throws.
-        MLoginBonusVEntity feemAssetSoftware = iLoginBonusDataCtrl.Where(x => x.login_bonus_id == iLoginBonusType).FirstOrDefault();
+        MLoginBonusVEntity loginBonus = iLoginBonusDataCtrl.Where(x => x.login_bonus_id == iLoginBonusType).FirstOrDefault();
 
         // Sorted by login_bonus_sort so that day N fills the Nth slot; _objectContentList needs at
         // least as many slots as there are rows.
@@ -114,7 +114,7 @@ public class LoginBonusCtrl : MonoBehaviour
 
             counter ++;
         }
-        _textNormalDescription.text = feemAssetSoftware.login_bonus_description;
+        _textNormalDescription.text = loginBonus.login_bonus_description;
         // Moving the highlighted day to the last sibling draws it above the other days.
         getLoginBonusObject.transform.SetAsLastSibling();
         getLoginBonusIcon.SetActive(true);
@@ -126,13 +126,13 @@ public class LoginBonusCtrl : MonoBehaviour
 
     void setBeginnerLoginBonus(List<MLoginBonusVEntity> iLoginBonusDataCtrl, List<TUserLoginBonusVEntity> iUserLoginBonusDataCtrl, int iLoginBonusType)
     {
-        MLoginBonusVEntity feemAssetSoftware = iLoginBonusDataCtrl.Where(x => x.login_bonus_id == iLoginBonusType).FirstOrDefault();
+        MLoginBonusVEntity loginBonus = iLoginBonusDataCtrl.Where(x => x.login_bonus_id == iLoginBonusType).FirstOrDefault();
 
         // Needs a row with receipt_flg "1" for the starter bonus, or person is null.
         TUserLoginBonusVEntity person = iUserLoginBonusDataCtrl.Where(x => x.login_bonus_id == iLoginBonusType && x.receipt_flg == "1").FirstOrDefault();
 
         _textBeginnerLoginDay.text = person.incentive_label;
-        _textBeginnerDescription.text = feemAssetSoftware.login_bonus_description;
+        _textBeginnerDescription.text = loginBonus.login_bonus_description;
         _txtBeginnerBonusName.text = person.incentive_name + " × " +  person.incentive_num.ToString();
         // Types 1 to 4 load from asset bundles; other types use sprites from Resources.
         if(person.incentive_type == "1" ||
@@ -150,10 +150,10 @@ public class LoginBonusCtrl : MonoBehaviour
 
     void setRegistrationProcessBonus(List<MLoginBonusVEntity> iLoginBonusDataCtrl, List<TUserLoginBonusVEntity> iRegistrationProcessBonus, int iRegistrationCounter, int iLoginBonusType)
     {
-        MLoginBonusVEntity feemAssetSoftware = iLoginBonusDataCtrl.Where(x => x.login_bonus_id == iLoginBonusType).FirstOrDefault();
+        MLoginBonusVEntity loginBonus = iLoginBonusDataCtrl.Where(x => x.login_bonus_id == iLoginBonusType).FirstOrDefault();
         // iRegistrationCounter must be a valid index into iRegistrationProcessBonus.
         _textRegistrationLoginDay.text = iRegistrationProcessBonus [iRegistrationCounter].incentive_label;
-        _textRegistrationDescription.text = feemAssetSoftware.login_bonus_description;
+        _textRegistrationDescription.text = loginBonus.login_bonus_description;
         _txtRegistrationBonusName.text = iRegistrationProcessBonus [iRegistrationCounter].incentive_name + " × " +  iRegistrationProcessBonus [iRegistrationCounter].incentive_num.ToString();
         if(iRegistrationProcessBonus [iRegistrationCounter].incentive_type == "1" ||
             iRegistrationProcessBonus [iRegistrationCounter].incentive_type == "2" ||
@@ -176,7 +176,7 @@ public class LoginBonusCtrl : MonoBehaviour
         GameObject getLoginBonusObject = null;
         GameObject getLoginBonusIcon = null;
 
-        MLoginBonusVEntity feemAssetSoftware = iLoginBonusDataCtrl.Where(x => x.login_bonus_id == iLoginBonusType).FirstOrDefault();
+        MLoginBonusVEntity loginBonus = iLoginBonusDataCtrl.Where(x => x.login_bonus_id == iLoginBonusType).FirstOrDefault();
         
         // Same as the daily bonus, but for id 4, and filling _objectEventContentList.
         var results =
@@ -195,7 +195,7 @@ public class LoginBonusCtrl : MonoBehaviour
 
             counter ++;
         }
-        _textEventDescription.text = feemAssetSoftware.login_bonus_description;
+        _textEventDescription.text = loginBonus.login_bonus_description;
         getLoginBonusObject.transform.SetAsLastSibling();
         getLoginBonusIcon.SetActive(true);
         Animator animator = getLoginBonusObject.GetComponent<Animator> ();
