@@ -22,13 +22,10 @@ public class SharedUICtrl : MonoBehaviour {
 		_headerCtrl.fadeTo(1.0f, true, iFadeRate);
 		_footerCtrl.fadeTo(1.0f, true, iFadeRate);
 	}
-	/// <summary>
-	/// Despite the name these only read the canvas size.
-	/// </summary>
-	public float setCanvasSizeX(){
+	public float getCanvasSizeX(){
 		return GetComponent<RectTransform> ().sizeDelta.x;
 	}
-	public float setCanvasSizeY(){
+	public float getCanvasSizeY(){
 		return GetComponent<RectTransform> ().sizeDelta.y;
 	}
 }
