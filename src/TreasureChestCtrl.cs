@@ -372,13 +372,13 @@ public class TreasureChestCtrl : TimeCtrl {
             break;
           case 2:
             //Actionを宣言してAddListenerでまとめているクリックイベント
-            System.Action<Button, TUserTreasureBoxList> aMoveSingleDeckCallback =
+            System.Action<Button, TUserTreasureBoxList> aTreasureBoxTimeSavingCallback =
             (Button button, TUserTreasureBoxList iData) => {
               button.onClick.AddListener(() => {
                 createTimeSavingPopup(iData, false);
               });
             };
-            aMoveSingleDeckCallback(aTreasureChestContentCtrl._buttonTreasure, aTreasureBoxItem);
+            aTreasureBoxTimeSavingCallback(aTreasureChestContentCtrl._buttonTreasure, aTreasureBoxItem);
 
             // 時間を格納する場所
             m_TextTimer = aTreasureChestContentCtrl._textTimer;
