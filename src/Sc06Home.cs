@@ -893,10 +893,8 @@ public class Sc06Home : SceneBase {
 		if (m_CountTimeCoroutine != null) {
 			StopCoroutine(m_CountTimeCoroutine);
 		}
-		// This local hides the m_TreasureChestCtrl field. It holds the popup, not the chest
-		// control.
-		CommonDGPopupCtrl m_TreasureChestCtrl = createTreasureChestContentPopup();
-		m_TreasureChestCtrl.open();
+		CommonDGPopupCtrl aTreasurePopup = createTreasureChestContentPopup();
+		aTreasurePopup.open();
 	}
 
   /// <summary>
