@@ -77,7 +77,7 @@ public class AvatarDetailCtrl : MonoBehaviour
 
 		// フレームなしオブジェクトをActive状態へ
 		if (_avatarRotateCtrl.m_NoneObject.activeSelf) {
-			_avatarRotateCtrl.getNoneObject(false);
+			_avatarRotateCtrl.setNoneObjectActive(false);
 		}
 
 		// キャラクターを取得して状態をセットしていく

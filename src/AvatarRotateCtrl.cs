@@ -48,7 +48,7 @@ public class AvatarRotateCtrl : MonoBehaviour
 		m_NoneObject.SetActive(true);
 		return m_NoneObject;
 	}
-	public void getNoneObject(bool ibool){
+	public void setNoneObjectActive(bool ibool){
 		m_NoneObject.SetActive(ibool);
 	}
 	public void setPositionObject(Vector3 iVector3)
