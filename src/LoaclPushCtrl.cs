@@ -244,13 +244,13 @@ public class LoaclPushCtrl : TimeCtrl
 
         // Only chests whose unlock_state_type is "2" are counted down. LINQ Where never returns
         // null, so this branch always runs, and an empty match leaves the earlier flag as it was.
-        var personAges = _list
-            .Where(person => person.unlock_state_type == "2")
-            .Select(person => new { LockTime = person.lock_time, OpenStartAt = person.open_start_at, Name = person.treasure_box_name });
+        var waitingBoxes = _list
+            .Where(box => box.unlock_state_type == "2")
+            .Select(box => new { LockTime = box.lock_time, OpenStartAt = box.open_start_at, Name = box.treasure_box_name });
 
-        if (personAges != null)
+        if (waitingBoxes != null)
         {
-            foreach (var p in personAges)
+            foreach (var p in waitingBoxes)
             {
                 // Each call stops the previous chest timer, so only the last matching chest keeps
                 // a countdown.

@@ -97,9 +97,9 @@ public class LoginBonusCtrl : MonoBehaviour
         // Sorted by login_bonus_sort so that day N fills the Nth slot; _objectContentList needs at
         // least as many slots as there are rows.
         var results =
-             from person in iUserLoginBonusDataCtrl.OrderBy(person => person.login_bonus_sort)
-             where (person.login_bonus_id == 1)
-             select new {person.incentive_type, person.incentive_label, person.incentive_cd, person.incentive_num, person.receipt_flg};
+             from bonus in iUserLoginBonusDataCtrl.OrderBy(bonus => bonus.login_bonus_sort)
+             where (bonus.login_bonus_id == 1)
+             select new {bonus.incentive_type, bonus.incentive_label, bonus.incentive_cd, bonus.incentive_num, bonus.receipt_flg};
         foreach (var result in results)
         {
             GameObject selObjectContentList = _objectContentList[counter];
@@ -128,23 +128,23 @@ public class LoginBonusCtrl : MonoBehaviour
     {
         MLoginBonusVEntity loginBonus = iLoginBonusDataCtrl.Where(x => x.login_bonus_id == iLoginBonusType).FirstOrDefault();
 
-        // Needs a row with receipt_flg "1" for the starter bonus, or person is null.
-        TUserLoginBonusVEntity person = iUserLoginBonusDataCtrl.Where(x => x.login_bonus_id == iLoginBonusType && x.receipt_flg == "1").FirstOrDefault();
+        // Needs a row with receipt_flg "1" for the starter bonus, or userBonus is null.
+        TUserLoginBonusVEntity userBonus = iUserLoginBonusDataCtrl.Where(x => x.login_bonus_id == iLoginBonusType && x.receipt_flg == "1").FirstOrDefault();
 
-        _textBeginnerLoginDay.text = person.incentive_label;
+        _textBeginnerLoginDay.text = userBonus.incentive_label;
         _textBeginnerDescription.text = loginBonus.login_bonus_description;
-        _txtBeginnerBonusName.text = person.incentive_name + " × " +  person.incentive_num.ToString();
+        _txtBeginnerBonusName.text = userBonus.incentive_name + " × " +  userBonus.incentive_num.ToString();
         // Types 1 to 4 load from asset bundles; other types use sprites from Resources.
-        if(person.incentive_type == "1" ||
-           person.incentive_type == "2" ||
-           person.incentive_type == "3" ||
-           person.incentive_type == "4")
+        if(userBonus.incentive_type == "1" ||
+           userBonus.incentive_type == "2" ||
+           userBonus.incentive_type == "3" ||
+           userBonus.incentive_type == "4")
         {
-            StartCoroutine(GetSpriteAssetBundle(_imgBeginnerPresent, person.incentive_cd, person.incentive_type));
+            StartCoroutine(GetSpriteAssetBundle(_imgBeginnerPresent, userBonus.incentive_cd, userBonus.incentive_type));
         }
         else
         {
-            StartCoroutine (createSprite(_imgBeginnerPresent, person.incentive_type));
+            StartCoroutine (createSprite(_imgBeginnerPresent, userBonus.incentive_type));
         }
     }
 
@@ -180,9 +180,9 @@ public class LoginBonusCtrl : MonoBehaviour
         
         // Same as the daily bonus, but for id 4, and filling _objectEventContentList.
         var results =
-             from person in iUserLoginBonusDataCtrl.OrderBy(person => person.login_bonus_sort)
-             where (person.login_bonus_id == 4)
-             select new {person.incentive_type, person.incentive_label, person.incentive_cd, person.incentive_num, person.receipt_flg};
+             from bonus in iUserLoginBonusDataCtrl.OrderBy(bonus => bonus.login_bonus_sort)
+             where (bonus.login_bonus_id == 4)
+             select new {bonus.incentive_type, bonus.incentive_label, bonus.incentive_cd, bonus.incentive_num, bonus.receipt_flg};
         foreach (var result in results)
         {
             GameObject selObjectContentList = _objectEventContentList[counter];

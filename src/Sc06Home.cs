@@ -291,7 +291,7 @@ public class Sc06Home : SceneBase {
 	public void setCount() {
 		List<TUserTreasureBoxList> m_TreasureBoxList = m_TreasureChestDataCtrl.getTreasureBoxList();
 		// unlock_state_type "2" marks boxes that are waiting on a timed unlock.
-		var m_timedWaitingTreasureBoxes = from person in m_TreasureBoxList where person.unlock_state_type == "2" select new { person.lock_time, person.open_start_at };
+		var m_timedWaitingTreasureBoxes = from box in m_TreasureBoxList where box.unlock_state_type == "2" select new { box.lock_time, box.open_start_at };
 
 		if (m_timedWaitingTreasureBoxes != null) {
 			foreach (var item in m_timedWaitingTreasureBoxes) {
