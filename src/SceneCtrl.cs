@@ -209,7 +209,7 @@ public class SceneCtrl : SingletonMonoBehaviour<SceneCtrl> {
 	}
 
 	private void onSceneInstantiated(SceneBase iScene) {
-		AppCtrl.sendAnalyticsLog("SCENE", ((object)iScene).GetType().ToString(), string.Empty);
+		AppCtrl.sendAnalyticsLog("SCENE", iScene.GetType().ToString(), string.Empty);
 		iScene.transform.SetParent(_sceneRoot, false);
 	}
 
