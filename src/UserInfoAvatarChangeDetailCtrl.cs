@@ -48,7 +48,7 @@ public class UserInfoAvatarChangeDetailCtrl : MonoBehaviour {
             if (aIF.my_avater_flg == "1") {
                 aPartsInfo._checkObject.gameObject.SetActive (true);
                 m_SaveCheckObject = aPartsInfo._checkObject.gameObject;
-                m_SaveCheckName = ((object)aIF.avatar_cd).ToString ();
+                m_SaveCheckName = aIF.avatar_cd.ToString ();
             }
 
             aAddButtonEvent (aPartsInfo._btnAvatar,aPartsInfo._checkObject,aIF.avatar_cd);
@@ -62,7 +62,7 @@ public class UserInfoAvatarChangeDetailCtrl : MonoBehaviour {
     /// <param name="iPrefabObject">dynamically generating PreviewUI avatars.</param>
     private GameObject createPrefab(GameObject iParentObject , GameObject iPrefabObject)
     {
-        GameObject aObject = (GameObject)Instantiate (iPrefabObject);
+        GameObject aObject = Instantiate (iPrefabObject);
         // Parent then reset position and scale so the UI instance keeps unit scale in the content.
         aObject.gameObject.transform.SetParent (iParentObject.transform);
         aObject.gameObject.transform.localPosition = Vector3.zero;
