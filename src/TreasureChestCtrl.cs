@@ -270,7 +270,7 @@ public class TreasureChestCtrl : TimeCtrl {
     // plays. The id and cost are kept because the save call runs only after the animation
     // finishes, in closeAnimation.
     if (iApiType == 2) {
-      ((Behaviour)m_SaveButton).enabled = false;
+      m_SaveButton.enabled = false;
       this.m_SaveTreasureBoxId = iTreasureBoxId;
       this.m_SaveUnlockUseMoney = iUnlockUseMoney;
       StartCoroutine(openTreasureAnimation());
@@ -665,12 +665,12 @@ public class TreasureChestCtrl : TimeCtrl {
     }
     // The cost is per started unit, using integer division: (total / unit + 1) * price. For
     // example, 95 minutes with a 30-minute unit and a price of 10 gives (3 + 1) * 10 = 40. An
-    // exact multiple still adds one unit, so 90 minutes gives 40. RoundToInt works on an int here,
-    // so it changes nothing. m_UnlockTime must be non-zero, otherwise the division throws.
-    m_TextButton.text = Mathf.RoundToInt((m_TotalTime / m_UnlockTime + 1) * m_UnlockUseMoney).ToString();
+    // exact multiple still adds one unit, so 90 minutes gives 40. m_UnlockTime must be non-zero,
+    // otherwise the division throws.
+    m_TextButton.text = ((m_TotalTime / m_UnlockTime + 1) * m_UnlockUseMoney).ToString();
 
     // カウントダウンのコルーチンを起動.
-    m_CountTimeCoroutine = StartCoroutine(timeCount(ONEHOUR - Convert.ToInt32(aElapsedTime.Seconds), changeTimeGoldPoint));
+    m_CountTimeCoroutine = StartCoroutine(timeCount(ONEHOUR - aElapsedTime.Seconds, changeTimeGoldPoint));
     return false;
   }
 
@@ -704,8 +704,7 @@ public class TreasureChestCtrl : TimeCtrl {
           m_TimeSavingDetailCtrl._textTimer.text = (m_TotalTime % ONEHOUR) + "分";
         }
       }
-      // CeilToInt has an int argument here, so the value matches the RoundToInt figure in
-      // setTimer.
+      // CeilToInt has an int argument here, so the value matches the figure in setTimer.
       m_TextButton.text = Mathf.CeilToInt((m_TotalTime / m_UnlockTime + 1) * m_UnlockUseMoney).ToString();
 
       if (m_TreasureChestOpen) {
