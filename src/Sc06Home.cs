@@ -320,7 +320,7 @@ public class Sc06Home : SceneBase {
 		int m_iLockTime = iLockTime - m_Time;
 		// Convert to seconds and subtract the leftover seconds of the span. In the example, 20 *
 		// 60 - 20 = 1180 seconds until the mark is shown.
-		m_iLockTime = (m_iLockTime * 60) - System.Convert.ToInt32(m_timeSpan.Seconds);
+		m_iLockTime = (m_iLockTime * 60) - m_timeSpan.Seconds;
 
 		// 0の時は即アイコンを表示させる
 		if (m_iLockTime <= 0) {
