@@ -292,7 +292,7 @@ public class LoaclPushCtrl : TimeCtrl
         int mCountDownTime = iLockTime - mRemainingTime;
 
         // 残り時間（秒）に変換
-        mCountDownTime = mCountDownTime * 60 - Convert.ToInt32(mTimeSpan.Seconds);
+        mCountDownTime = mCountDownTime * 60 - mTimeSpan.Seconds;
 
         if (mCountDownTime <= 0)
         {
