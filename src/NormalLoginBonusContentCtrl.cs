@@ -82,7 +82,7 @@ public class NormalLoginBonusContentCtrl : MonoBehaviour
         var iTexture = request.GetAsset<Texture2D>();
 
         // The pivot sits at the centre, and the rect covers the whole texture.
-        _imgLoginBonusIcon.sprite = Sprite.Create(iTexture, new Rect(0f, 0f, (float)iTexture.width,(float) iTexture.height), Vector2.one * .5f);
+        _imgLoginBonusIcon.sprite = Sprite.Create(iTexture, new Rect(0f, 0f, iTexture.width, iTexture.height), Vector2.one * .5f);
         ImageSizeFitter.Fit(_imgLoginBonusIcon, _imgLoginBonusIcon.rectTransform.sizeDelta.x, _imgLoginBonusIcon.rectTransform.sizeDelta.y);
     }
 
