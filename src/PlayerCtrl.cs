@@ -989,8 +989,6 @@ public class PlayerCtrl : UnitBase
 			}
 			if (collisionable is DropItemCtrl)
 			{
-				int amount = ((DropItemCtrl)collisionable)._amount;
-				((DropItemCtrl)collisionable)._amount = amount;
 				onGetDropItem((DropItemCtrl)collisionable);
 			}
 			if (collisionable is BodyColliderCtrl)
