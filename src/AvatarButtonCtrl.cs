@@ -189,13 +189,11 @@ public class AvatarButtonCtrl : MonoBehaviour
 
     public void setOnTappedEvent(OnTapped iAction)
     {
-        Button button = m_Button;
-
         // Clears earlier runtime listeners so repeated calls do not stack handlers.
-        button.onClick.RemoveAllListeners();
+        m_Button.onClick.RemoveAllListeners();
 
         // 押下イベント登録
-        button.onClick.AddListener(() => {
+        m_Button.onClick.AddListener(() => {
 
             if (iAction != null)
             {

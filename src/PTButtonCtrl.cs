@@ -193,9 +193,8 @@ public class PTButtonCtrl : MonoBehaviour
 
     /*---------------------------------------------------------------------------------*/
     public void setOnTappedEvent(OnTapped iAction) {
-        Button iButton = m_Button;
-        iButton.onClick.RemoveAllListeners();
-        iButton.onClick.AddListener(() => {
+        m_Button.onClick.RemoveAllListeners();
+        m_Button.onClick.AddListener(() => {
             // The null check is inside the lambda, so a null action only makes the click do
             // nothing.
             if (iAction != null) iAction(this);

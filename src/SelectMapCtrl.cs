@@ -214,14 +214,12 @@ public class SelectMapCtrl : MonoBehaviour
     /// </summary>
     private IEnumerator createMapObjectsAsync(List<MMapVEntity> iMapEntities)
     {
-        var mapEntitites = iMapEntities;
-
         this.m_Maps = new List<MapObjectCtrl>();
 
         // Assets load one after another, one yield per map.
-        for (int i = 0; i < mapEntitites.Count; i++)
+        for (int i = 0; i < iMapEntities.Count; i++)
         {
-            MMapVEntity mapEntity = mapEntitites[i];
+            MMapVEntity mapEntity = iMapEntities[i];
 
             string path = Path.Combine(ResourcePath.stage._dialTopsRoot,
                                        string.Format("{0:G}StairBG_top001", mapEntity.map_cd));

@@ -469,11 +469,10 @@ public class TreasureChestCtrl : TimeCtrl {
     // path clears it again.
     m_TreasureChestOpen = true;
 
-    GameObject oRes = m_ResPopup;
     string aTitle = "時間短縮";
 
     // ポップアップを作る.
-    var aPopupObject = Instantiate(oRes);
+    var aPopupObject = Instantiate(m_ResPopup);
     m_TimeSavingContentPopup = aPopupObject.GetComponent<CommonDGPopupCtrl>();
     m_TimeSavingContentPopup.name = "TimeSavingPopup";
 
