@@ -232,7 +232,7 @@ public class Sc06Home : SceneBase {
 	}
 
   /// <summary>
-  /// ログインボーナスを作成 #236 LoginBonusAPI(ログインボーナスチュートリアル)が解答
+  /// ログインボーナスを作成 LoginBonusAPI(ログインボーナスチュートリアル)が解答
   /// </summary>
   private IEnumerator getLoginBonus() {
     // This counts how many bonus id 3 popups have already been accepted.
@@ -390,7 +390,7 @@ public class Sc06Home : SceneBase {
     // For types 1 and 4, the OK button is made non-interactable and hidden, so the bonus cannot be
     // received from this popup.
     if (iLoginBonusType == 1 || iLoginBonusType == 4)
-    // #446 ログインボーナス（章クリア後ボーナス・ 入会200日記念ボーナス）から受け取れないように修正
+    // ログインボーナス（章クリア後ボーナス・ 入会200日記念ボーナス）から受け取れないように修正
     {
       m_LoginBonusPopup._btnOK.interactable = false;
       m_LoginBonusPopup._btnOK.GetComponent<Image>().enabled = false;
