@@ -4,7 +4,7 @@ using UnityEngine;
 /// Player mission record with its progress and reward fields, saved and loaded through
 /// PlayerPrefsManagement.
 /// </summary>
-public class TUserAvatarMissionVEntity : BaseVEntity<TUserAvatarMissionVEntity>, VALVINOR.PlayerPrefsManagement.ISaveLoad
+public partial class TUserAvatarMissionVEntity : BaseVEntity<TUserAvatarMissionVEntity>, VALVINOR.PlayerPrefsManagement.ISaveLoad
 {
     /// <summary>
     /// ミッションコード
@@ -55,18 +55,4 @@ public class TUserAvatarMissionVEntity : BaseVEntity<TUserAvatarMissionVEntity>,
     /// 報酬の数量
     /// </summary>
     public int incentive_num;
-
-    /// <summary>
-    /// The explicit interface members forward to the load and save methods the type inherits, so
-    /// both call paths share the same code.
-    /// </summary>
-    void VALVINOR.PlayerPrefsManagement.ISaveLoad.load(VALVINOR.PlayerPrefsManagement.SaveData iSaveData)
-    {
-        load(iSaveData);
-    }
-
-    void VALVINOR.PlayerPrefsManagement.ISaveLoad.save(VALVINOR.PlayerPrefsManagement.SaveData iSaveData)
-    {
-        save(iSaveData);
-    }
 }

@@ -1,10 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Save-data entry point for avatar missions; both explicit interface members forward to the load
-/// and save methods inherited from the base entity.
+/// The avatar mission entity's ISaveLoad members, through which the save system loads and saves it;
+/// both forward to the load and save methods inherited from the base entity.
 /// </summary>
-public class TUserAvatarMissionVEntity : BaseVEntity<TUserAvatarMissionVEntity>, VALVINOR.PlayerPrefsManagement.ISaveLoad
+public partial class TUserAvatarMissionVEntity : BaseVEntity<TUserAvatarMissionVEntity>, VALVINOR.PlayerPrefsManagement.ISaveLoad
 {
     // Methods
 
