@@ -32,9 +32,9 @@ public class BuyAPPanelCtrl : MonoBehaviour {
 		panel.transform.SetParent(popup._message.rectTransform, false);
 
 		UnityEngine.Events.UnityAction<int> onAcceptEvent = (int money) => {
-			// The 10 threshold must stay equal to the one in initialize, which picks the button
-			// text and message from the same money value.
-			if (money >= 10) {
+			// initialize checks the same price to pick the button text and message from the same
+			// money value.
+			if (money >= AppDefine.instance._nums._recover5APs) {
 				VALVINOR.SingletonMonoBehaviour<SceneCtrl>.GetInstance().startLoading();
 				VALVINOR.SingletonMonoBehaviour<SceneCtrl>.GetInstance().StartCoroutine(new UserDataCtrl().buyAPAsync(() => {
 					VALVINOR.SingletonMonoBehaviour<SceneCtrl>.GetInstance().stopLoading();
@@ -68,9 +68,9 @@ public class BuyAPPanelCtrl : MonoBehaviour {
 		// purchase.
 		int money = user.money + user.money_free;
 
-		string acceptText = money >= 10 ? "購入" : "ぐでたま\nゴールド購入";
+		string acceptText = money >= AppDefine.instance._nums._recover5APs ? "購入" : "ぐでたま\nゴールド購入";
 
-		BuyType buyType = money >= 10 ? BuyType.Default : BuyType.ShortMoney;
+		BuyType buyType = money >= AppDefine.instance._nums._recover5APs ? BuyType.Default : BuyType.ShortMoney;
 		setBuyType(buyType);
 			
 		iPopup.setAcceptButtonText(acceptText, false);
