@@ -54,27 +54,27 @@ public class LoginBonusCtrl : MonoBehaviour
     /// iLoginBonusType must be 1 to 4; it indexes _boxBonusList after the switch, so any other
     /// value throws there. Only starter and sign-up play the bonus sound on open.
     /// </summary>
-    public GameObject setLoginBonus(List<MLoginBonusVEntity> iLoginBonusDataCtrl, List<TUserLoginBonusVEntity> iUserLoginBonusDataCtrl, List<TUserLoginBonusVEntity> iRegistrationProcessBonus, int iLoginBonusType, int iRegistrationCounter, Button iOkButton, Text iOkText)
+    public GameObject setLoginBonus(List<MLoginBonusVEntity> iLoginBonusList, List<TUserLoginBonusVEntity> iUserLoginBonusBoxList, List<TUserLoginBonusVEntity> iRegistrationProcessBonus, int iLoginBonusType, int iRegistrationCounter, Button iOkButton, Text iOkText)
     {
         switch (iLoginBonusType)
         {
             case 1:
                 _boxBonusList[iLoginBonusType - 1].SetActive(true);
-                setNormalLoginBonus(iLoginBonusDataCtrl, iUserLoginBonusDataCtrl, iOkButton, iOkText, iLoginBonusType);
+                setNormalLoginBonus(iLoginBonusList, iUserLoginBonusBoxList, iOkButton, iOkText, iLoginBonusType);
                 break;
             case 2:
                 _boxBonusList[iLoginBonusType - 1].SetActive(true);
-                setBeginnerLoginBonus(iLoginBonusDataCtrl, iUserLoginBonusDataCtrl, iLoginBonusType);
+                setBeginnerLoginBonus(iLoginBonusList, iUserLoginBonusBoxList, iLoginBonusType);
                 VALVINOR.SingletonMonoBehaviour<VALVINOR.SoundManagement.SoundManager>.GetInstance().playSE (ResourcePath.audio._se._getLoginBonus);
                 break;
             case 3:
                 _boxBonusList[iLoginBonusType - 1].SetActive(true);
-                setRegistrationProcessBonus(iLoginBonusDataCtrl, iRegistrationProcessBonus, iRegistrationCounter, iLoginBonusType);
+                setRegistrationProcessBonus(iLoginBonusList, iRegistrationProcessBonus, iRegistrationCounter, iLoginBonusType);
                 VALVINOR.SingletonMonoBehaviour<VALVINOR.SoundManagement.SoundManager>.GetInstance().playSE (ResourcePath.audio._se._getLoginBonus);
                 break;
             case 4:
                 _boxBonusList[iLoginBonusType - 1].SetActive(true);
-                setEventLoginBonus(iLoginBonusDataCtrl, iUserLoginBonusDataCtrl, iOkButton, iOkText, iLoginBonusType);
+                setEventLoginBonus(iLoginBonusList, iUserLoginBonusBoxList, iOkButton, iOkText, iLoginBonusType);
                 break;
             default:
                 break;
@@ -83,7 +83,7 @@ public class LoginBonusCtrl : MonoBehaviour
         return _boxBonusList[iLoginBonusType - 1]; 
     }
 
-    void setNormalLoginBonus(List<MLoginBonusVEntity> iLoginBonusDataCtrl, List<TUserLoginBonusVEntity> iUserLoginBonusDataCtrl, Button iOkButton, Text iOkText, int iLoginBonusType)
+    void setNormalLoginBonus(List<MLoginBonusVEntity> iLoginBonusList, List<TUserLoginBonusVEntity> iUserLoginBonusBoxList, Button iOkButton, Text iOkText, int iLoginBonusType)
     {
         int counter = 0;
 
@@ -92,12 +92,12 @@ public class LoginBonusCtrl : MonoBehaviour
 
         // The description is taken from the master entry with the matching id; if none matches, it
         // is null and reading its text throws.
-        MLoginBonusVEntity loginBonus = iLoginBonusDataCtrl.Where(x => x.login_bonus_id == iLoginBonusType).FirstOrDefault();
+        MLoginBonusVEntity loginBonus = iLoginBonusList.Where(x => x.login_bonus_id == iLoginBonusType).FirstOrDefault();
 
         // Sorted by login_bonus_sort so that day N fills the Nth slot; _objectContentList needs at
         // least as many slots as there are rows.
         var results =
-             from bonus in iUserLoginBonusDataCtrl.OrderBy(bonus => bonus.login_bonus_sort)
+             from bonus in iUserLoginBonusBoxList.OrderBy(bonus => bonus.login_bonus_sort)
              where (bonus.login_bonus_id == 1)
              select new {bonus.incentive_type, bonus.incentive_label, bonus.incentive_cd, bonus.incentive_num, bonus.receipt_flg};
         foreach (var result in results)
@@ -124,12 +124,12 @@ public class LoginBonusCtrl : MonoBehaviour
         animator.Play("ImgBGLoginBonus", 0, 0f);
     }
 
-    void setBeginnerLoginBonus(List<MLoginBonusVEntity> iLoginBonusDataCtrl, List<TUserLoginBonusVEntity> iUserLoginBonusDataCtrl, int iLoginBonusType)
+    void setBeginnerLoginBonus(List<MLoginBonusVEntity> iLoginBonusList, List<TUserLoginBonusVEntity> iUserLoginBonusBoxList, int iLoginBonusType)
     {
-        MLoginBonusVEntity loginBonus = iLoginBonusDataCtrl.Where(x => x.login_bonus_id == iLoginBonusType).FirstOrDefault();
+        MLoginBonusVEntity loginBonus = iLoginBonusList.Where(x => x.login_bonus_id == iLoginBonusType).FirstOrDefault();
 
         // Needs a row with receipt_flg "1" for the starter bonus, or userBonus is null.
-        TUserLoginBonusVEntity userBonus = iUserLoginBonusDataCtrl.Where(x => x.login_bonus_id == iLoginBonusType && x.receipt_flg == "1").FirstOrDefault();
+        TUserLoginBonusVEntity userBonus = iUserLoginBonusBoxList.Where(x => x.login_bonus_id == iLoginBonusType && x.receipt_flg == "1").FirstOrDefault();
 
         _textBeginnerLoginDay.text = userBonus.incentive_label;
         _textBeginnerDescription.text = loginBonus.login_bonus_description;
@@ -148,9 +148,9 @@ public class LoginBonusCtrl : MonoBehaviour
         }
     }
 
-    void setRegistrationProcessBonus(List<MLoginBonusVEntity> iLoginBonusDataCtrl, List<TUserLoginBonusVEntity> iRegistrationProcessBonus, int iRegistrationCounter, int iLoginBonusType)
+    void setRegistrationProcessBonus(List<MLoginBonusVEntity> iLoginBonusList, List<TUserLoginBonusVEntity> iRegistrationProcessBonus, int iRegistrationCounter, int iLoginBonusType)
     {
-        MLoginBonusVEntity loginBonus = iLoginBonusDataCtrl.Where(x => x.login_bonus_id == iLoginBonusType).FirstOrDefault();
+        MLoginBonusVEntity loginBonus = iLoginBonusList.Where(x => x.login_bonus_id == iLoginBonusType).FirstOrDefault();
         // iRegistrationCounter must be a valid index into iRegistrationProcessBonus.
         _textRegistrationLoginDay.text = iRegistrationProcessBonus [iRegistrationCounter].incentive_label;
         _textRegistrationDescription.text = loginBonus.login_bonus_description;
@@ -168,7 +168,7 @@ public class LoginBonusCtrl : MonoBehaviour
         }
     }
 
-    void setEventLoginBonus(List<MLoginBonusVEntity> iLoginBonusDataCtrl, List<TUserLoginBonusVEntity> iUserLoginBonusDataCtrl, Button iOkButton, Text iOkText, int iLoginBonusType)
+    void setEventLoginBonus(List<MLoginBonusVEntity> iLoginBonusList, List<TUserLoginBonusVEntity> iUserLoginBonusBoxList, Button iOkButton, Text iOkText, int iLoginBonusType)
     {
 
         int counter = 0;
@@ -176,11 +176,11 @@ public class LoginBonusCtrl : MonoBehaviour
         GameObject getLoginBonusObject = null;
         GameObject getLoginBonusIcon = null;
 
-        MLoginBonusVEntity loginBonus = iLoginBonusDataCtrl.Where(x => x.login_bonus_id == iLoginBonusType).FirstOrDefault();
+        MLoginBonusVEntity loginBonus = iLoginBonusList.Where(x => x.login_bonus_id == iLoginBonusType).FirstOrDefault();
         
         // Same as the daily bonus, but for id 4, and filling _objectEventContentList.
         var results =
-             from bonus in iUserLoginBonusDataCtrl.OrderBy(bonus => bonus.login_bonus_sort)
+             from bonus in iUserLoginBonusBoxList.OrderBy(bonus => bonus.login_bonus_sort)
              where (bonus.login_bonus_id == 4)
              select new {bonus.incentive_type, bonus.incentive_label, bonus.incentive_cd, bonus.incentive_num, bonus.receipt_flg};
         foreach (var result in results)

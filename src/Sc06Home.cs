@@ -237,11 +237,11 @@ public class Sc06Home : SceneBase {
   private IEnumerator getLoginBonus() {
     // This counts how many bonus id 3 popups have already been accepted.
     int aRegistrationProcessBonusCounter = 0;
-    List<MLoginBonusVEntity> aLoginBonusDataCtrl = m_LoginBonusDataCtrl.getLoginBonusList();
-    List<TUserLoginBonusVEntity> aUserLoginBonusDataCtrl = m_LoginBonusDataCtrl.getUserLoginBonusBoxList();
+    List<MLoginBonusVEntity> aLoginBonusList = m_LoginBonusDataCtrl.getLoginBonusList();
+    List<TUserLoginBonusVEntity> aUserLoginBonusBoxList = m_LoginBonusDataCtrl.getUserLoginBonusBoxList();
     // Only entries with receipt_flg "1" get a popup. The full list is still passed to each popup
     // for display.
-    List<TUserLoginBonusVEntity> aUserLoginBonusList = aUserLoginBonusDataCtrl.Where(x => x.receipt_flg == "1").ToList();
+    List<TUserLoginBonusVEntity> aUserLoginBonusList = aUserLoginBonusBoxList.Where(x => x.receipt_flg == "1").ToList();
     // Bonus id 3 entries are collected separately so the popup can tell which of them is being
     // shown by using the counter.
     List<TUserLoginBonusVEntity> aRegistrationProcessBonusList= aUserLoginBonusList.Where(x => x.login_bonus_id == 3).ToList();
@@ -249,7 +249,7 @@ public class Sc06Home : SceneBase {
     // 順番にポップアップを表示する
     foreach (TUserLoginBonusVEntity aLoginBonus in aUserLoginBonusList)
     {
-      createLoginBonusPopup(aLoginBonusDataCtrl, aUserLoginBonusDataCtrl, aRegistrationProcessBonusList, aLoginBonus.login_bonus_id, aRegistrationProcessBonusCounter);
+      createLoginBonusPopup(aLoginBonusList, aUserLoginBonusBoxList, aRegistrationProcessBonusList, aLoginBonus.login_bonus_id, aRegistrationProcessBonusCounter);
       // OKボタンを押してコールバックされたら、ループ続行
       yield return new WaitWhile(() => m_LoginBonusAcceptanceFlag == false);
       // The counter goes up after the popup is shown, so the first bonus with id 3 is built with
@@ -344,7 +344,7 @@ public class Sc06Home : SceneBase {
   /// <summary>
   /// ログインボーナスのポップアップ生成
   /// </summary>
-  private void createLoginBonusPopup(List<MLoginBonusVEntity> iLoginBonusDataCtrl, List<TUserLoginBonusVEntity> iUserLoginBonusDataCtrl, List<TUserLoginBonusVEntity> iRegistrationProcessBonus, int iLoginBonusType, int iRegistrationCounter)
+  private void createLoginBonusPopup(List<MLoginBonusVEntity> iLoginBonusList, List<TUserLoginBonusVEntity> iUserLoginBonusBoxList, List<TUserLoginBonusVEntity> iRegistrationProcessBonus, int iLoginBonusType, int iRegistrationCounter)
   {
     GameObject aObjectDialog = null;
     // The default panel height. Types 1 and 4 need 1150 because their boxes are laid out taller
@@ -369,11 +369,11 @@ public class Sc06Home : SceneBase {
     m_LoginBonusCtrl = m_view.GetComponent<LoginBonusCtrl>();
     // The detail view receives the popup's OK button and text so it can change them per bonus. It
     // returns the dialog object that OK hides.
-    aObjectDialog = m_LoginBonusCtrl.setLoginBonus(iLoginBonusDataCtrl, iUserLoginBonusDataCtrl, iRegistrationProcessBonus, iLoginBonusType, iRegistrationCounter, m_LoginBonusPopup._btnOK, m_LoginBonusPopup._txtOK);
+    aObjectDialog = m_LoginBonusCtrl.setLoginBonus(iLoginBonusList, iUserLoginBonusBoxList, iRegistrationProcessBonus, iLoginBonusType, iRegistrationCounter, m_LoginBonusPopup._btnOK, m_LoginBonusPopup._txtOK);
     m_popupCtrl.setParent(m_LoginBonusPopup.transform);
 
     // The title is the first master entry whose id matches. If none matches, it is null.
-    m_LoginBonusPopup.setTitle(iLoginBonusDataCtrl.Where(x => x.login_bonus_id == iLoginBonusType).Select(x => x.login_bonus_title).FirstOrDefault());
+    m_LoginBonusPopup.setTitle(iLoginBonusList.Where(x => x.login_bonus_id == iLoginBonusType).Select(x => x.login_bonus_title).FirstOrDefault());
     m_LoginBonusPopup.setPanel(new Vector2(-160f, aLocalYSize));
     m_LoginBonusPopup.setMessage(new Vector2(0.0f, 0.0f), new Vector2(-80, -290));
     m_LoginBonusPopup.setPrefabType(CommonDGPopupCtrl.PrefabType.Little);
