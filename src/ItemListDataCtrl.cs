@@ -198,7 +198,7 @@ public class ItemListDataCtrl : DataCtrl
     {
         TUserIngredientsVEntity.load();
         // Sums ingredient_num across all entries; an empty cache gives 0.
-        return TUserIngredientsVEntity.s_DataList.Select(arg => arg.ingredient_num).Sum();
+        return TUserIngredientsVEntity.s_DataList == null ? 0 : TUserIngredientsVEntity.s_DataList.Select(arg => arg.ingredient_num).Sum();
     }
 
     public List<TUserItemVEntity> getItemList()

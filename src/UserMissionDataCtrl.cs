@@ -288,7 +288,7 @@ public class UserMissionDataCtrl : DataCtrl {
         // The second OrderBy replaces the first as the primary key, and its stable sort keeps
         // mission_cd order within each receipt_flg. Sorting is by string, so "10" comes before
         // "2".
-        return BaseVEntity<TUserAvatarMissionVEntity>.s_DataList.OrderBy(arg => arg.mission_cd).OrderBy(arg => arg.receipt_flg).ToList();
+        return BaseVEntity<TUserAvatarMissionVEntity>.s_DataList == null ? null : BaseVEntity<TUserAvatarMissionVEntity>.s_DataList.OrderBy(arg => arg.mission_cd).OrderBy(arg => arg.receipt_flg).ToList();
     }
 
     /// <summary>
@@ -300,7 +300,7 @@ public class UserMissionDataCtrl : DataCtrl {
     public List<TUserScoreMissionVEntity> getMissionScore()
     {
         BaseVEntity<TUserScoreMissionVEntity>.load();
-        return BaseVEntity<TUserScoreMissionVEntity>.s_DataList.OrderBy(arg => arg.mission_cd).OrderBy(arg => arg.receipt_flg).ToList();
+        return BaseVEntity<TUserScoreMissionVEntity>.s_DataList == null ? null : BaseVEntity<TUserScoreMissionVEntity>.s_DataList.OrderBy(arg => arg.mission_cd).OrderBy(arg => arg.receipt_flg).ToList();
     }
 
     /// <summary>
@@ -312,7 +312,7 @@ public class UserMissionDataCtrl : DataCtrl {
     public List<TUserPlayMissionVEntity> getMissionPlay()
     {
         BaseVEntity<TUserPlayMissionVEntity>.load();
-        return BaseVEntity<TUserPlayMissionVEntity>.s_DataList.OrderBy(arg => arg.mission_cd).OrderBy(arg => arg.receipt_flg).ToList();
+        return BaseVEntity<TUserPlayMissionVEntity>.s_DataList == null ? null : BaseVEntity<TUserPlayMissionVEntity>.s_DataList.OrderBy(arg => arg.mission_cd).OrderBy(arg => arg.receipt_flg).ToList();
     }
 
     /// <summary>
@@ -324,6 +324,6 @@ public class UserMissionDataCtrl : DataCtrl {
     public List<TUserOtherMissionVEntity> getMissionOther()
     {
         BaseVEntity<TUserOtherMissionVEntity>.load();
-        return BaseVEntity<TUserOtherMissionVEntity>.s_DataList.OrderBy(arg => arg.mission_cd).OrderBy(arg => arg.receipt_flg).ToList();
+        return BaseVEntity<TUserOtherMissionVEntity>.s_DataList == null ? null : BaseVEntity<TUserOtherMissionVEntity>.s_DataList.OrderBy(arg => arg.mission_cd).OrderBy(arg => arg.receipt_flg).ToList();
     }
 }
