@@ -22,30 +22,30 @@ public class StageInfo
     //=============================================
     // プロパティ.
     //=============================================
-    public static float      _playerSpeed   = 1.5f;
-    public static float      _enemySpeed    = 0.6f;
+    public static float      _playerSpeed   = _defaultPlayerSpeed;
+    public static float      _enemySpeed    = _defaultEnemySpeed;
     /// <summary>
     /// _dialsSpace is never loaded or saved, and reset does not change it.
     /// </summary>
     public static float      _dialsSpace    = -2.6f;
-    public static float      _cameraHeight  = 0.15f;
-    public static float      _cameraZoom    = 5f;
-    public static float      _jumpPower     = 1f;
-    public static float      _jumpTime      = 30f;
-    public static int        _enablePlayer  = 1;
-    public static int        _forceWin      = 0;
-    public static int        _forceWinLevel = 3;
+    public static float      _cameraHeight  = _defaultCameraHeight;
+    public static float      _cameraZoom    = _defaultCameraZoom;
+    public static float      _jumpPower     = _defaultJumpPower;
+    public static float      _jumpTime      = _defaultJumpTime;
+    public static int        _enablePlayer  = _defaultEnablePlayer;
+    public static int        _forceWin      = _defaultForceWin;
+    public static int        _forceWinLevel = _defaultForceWinLevel;
 
-    public static readonly float    _defaultPlayerSpeed   = 1.5f;
-    public static readonly float    _defaultEnemySpeed    = 0.6f;
-    public static readonly float    _defaultDialsSpace    = -2.6f;
-    public static readonly float    _defaultCameraHeight  = 0.15f;
-    public static readonly float    _defaultCameraZoom    = 5f;
-    public static readonly float    _defaultJumpPower     = 1f;
-    public static readonly float    _defaultJumpTime      = 30f;
-    public static readonly int      _defaultEnablePlayer  = 1;
-    public static readonly int      _defaultForceWin      = 0;
-    public static readonly int      _defaultForceWinLevel = 3;
+    public const float    _defaultPlayerSpeed   = 1.5f;
+    public const float    _defaultEnemySpeed    = 0.6f;
+    public const float    _defaultDialsSpace    = -2.6f;
+    public const float    _defaultCameraHeight  = 0.15f;
+    public const float    _defaultCameraZoom    = 5f;
+    public const float    _defaultJumpPower     = 1f;
+    public const float    _defaultJumpTime      = 30f;
+    public const int      _defaultEnablePlayer  = 1;
+    public const int      _defaultForceWin      = 0;
+    public const int      _defaultForceWinLevel = 3;
 
     //=============================================
     // コントロール系メソッド.
