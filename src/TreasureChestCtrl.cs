@@ -711,7 +711,7 @@ public class TreasureChestCtrl : TimeCtrl {
       }
     }
 
-    StartCoroutine(timeCount(ONEHOUR, changeTimeGoldPoint));
+    m_CountTimeCoroutine = StartCoroutine(timeCount(ONEHOUR, changeTimeGoldPoint));
   }
 
   /// <summary>画像を非同期に取得する.</summary>

@@ -72,8 +72,11 @@ public class HomeTests
         Assert.Equal(new[] { "Coin", "Ingredient 1" }, new[] { "Item1/Name", "Item2/Name" }
             .Select(p => Object.FindObjectOfType<TreasureChestOpenDetailCtrl>().transform.Find(p).GetComponent<Text>().text));
         Assert.Equal(new[] { u.coin + 100, u.ingredient_num + 2 }, new[] { User.coin, User.ingredient_num });
-        m_Game.Play("press _btnOK#2", "wait 2", "press _buttonTreasure#1", "wait 2", "press _buttonTreasure#1", "wait 1",
-            "press _btnOK#2", "wait 1");
+        m_Game.Play("press _btnOK#2", "wait 2", "press _buttonTreasure#1", "wait 2");
+        // The unlocking box counts down a minute a minute, also after the redraw on resume.
+        m_Game.Play("wait 61", "pause", "resume", "wait 61");
+        Assert.Equal("2時間59分", Texts("_textTimer")[0]);
+        m_Game.Play("press _buttonTreasure#1", "wait 1", "press _btnOK#2", "wait 1");
         Assert.Contains("不足", TextOf("_textDescription"));
         // With the gold it lacks bought, the speed-up takes it all, free gold first.
         BuyGold(int.Parse(TextOf("_textNecessaryGold")) - User.money - User.money_free);
