@@ -822,9 +822,10 @@ public class TreasureChestCtrl : TimeCtrl {
   /// <returns>宝箱の種類によってアニメーションが再生.</returns>
   private IEnumerator openTreasureAnimation() {
     AssetBundleLoadAssetOperation request = null;
-    // Only TB001 to TB003 have an animation. For any other code, request stays null.
+    // TB002 and TB003 have their own animation; TB001 and any other code play the bronze one.
     switch (m_TreasureType) {
       case "TB001":
+      default:
         request = AssetBundleManager.LoadAssetAsync<GameObject>(ResourcePath.home._openTreasureBoxBronze);
         break;
       case "TB002":
