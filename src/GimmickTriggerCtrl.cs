@@ -3,7 +3,7 @@ using VALVINOR;
 using UnityEngine;
 
 /// <summary>
-/// A pressable trigger that shows m_On or m_Off and notifies listeners. Hold, Toggle and Button
+/// A pressable trigger that shows m_On or m_Off and notifies listeners. Switch, Toggle and Button
 /// types react to presses differently.
 /// </summary>
 public class GimmickTriggerCtrl : CollisionableObject
@@ -64,7 +64,7 @@ public class GimmickTriggerCtrl : CollisionableObject
 
         if(m_Type == GimmickTriggerType.Switch)
         {
-            // For Hold, this is always true here because an object was just added.
+            // For Switch, this is always true here because an object was just added.
             setEnable(m_PressingObjects.Count > 0);
         }
         else if (m_Type == GimmickTriggerType.Toggle)
